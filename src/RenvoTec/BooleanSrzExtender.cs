@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace RenvoTec
+{
+    public class BooleanSrzExtender : ISerializationTypeExtender<Boolean>
+    {
+        public Boolean FromBinStream(BinaryReader aBinReader, ref Boolean aValue)
+        {
+            aValue = aBinReader.ReadBoolean();
+            return aValue;
+        }
+
+        public void ToBinStream(BinaryWriter aBinWriter, Boolean aValue)
+        {
+            aBinWriter.Write(aValue);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace RenvoTec
+{
+    public class ByteSrzExtender : ISerializationTypeExtender<Byte>
+    {
+        public Byte FromBinStream(BinaryReader aBinReader, ref Byte aValue)
+        {
+            aValue = aBinReader.ReadByte();
+            return aValue;
+        }
+
+        public void ToBinStream(BinaryWriter aBinWriter, Byte aValue)
+        {
+            aBinWriter.Write(aValue);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace RenvoTec
+{
+    public class DoubleSrzExtender : ISerializationTypeExtender<Double>
+    {
+        public Double FromBinStream(BinaryReader aBinReader, ref Double aValue)
+        {
+            aValue = aBinReader.ReadDouble();
+            return aValue;
+        }
+
+        public void ToBinStream(BinaryWriter aBinWriter, Double aValue)
+        {
+            aBinWriter.Write(aValue);
+        }
+    }
+}

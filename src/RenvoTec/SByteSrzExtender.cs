@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace RenvoTec
+{
+    public class SByteSrzExtender : ISerializationTypeExtender<SByte>
+    {
+        public SByte FromBinStream(BinaryReader aBinReader, ref SByte aValue)
+        {
+            aValue = aBinReader.ReadSByte();
+            return aValue;
+        }
+
+        public void ToBinStream(BinaryWriter aBinWriter, SByte aValue)
+        {
+            aBinWriter.Write(aValue);
+        }
+    }
+}
