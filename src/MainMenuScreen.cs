@@ -1,4 +1,3 @@
-using com.ootii.Cameras;
 using DravatroExtensionMethods;
 using UnityEngine;
 
