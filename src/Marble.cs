@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public enum MarbleRewardType {Normal, DLC, Unique};
+public enum MarbleRewardType {Normal, DLC, Unique, BonusFish0, BonusFish1, BonusFish3, BonusFish5};
 
 /// <summary>
 /// A pooled marble: while in play it counts down an idle lifetime, gets bumped when it sits still

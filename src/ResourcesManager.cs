@@ -1,0 +1,59 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// The DLC packs' content: which bundle (GameConfig's pack.m_BundleName) a store product sells,
+/// and the packs' bundles on the device.
+/// </summary>
+public class ResourcesManager
+{
+	private static readonly ResourcesManager m_Instance = new ResourcesManager();
+	public static ResourcesManager Instance
+	{
+		get
+		{
+			return m_Instance;
+		}
+	}
+
+	/// <summary>
+	/// Marks bought, in the progress, every pack the product sells: a store product id names its
+	/// bundle in its last part ("com.company.game.dlc001", or "dlc001" alone, sells each pack of
+	/// the bundle "dlc001"). The packs with no bundle are not sold.
+	/// </summary>
+	public void BuyPackagesFromStoreId(string i_StoreId)
+	{
+		string bundleName = i_StoreId.Substring(i_StoreId.LastIndexOf('.') + 1);
+		bool found = false;
+		foreach (PackData pack in ProgressionManager.Instance.SaveData.m_packDataList)
+		{
+			string packBundle = GameConfig.m_PACK_LIST[pack.m_packId].m_BundleName;
+			if (packBundle != string.Empty && packBundle == bundleName)
+			{
+				pack.m_IsBought = true;
+				found = true;
+			}
+		}
+		if (!found)
+		{
+			Debug.LogWarning("ResourcesManager::BuyPackagesFromStoreId: no pack sold by " + i_StoreId);
+		}
+	}
+
+	/// <summary>
+	/// Forgets the bundles on the device: every pack that comes in a bundle must be downloaded
+	/// again.
+	/// </summary>
+	public void WipeOutBunldes()
+	{
+		List<PackData> packs = ProgressionManager.Instance.SaveData.m_packDataList;
+		foreach (PackData pack in packs)
+		{
+			if (GameConfig.m_PACK_LIST[pack.m_packId].m_BundleName != string.Empty)
+			{
+				pack.m_Downloaded = false;
+			}
+		}
+	}
+}
