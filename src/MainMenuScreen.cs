@@ -332,20 +332,20 @@ public class MainMenuScreen : UIScreen
 
             // Puts the ad button back to NORMAL after opening the popup.
             m_AdButton.SetControlState(UIButton.CONTROL_STATE.NORMAL);
-            cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+            m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
         }
     }
 
     public void Title_OnClick()
     {
         IntegrationTitle_OnClick();
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
 
     public void Button_Game_OnClick()
     {
         IntegrationButton_Game_OnClick();
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
 
     public void Button_Help_OnClick()
@@ -357,7 +357,7 @@ public class MainMenuScreen : UIScreen
             m_EnableBack = false;
         }
         // The click sound plays even when the tap is refused.
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
 
     public void Button_Option_OnClick()
@@ -368,7 +368,7 @@ public class MainMenuScreen : UIScreen
             ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.OptionScreen);
             m_EnableBack = false;
         }
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
 
     public void Button_MarbleCollection_OnClick()
@@ -379,7 +379,7 @@ public class MainMenuScreen : UIScreen
             ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.CollectionScreen);
             m_EnableBack = false;
         }
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
     public void Button_MiniGame_OnClick()
     {
@@ -388,13 +388,13 @@ public class MainMenuScreen : UIScreen
             ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.MainMenuScreen);
             m_EnableBack = false;
         }
-        cl.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
+        m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic);
     }
     #endregion GENERATED ON-CLICK EVENT
 
     protected void PlayMenuMusic()
     {
-        cl.PlayMusic(FabricManagerExt.SoundEvent.mus_gf_menu);
+        m_AudioManager.PlayMusic(FabricManagerExt.SoundEvent.mus_gf_menu);
     }
 
     /// <summary>
