@@ -115,6 +115,15 @@ public class ApplicationManager : MonoBehaviour
 		CreateManagers();
 	}
 
+	/// <summary>
+	/// The profile is loaded once every manager is awake; ProgressionManager gets its progress when
+	/// it registers (its Start).
+	/// </summary>
+	void Start()
+	{
+		ProfileManager.Instance.LoadGame();
+	}
+
 	void OnDestroy()
 	{
 		if (m_Instance == this)
@@ -125,8 +134,7 @@ public class ApplicationManager : MonoBehaviour
 
 	void Update()
 	{
-		// ProfileManager hands the progress to ProgressionManager when it registers (its Start):
-		// the main menu is shown once the progress is there.
+		// The main menu is shown once the progress is loaded.
 		if (!m_ProfileLoaded && ProgressionManager.Instance != null && ProgressionManager.Instance.SaveData != null)
 		{
 			m_ProfileLoaded = true;
@@ -146,15 +154,13 @@ public class ApplicationManager : MonoBehaviour
 
 	#region Managers
 	/// <summary>
-	/// Each global manager on its own GameObject, kept across loads. The audio and the texts come
-	/// first, as the others use them when they wake.
+	/// Each global manager on its own GameObject, kept across loads. The audio comes first, as the
+	/// options apply to it.
 	/// </summary>
 	void CreateManagers()
 	{
 		CreateManager<FabricManagerExt>();
-		CreateManager<LocalizationManager>();
 		CreateManager<OptionsManager>();
-		CreateManager<ResourcesManager>();
 		CreateManager<ProfileManager>();
 		CreateManager<ProgressionManager>();
 		CreateManager<UIManager>();
