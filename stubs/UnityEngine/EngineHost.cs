@@ -1,7 +1,7 @@
 // Part of the plain stand-in of the Unity engine: the host-facing frame loop. The game never
 // calls it; the host program and the tests do. Step(deltaTime) runs one frame in Unity's order
-// (Start, FixedUpdate and physics, Update, Invoke and coroutines, LateUpdate, end of frame,
-// deferred Destroy and level load); Reset() ends everything between two runs.
+// (input, Start, FixedUpdate and physics, Update, Invoke and coroutines, animation, LateUpdate,
+// visibility, end of frame, deferred Destroy and level load); Reset() ends everything between two runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,12 +26,6 @@ namespace UnityEngine
 
 		/// <summary>Set when the game calls Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
-
-		/// <summary>Parts of the stand-in that act each frame (input, physics, visibility).</summary>
-		internal static event Action BeginFrame;
-		internal static event Action FixedStep;
-		internal static event Action EndFrame;
-		internal static event Action ResetAll;
 
 		class InvokeEntry
 		{
@@ -58,13 +52,16 @@ namespace UnityEngine
 			foreach (GameObject go in LiveObjects())
 				if (go.activeInHierarchy)
 					foreach (Component c in go.m_Components.ToArray())
+					{
 						if (c is MonoBehaviour && !c.m_Destroyed && go.activeInHierarchy) Wake((MonoBehaviour)c);
+						else if (c is Animation && !c.m_Destroyed && go.activeInHierarchy) ((Animation)c).OnEnabled();
+					}
 		}
 
 		/// <summary>Runs one frame of deltaTime real seconds.</summary>
 		public static void Step(float deltaTime)
 		{
-			if (BeginFrame != null) BeginFrame();
+			Input.BeginFrame();
 			Time.Advance(deltaTime);
 			RunStarts();
 			float target = Time.time;
@@ -74,7 +71,7 @@ namespace UnityEngine
 				Time.BeginFixed();
 				s_InFixedStep = true;
 				foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "FixedUpdate", null, false);
-				if (FixedStep != null) FixedStep();
+				Physics.Step();
 				RunCoroutines(typeof(WaitForFixedUpdate));
 				s_InFixedStep = false;
 				Time.EndFixed();
@@ -83,9 +80,10 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "Update", null, false);
 			RunInvokes();
 			RunCoroutines(null);
+			Animation.UpdateAll(Time.deltaTime);
 			foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "LateUpdate", null, false);
+			Renderer.UpdateVisibility();
 			RunCoroutines(typeof(WaitForEndOfFrame));
-			if (EndFrame != null) EndFrame();
 			RunDestroys();
 			if (s_LevelToLoad != null) LoadLevelNow();
 		}
@@ -116,7 +114,9 @@ namespace UnityEngine
 			PlayerPrefs.ResetState();
 			Resources.ResetState();
 			Random.seed = 1;
-			if (ResetAll != null) ResetAll();
+			Input.ResetState();
+			Screen.ResetState();
+			Physics.ResetState();
 		}
 		#endregion
 
@@ -190,6 +190,7 @@ namespace UnityEngine
 			{
 				foreach (Component c in g.m_Components.ToArray())
 				{
+					if (becameActive && c is Animation && !c.m_Destroyed && g.activeInHierarchy) ((Animation)c).OnEnabled();
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null || mb.m_Destroyed) continue;
 					if (becameActive)
@@ -239,6 +240,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
+			if (b is Animation && b.m_Enabled && s_DeferWake == 0 && b.gameObject.InScene && b.gameObject.activeInHierarchy) ((Animation)b).OnEnabled();
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb == null || !mb.gameObject.InScene || !mb.gameObject.activeInHierarchy || (mb.m_Enabled && s_DeferWake > 0)) return;
 			if (mb.m_Enabled) Wake(mb);

@@ -166,6 +166,19 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
+		/// <summary>The world bounds of a box (center, size) of this transform's local space.</summary>
+		internal Bounds BoxBounds(Vector3 center, Vector3 size)
+		{
+			Vector3 e = Vector3.Scale(size * 0.5f, lossyScale);
+			Quaternion r = rotation;
+			Vector3 x = r * new Vector3(e.x, 0f, 0f), y = r * new Vector3(0f, e.y, 0f), z = r * new Vector3(0f, 0f, e.z);
+			Vector3 extents = new Vector3(
+				Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
+				Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
+				Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
+			return new Bounds(TransformPoint(center), extents * 2f);
+		}
+
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Gizmos: editor drawing, which does nothing outside the editor.
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; }
+
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+	}
+}

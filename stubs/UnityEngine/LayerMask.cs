@@ -1,0 +1,52 @@
+// Stand-in for UnityEngine.LayerMask: a mask of layers (one bit a layer) and the project's layer
+// names. Unity keeps the names in the project's settings, which are not part of the scripts: the
+// table below holds Unity's built-in layers and the game's own, at the numbers the scripts compare
+// with (20 for the interaction colliders, 22 for the player's collider).
+namespace UnityEngine
+{
+	public struct LayerMask
+	{
+		static readonly string[] s_Names = new string[32];
+
+		static LayerMask()
+		{
+			s_Names[0] = "Default";
+			s_Names[1] = "TransparentFX";
+			s_Names[2] = "Ignore Raycast";
+			s_Names[4] = "Water";
+			s_Names[5] = "UI";
+			s_Names[8] = "Floor";
+			s_Names[9] = "Floor2";
+			s_Names[10] = "Floor3";
+			s_Names[11] = "Wall";
+			s_Names[12] = "Wall2";
+			s_Names[13] = "InterObjs";
+			s_Names[14] = "HeavyObjs";
+			s_Names[15] = "BreakableWall";
+			s_Names[16] = "Follower";
+			s_Names[20] = "Collider";
+			s_Names[22] = "Player";
+		}
+
+		int m_Mask;
+
+		public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+
+		public static implicit operator LayerMask(int intVal)
+		{
+			LayerMask mask;
+			mask.m_Mask = intVal;
+			return mask;
+		}
+
+		/// <summary>The layer of that name, or -1.</summary>
+		public static int NameToLayer(string layerName)
+		{
+			for (int i = 0; i < s_Names.Length; i++)
+				if (s_Names[i] != null && s_Names[i] == layerName) return i;
+			return -1;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.ParticleEmitter (the legacy particle system): holds whether it emits;
+// no particles are made.
+namespace UnityEngine
+{
+	public class ParticleEmitter : Component
+	{
+		bool m_Emit = true;
+
+		public bool emit { get { return m_Emit; } set { m_Emit = value; } }
+	}
+}
