@@ -25,7 +25,10 @@ public class TimeScaleManager : BaseManager
 	
 	protected override void OnDestroy()
 	{
-		m_Instance = null;
+		if(m_Instance == this)
+		{
+			m_Instance = null;
+		}
 	}
 	
 	#region "_Project_/Scripts/Managers/TimeScaleManager.cs"

@@ -63,6 +63,7 @@ namespace Fabric
 		void Awake()
 		{
 			if (s_Instance == null) s_Instance = this;
+			if (GetComponent<AudioListener>() == null) gameObject.AddComponent<AudioListener>();
 		}
 
 		#region Events

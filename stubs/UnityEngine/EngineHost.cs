@@ -70,18 +70,18 @@ namespace UnityEngine
 			{
 				Time.BeginFixed();
 				s_InFixedStep = true;
-				foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "FixedUpdate", null, false);
+				foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "FixedUpdate");
 				Physics.Step();
 				RunCoroutines(typeof(WaitForFixedUpdate));
 				s_InFixedStep = false;
 				Time.EndFixed();
 				RunStarts();
 			}
-			foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "Update", null, false);
+			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "Update");
 			RunInvokes();
 			RunCoroutines(null);
 			Animation.UpdateAll(Time.deltaTime);
-			foreach (MonoBehaviour mb in LiveBehaviours(true)) Call(mb, "LateUpdate", null, false);
+			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "LateUpdate");
 			Renderer.UpdateVisibility();
 			RunCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
@@ -117,7 +117,11 @@ namespace UnityEngine
 			Input.ResetState();
 			Screen.ResetState();
 			Physics.ResetState();
+			if (ResetAll != null) ResetAll();
 		}
+
+		/// <summary>Plug-in stand-ins clear their static state with the engine's.</summary>
+		internal static event Action ResetAll;
 		#endregion
 
 		#region Objects
@@ -383,6 +387,12 @@ namespace UnityEngine
 			}
 			methods[name] = found;
 			return found;
+		}
+
+		/// <summary>A behaviour destroyed, disabled or deactivated earlier in the frame gets no more messages.</summary>
+		static void CallIfLive(MonoBehaviour mb, string name)
+		{
+			if (!mb.m_Destroyed && mb.m_Enabled && mb.gameObject.activeInHierarchy) Call(mb, name, null, false);
 		}
 
 		/// <summary>Calls the message on the behaviour if it has it; an IEnumerator result runs as a coroutine.</summary>

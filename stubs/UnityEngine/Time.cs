@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		static float s_TimeScale = 1f;
-		static float s_Time, s_DeltaTime, s_FixedTime, s_FrameDelta;
+		static float s_Time, s_DeltaTime, s_FixedTime;
 		static float s_FixedDeltaTime = 0.02f;
 		static float s_Realtime, s_UnscaledDelta, s_LevelLoadTime;
 		static int s_FrameCount;
