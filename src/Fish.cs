@@ -66,7 +66,7 @@ public class Fish : TrackableObject
 
     #region Vars/MoveTo
     protected eMoveToState		  m_MoveToState;
-    protected Vector3			  cj;
+    protected Vector3			  m_MoveToPosition;
     protected Quaternion		  m_MoveToLookAt;
     protected float				  m_MoveToSpeed;
     protected FishState			  m_MoveToEndState;
@@ -430,9 +430,9 @@ public class Fish : TrackableObject
 				Vector3 oMovement = m_Transform.forward * Time.deltaTime * m_MoveToSpeed;
                 // Snap to the target when this frame's step would reach or pass it, so the fish
                 // doesn't oscillate around the point.
-                if (Vector3.SqrMagnitude(m_Transform.position - cj) <= oMovement.sqrMagnitude)
+                if (Vector3.SqrMagnitude(m_Transform.position - m_MoveToPosition) <= oMovement.sqrMagnitude)
 				{
-                    m_Transform.position = cj;
+                    m_Transform.position = m_MoveToPosition;
                     m_MoveToState = eMoveToState.TurningTo;
                 }
                 else
@@ -440,7 +440,7 @@ public class Fish : TrackableObject
                     // Velocity is cleared each frame because the movement is driven through the
                     // transform, not the rigidbody.
                     m_Rigidbody.velocity = Vector3.zero;
-                    m_Transform.LookAt(cj);
+                    m_Transform.LookAt(m_MoveToPosition);
                     m_Transform.position += oMovement;
                 }
             } break;

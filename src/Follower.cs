@@ -1362,12 +1362,12 @@ public class Follower : Fish
                 m_Marker.ObjectToFollow = gameObject;
                 m_Marker.MarkerType = PerkMarker.PerkMarkerType.Fish;
 
-                m_Marker.SetState((int)PerkMarker.PerkMarkerState.In, false);
+                m_Marker.SetState((int)PerkMarker.PerkMarkerState.Inactive, false);
             }
         }
         else if ((m_Marker != null))
         {
-            m_Marker.SetState((int)PerkMarker.PerkMarkerState.Out, false);
+            m_Marker.SetState((int)PerkMarker.PerkMarkerState.Disable, false);
             RefManager.Instance.PushPerkMarker(m_Marker);
             m_Marker = null;
         }

@@ -38,9 +38,9 @@ public class WalkieTalkie : BaseInterObj
 	protected override void Update () 
 	{
         base.Update();
-        // Polls the dialogue each frame; the clock and game sounds come back only when it reaches
-        // End.
-        if ( m_CheckForDialogEnd && DialogManager.Instance.GetState == DialogManager.STATE.End )
+        // Polls the dialogue each frame; the clock and game sounds come back only when it is over
+        // (Inactive again).
+        if ( m_CheckForDialogEnd && DialogManager.Instance.GetState == DialogManager.DialogManagerState.Inactive )
 		{
 			isActive = false;
 			m_CheckForDialogEnd = false;

@@ -1,0 +1,2 @@
+/// <summary>Raised by a fish about itself (Fish.MoveToEnded).</summary>
+public delegate void FishEvent(Fish i_Fish);
