@@ -36,17 +36,17 @@ public class InputManager : MonoBehaviour
 	#endregion
 
 	#region Layers
-	// The project's physics layers (the same numbers as LayerMask.NameToLayer gives for their names).
-	public static readonly int s_PlayerColliderLayer	= 12;	// "Player"
-	public static readonly int s_FollowerLayer			= 13;	// "Follower"
-	public static readonly int s_FloorLayer				= 14;	// "Floor"
-	public static readonly int s_Floor2Layer			= 15;	// "Floor2"
-	public static readonly int s_Floor3Layer			= 16;	// "Floor3"
-	public static readonly int s_WallLayer				= 17;	// "Wall"
-	public static readonly int s_Wall2Layer				= 18;	// "Wall2"
-	public static readonly int s_BreakableWallLayer		= 21;	// "BreakableWall"
-	public static readonly int s_InterObjsLayer			= 23;	// "InterObjs"
-	public static readonly int s_HeavyObjsLayer			= 24;	// "HeavyObjs"
+	// The project's physics layers (LayerMask.NameToLayer gives the same numbers for their names).
+	public static readonly int s_FloorLayer				= 8;	// "Floor"
+	public static readonly int s_Floor2Layer			= 9;	// "Floor2"
+	public static readonly int s_Floor3Layer			= 10;	// "Floor3"
+	public static readonly int s_WallLayer				= 11;	// "Wall"
+	public static readonly int s_Wall2Layer				= 12;	// "Wall2"
+	public static readonly int s_InterObjsLayer			= 13;	// "InterObjs"
+	public static readonly int s_HeavyObjsLayer			= 14;	// "HeavyObjs"
+	public static readonly int s_BreakableWallLayer		= 15;	// "BreakableWall"
+	public static readonly int s_FollowerLayer			= 16;	// "Follower"
+	public static readonly int s_PlayerColliderLayer	= 22;	// "Player"
 
 	public static readonly int s_CollisionFloor			= 1 << s_FloorLayer;
 	public static readonly int s_CollisionFloor2		= 1 << s_Floor2Layer;
