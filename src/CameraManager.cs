@@ -41,6 +41,7 @@ public class CameraManager : MonoBehaviour
 	private float m_FollowZoom;
 
 	private bool m_Snap;
+	private bool m_IntroRequested;
 	private bool m_IntroPlaying;
 	private bool m_IntroDone;
 
@@ -98,6 +99,12 @@ public class CameraManager : MonoBehaviour
 
 	void LateUpdate()
 	{
+		if(m_IntroRequested)
+		{
+			m_IntroRequested = false;
+			StartIntro();
+		}
+
 		if(m_IntroPlaying)
 		{
 			UpdateIntro();
@@ -243,13 +250,19 @@ public class CameraManager : MonoBehaviour
 	#endregion
 
 	#region Intro
-	/// <summary>
-	/// The level is shown: the intro plays (the player's intro and the camera's move, which sets
-	/// its length), or is skipped when the level is restarted.
-	/// </summary>
+	/// <summary>The level is shown: its intro starts at the end of the frame (once the level has started).</summary>
 	void OnUnlockScreen()
 	{
-		if(m_IntroPlaying || m_IntroDone || RefManager.Instance == null || LevelManager.Instance == null)
+		m_IntroRequested = !m_IntroPlaying && !m_IntroDone;
+	}
+
+	/// <summary>
+	/// The intro plays (the player's intro and the camera's move, which sets its length), or is
+	/// skipped when the level is restarted.
+	/// </summary>
+	void StartIntro()
+	{
+		if(RefManager.Instance == null || LevelManager.Instance == null)
 		{
 			return;
 		}
