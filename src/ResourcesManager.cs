@@ -18,18 +18,17 @@ public class ResourcesManager
 	}
 
 	/// <summary>
-	/// Marks bought, in the progress, every pack the product sells: a store product id names its
-	/// bundle in its last part ("com.company.game.dlc001", or "dlc001" alone, sells each pack of
-	/// the bundle "dlc001"). The packs with no bundle are not sold.
+	/// Marks bought, in the progress, every pack the product sells: a store product id is the name
+	/// of the bundle it sells ("dlc001" sells each pack of the bundle "dlc001"). The packs with no
+	/// bundle are not sold.
 	/// </summary>
 	public void BuyPackagesFromStoreId(string i_StoreId)
 	{
-		string bundleName = i_StoreId.Substring(i_StoreId.LastIndexOf('.') + 1);
 		bool found = false;
 		foreach (PackData pack in ProgressionManager.Instance.SaveData.m_packDataList)
 		{
 			string packBundle = GameConfig.m_PACK_LIST[pack.m_packId].m_BundleName;
-			if (packBundle != string.Empty && packBundle == bundleName)
+			if (packBundle != string.Empty && packBundle == i_StoreId)
 			{
 				pack.m_IsBought = true;
 				found = true;
