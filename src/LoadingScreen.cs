@@ -1,9 +1,11 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// The transition shown while ApplicationManager loads a scene. Kept across the load, it plays the
 /// video asked for through its statics (s_VideoSpecialCase, s_VideoName) once the scene is there,
-/// then goes out, which broadcasts UnlockScreen (a level then leaves its intro state).
+/// then, after the scene's first frame (its objects started), goes out, which broadcasts
+/// UnlockScreen (a level then leaves its intro state).
 /// </summary>
 public class LoadingScreen : AbstractTransition
 {
@@ -32,6 +34,14 @@ public class LoadingScreen : AbstractTransition
 
 	public override void TransitionOUT(float i_Time)
 	{
+		StartCoroutine(TransitionOUTAsync(i_Time));
+	}
+
+	IEnumerator TransitionOUTAsync(float i_Time)
+	{
+		yield return null;
+		yield return new WaitForSeconds(i_Time);
+
 		SendMessageOutEnd();
 	}
 }
