@@ -138,6 +138,8 @@ public class ApplicationManager : MonoBehaviour
 		if (!m_ProfileLoaded && ProgressionManager.Instance != null && ProgressionManager.Instance.SaveData != null)
 		{
 			m_ProfileLoaded = true;
+			GameData l_Progress = ProgressionManager.Instance.SaveData;
+			Debug.Log("Progress loaded: " + l_Progress.m_packDataList.Count + " packs (" + l_Progress.m_packDataList.FindAll(p => p.m_Unlocked).Count + " unlocked), " + l_Progress.m_QtyGoldfish + " goldfish");
 			LoadScreen(ApplicationConfig.SCREEN.MainMenuScreen);
 		}
 	}

@@ -208,8 +208,6 @@ public class ProgressionManager : BaseManager, IGameData
     }
     public void LoadGame(XmlNode i_NoteUsed)
     {
-        m_SaveData = new GameData();
-
         try
         {
             LoadFile(Application.persistentDataPath + "/" + s_ProgressionFile);
@@ -241,6 +239,7 @@ public class ProgressionManager : BaseManager, IGameData
 	{
 		if (File.Exists(i_File))
 		{
+			m_SaveData = new GameData();
 			FileStream binFile = File.Open(i_File, FileMode.Open);
 			byte[] src = new byte[binFile.Length];
 			binFile.Read(src, 0, (int)binFile.Length);
@@ -525,6 +524,8 @@ public class ProgressionManager : BaseManager, IGameData
                 SaveData.SetMarble(GUIConfig.GUI_MARBLES_ID.IndexOf(GUIConfig.GUI_MARBLES_STORY_ID[CurrentPack]));
                 ProfileManager.Instance.SaveGame();
 				CurrentPack ++;
+				if (CurrentPack >= SaveData.GetPacksCount(true, false))
+					CurrentPack--;
                 ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.UnlockAwardScreen);
 			}
 			else
@@ -572,7 +573,7 @@ public class ProgressionManager : BaseManager, IGameData
 	{
 		get
 		{
-            return null;
+            return GetCurrentLevel();
 		}
 	}
 	
