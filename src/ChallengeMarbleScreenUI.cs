@@ -208,7 +208,7 @@ public class ChallengeMarbleScreenUI : UIScreen {
 		base.ShowScreen();
 		ADMSManager.TrackAppState("marbles:challenge:level" + (ProgressionManager.Instance.CurrentPack+1));
 		// Sets how many panels HideScreen cleans up.
-		m_NbrMaxOfButton = GUIConfig.GUI_MARBLES_UNIQUE_ID.Length;	
+		m_NbrMaxOfButton = GUIConfig.GUI_MARBLES_CHALLENGE_ON_ID.Length * (int)GameConfig.m_PACK_LENGTH;
 			
 		m_PanelList = new List<UIButton>();
 		m_MarbleTextureList = new List<CollectionMarbleScreenMiniPanel>();

@@ -3,7 +3,7 @@
 // unpaid. init reports billing supported; queryInventory reports each asked SKU with a price and
 // no owned purchase; purchaseProduct fails. Answers come on a later frame, as the real service
 // answers asynchronously. Only a test's own call may make it answer otherwise (TestOwnedSkus,
-// TestNextPurchaseSucceeds); EngineHost.Reset clears both.
+// TestNextPurchaseSucceeds); EngineHost.Reset clears both. It keeps the key it was started with.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,6 +27,9 @@ public static class GoogleIAB
 
 	/// <summary>Makes the next purchase succeed. For tests only.</summary>
 	public static bool TestNextPurchaseSucceeds;
+
+	/// <summary>The public key the service was started with (null before init).</summary>
+	public static string PublicKey { get; private set; }
 	#endregion
 
 	static bool s_Initialized;
@@ -38,6 +41,7 @@ public static class GoogleIAB
 			TestOwnedSkus.Clear();
 			TestNextPurchaseSucceeds = false;
 			s_Initialized = false;
+			PublicKey = null;
 		};
 	}
 
@@ -45,6 +49,7 @@ public static class GoogleIAB
 	public static void init(string publicKey)
 	{
 		s_Initialized = true;
+		PublicKey = publicKey;
 		GoogleIABManager.Answer(delegate { GoogleIABManager.RaiseBillingSupported(); });
 	}
 
