@@ -80,9 +80,6 @@ public class DailyBonusGame : MonoBehaviour
     void OnDestroy()
     {
         StopAllCoroutines();
-        // Clearing the list means any handler still running after this point hits a null
-        // reference.
-        m_caughtMarbles = null;
 
         // m_input is created in Start through InitInput, so it must already exist by the time this
         // runs.
@@ -94,6 +91,8 @@ public class DailyBonusGame : MonoBehaviour
         m_catcher.MarbleCaught -= OnMarbleCaught;
 
         RemoveAllMarbles();
+        // Cleared after the marbles: removing the last one may still end the game, which reads it.
+        m_caughtMarbles = null;
         m_marbles = null;
         m_input.Destroy();
         m_input = null;

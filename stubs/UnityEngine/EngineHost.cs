@@ -1,7 +1,8 @@
 // Part of the plain stand-in of the Unity engine: the host-facing frame loop. The game never
 // calls it; the host program and the tests do. Step(deltaTime) runs one frame in Unity's order
 // (input, Start, FixedUpdate and physics, Update, Invoke and coroutines, animation, LateUpdate,
-// visibility, end of frame, deferred Destroy and level load); Reset() ends everything between two runs.
+// visibility, end of frame, deferred Destroy and level load); Pause(paused) sends the application to
+// the background or back; Reset() ends everything between two runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,6 +94,13 @@ namespace UnityEngine
 		{
 			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds * fps));
 			for (int i = 0; i < frames && !QuitRequested; i++) Step(1f / fps);
+		}
+
+		/// <summary>The device sends the application to the background (true) or back: OnApplicationPause, then OnApplicationFocus, to the live behaviours.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "OnApplicationPause", paused);
+			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "OnApplicationFocus", !paused);
 		}
 
 		/// <summary>Ends the run: every object destroyed (OnDisable, OnDestroy), time, input and the registered scenes cleared.</summary>
@@ -390,9 +398,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>A behaviour destroyed, disabled or deactivated earlier in the frame gets no more messages.</summary>
-		static void CallIfLive(MonoBehaviour mb, string name)
+		static void CallIfLive(MonoBehaviour mb, string name, object arg = null)
 		{
-			if (!mb.m_Destroyed && mb.m_Enabled && mb.gameObject.activeInHierarchy) Call(mb, name, null, false);
+			if (!mb.m_Destroyed && mb.m_Enabled && mb.gameObject.activeInHierarchy) Call(mb, name, arg, arg != null);
 		}
 
 		/// <summary>Calls the message on the behaviour if it has it; an IEnumerator result runs as a coroutine.</summary>
