@@ -1623,11 +1623,7 @@ public class Follower : Fish
             }
         }
 
-        if (m_CustomAccessory_Selected >= 0)
-        {
-            m_CustomAccessory[m_CustomAccessory_Selected].gameObject.SetActive(true);
-        }
-        else
+        // The chosen accessory (if any) is shown and the others are removed.
         {
             for (int l_Index = 0; l_Index < m_CustomAccessory.Length; ++l_Index)
             {

@@ -29,8 +29,8 @@ public class GoldfishManager : AbstractGameObject
 	/// </summary>
 	public static int s_BonusGoldfishTotal = 25;	
 	/// <summary>
-	/// Static, so Start overwrites it for every instance; it holds the capped saved stock taken at
-	/// level start.
+	/// Static, so Start overwrites it for every instance; it holds the saved stock taken at level
+	/// start (uncapped, as GetBonusGoldfishUsed compares it with the save).
 	/// </summary>
 	private static int m_BonusGoldfishAtStart = 10;
 	private static int MAX_QTY_GOLDFISH = 10;	
@@ -103,7 +103,8 @@ public class GoldfishManager : AbstractGameObject
 		if( ProgressionManager.Instance.SaveData != null ){
 			// The saved quantity is a ulong; values above MAX_QTY_GOLDFISH are clamped before the
 			// int cast, e.g. 42 becomes 10.
-			m_BonusGoldfishAmount = m_BonusGoldfishAtStart = (ProgressionManager.Instance.SaveData.m_QtyGoldfish > (ulong)MAX_QTY_GOLDFISH) ? MAX_QTY_GOLDFISH : (int)ProgressionManager.Instance.SaveData.m_QtyGoldfish;
+			m_BonusGoldfishAmount = (ProgressionManager.Instance.SaveData.m_QtyGoldfish > (ulong)MAX_QTY_GOLDFISH) ? MAX_QTY_GOLDFISH : (int)ProgressionManager.Instance.SaveData.m_QtyGoldfish;
+			m_BonusGoldfishAtStart = System.Convert.ToInt32(ProgressionManager.Instance.SaveData.m_QtyGoldfish);
 		}
 		else
 			m_BonusGoldfishAmount = m_BonusGoldfishAtStart = MAX_QTY_GOLDFISH;

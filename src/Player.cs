@@ -684,7 +684,7 @@ public class Player : Fish
 			m_Transform.position = m_MoveToTarget;
 			// While settling, the position is pinned and the rotation is blended toward
 			// m_MoveToRotation by deltaTime*5 of the way each frame.
-			m_Transform.rotation = Quaternion.Lerp(m_MoveToRotation, m_Transform.rotation, (Time.deltaTime * 5f));
+			m_Transform.rotation = Quaternion.Lerp(m_Transform.rotation, m_MoveToRotation, (Time.deltaTime * 5f));
 		}
 		else
 		{

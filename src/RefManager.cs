@@ -44,7 +44,9 @@ public class RefManager : MonoBehaviour {
     }
 	
     void OnDestroy() {
-		m_Instance = null;
+		if(m_Instance == this) {
+			m_Instance = null;
+		}
         m_PerkMarkerPool.Clear();
     }    
 	// Use this for initialization 

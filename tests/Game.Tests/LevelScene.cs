@@ -17,6 +17,8 @@ public class LevelScene
 	public Vector3 EndPosition = new Vector3(0f, 0.5f, 20f);
 	/// <summary>The wall's x (it runs along z).</summary>
 	public float WallX = 10f;
+	/// <summary>The length of the camera's intro move (its default clip); none when zero.</summary>
+	public float IntroLength = 0f;
 
 	// Set when the scene is built.
 	public Player Player;
@@ -48,7 +50,12 @@ public class LevelScene
 		Camera.fieldOfView = 60f;
 		cam.transform.position = new Vector3(0f, 20f, -11.5f);
 		cam.transform.rotation = Quaternion.Euler(60f, 0f, 0f);
-		cam.AddComponent<Animation>();
+		Animation camAnim = cam.AddComponent<Animation>();
+		if (IntroLength > 0f)
+		{
+			camAnim.playAutomatically = false;
+			camAnim.clip = Clips(cam, IntroLength, "Intro").GetClip("Intro");
+		}
 		cam.AddComponent<CameraManager>();
 
 		Box("Floor", Floor, new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
@@ -60,6 +67,9 @@ public class LevelScene
 		end.tag = "EndPoint";
 		EndPoint = end.AddComponent<EndPoint>();
 
+		// Before RefManager: the pooled goldfish it makes find their manager when they wake.
+		new GameObject("GoldfishManager").AddComponent<GoldfishManager>();
+
 		GameObject bubble = new GameObject("BubblePrefab");
 		bubble.transform.position = new Vector3(-500f, -500f, -500f);
 		GameObject visual = Child(bubble, "Visual", 0);
@@ -70,8 +80,6 @@ public class LevelScene
 		LevelManager lm = new GameObject("LevelManager").AddComponent<LevelManager>();
 		lm.m_RefHudGameScreen = Resources.Load<HUDGameScreen>("GUI/HUDGameScreen");
 		lm.m_RefCollectableManager = new GameObject("CollectableManager").AddComponent<CollectableManager>();
-
-		new GameObject("GoldfishManager").AddComponent<GoldfishManager>();
 
 		GameObject trail = new GameObject("Trail");
 		trail.AddComponent<TrackManager>();
@@ -100,6 +108,14 @@ public class LevelScene
 		go.transform.parent = parent.transform;
 		go.transform.localPosition = Vector3.zero;
 		return go;
+	}
+
+	/// <summary>A goldfish of the level (the FollowerFish view) waiting at that point.</summary>
+	public static Follower AddFollower(Vector3 position)
+	{
+		GameObject fish = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Character/FollowerFish"));
+		fish.transform.position = position;
+		return fish.GetComponent<Follower>();
 	}
 
 	/// <summary>An animation holding states of those names (clips are art: only their length is there).</summary>
