@@ -282,6 +282,16 @@ public class InputManager : MonoBehaviour
 		}
 
 		m_Mode = (m_TrackedObject is Player) ? InputMode.knPlayerMove : InputMode.knObjectMove;
+		if(m_Mode == InputMode.knPlayerMove)
+		{
+			// A path drawn into an object that starts by itself (a hamster tube) selects it: the
+			// player uses it on reaching it at the end of the path.
+			BaseInterObj l_Over = FindInterObj(i_ScreenPos);
+			if(l_Over != null && l_Over.IsAutoActivated && !l_Over.IsSelected)
+			{
+				l_Over.Select(l_Over.gameObject);
+			}
+		}
 		if(m_Callback != null)
 		{
 			m_Tracking = m_Callback(true, m_CurrentPos);
@@ -352,7 +362,10 @@ public class InputManager : MonoBehaviour
 		return true;
 	}
 
-	/// <summary>The nearest interactive object under the touch (its body or its interaction collider).</summary>
+	/// <summary>
+	/// The nearest interactive object under the touch (its body or its interaction collider); none
+	/// when the touch is on the player (its input collider) in front of it.
+	/// </summary>
 	private BaseInterObj FindInterObj(Vector2 i_ScreenPos)
 	{
 		Ray l_Ray = Camera.main.ScreenPointToRay(new Vector3(i_ScreenPos.x, i_ScreenPos.y, 0f));
@@ -361,6 +374,12 @@ public class InputManager : MonoBehaviour
 
 		BaseInterObj l_Nearest = null;
 		float l_NearestDist = float.PositiveInfinity;
+		Collider l_PlayerInput = RefManager.Instance.m_Player != null ? RefManager.Instance.m_Player.m_InputCollider : null;
+		RaycastHit l_PlayerHit;
+		if(l_PlayerInput != null && l_PlayerInput.enabled && l_PlayerInput.Raycast(l_Ray, out l_PlayerHit, float.PositiveInfinity))
+		{
+			l_NearestDist = l_PlayerHit.distance;
+		}
 		foreach(RaycastHit l_Hit in l_Hits)
 		{
 			if(l_Hit.distance >= l_NearestDist)
