@@ -90,6 +90,14 @@ public class PressurePlate : BaseInterObj
 		
 		base.Awake();
 		
+		// A plate without its parts reports them and stays off.
+		if(m_FishValueDisplay == null || m_Wall == null || m_BackPlatePart == null || m_PlateFX == null)
+		{
+			Debug.LogError("(PressurePlate) Missing settings !", this);
+			enabled = false;
+			return;
+		}
+		
 		//reset the Y rotation if he has one
 		if(m_Transform.eulerAngles.y != 0.0f)
 		{
@@ -137,11 +145,6 @@ public class PressurePlate : BaseInterObj
 		// The mesh collider is off while the plate is repositioned below and switched back on once
 		// it is in place.
 		m_MeshCollider.enabled 	= false;
-		
-		if(m_FishValueDisplay == null || m_Wall == null || m_BackPlatePart == null || m_PlateFX == null)
-		{
-			Debug.LogError("(PressurePlate) Missing settings !", this);
-		}
 		
 		if(m_PlateToWallFX != null)
 		{
@@ -346,6 +349,8 @@ public class PressurePlate : BaseInterObj
 		// Brings the emitter back from the wall to the plate at double speed (50 units per
 		// second), with the same stop rule as TravelIn, so the camera following it returns toward
 		// the player.
+		m_PlateToWallFX.gameObject.transform.LookAt(m_Target);
+		
 		m_CurrentFrameDistance 	= (m_Target - m_PlateToWallFX.gameObject.transform.position).sqrMagnitude;
 		m_LastFrameDistance 	= (m_Wall.transform.position - m_Transform.position).sqrMagnitude + 32.0f;
 	}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collision and UnityEngine.ContactPoint: what OnCollisionEnter/Stay/Exit
-// receive about the other side (see Physics: one contact at the middle of the overlap).
+// receive about the other side (see Physics: one contact, where self reaches into the other side).
 namespace UnityEngine
 {
 	public class Collision

@@ -199,7 +199,11 @@ namespace UnityEngine
 				body.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>What self is told about other: one contact at the middle of the overlap, its normal pointing from other to self.</summary>
+		/// <summary>
+		/// What self is told about other: one contact, its normal pointing from other to self, at the
+		/// middle of the overlap and, along the normal, where self reaches deepest into other (a box
+		/// resting on the ground touches it with its bottom face).
+		/// </summary>
 		static Collision MakeCollision(Collider self, Collider other)
 		{
 			Bounds a = self.bounds, b = other.bounds;
@@ -211,6 +215,7 @@ namespace UnityEngine
 			normal[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
 			ContactPoint contact = new ContactPoint();
 			contact.m_Point = (lo + hi) * 0.5f;
+			contact.m_Point[axis] = normal[axis] > 0f ? lo[axis] : hi[axis];
 			contact.m_Normal = normal;
 			contact.m_ThisCollider = self;
 			contact.m_OtherCollider = other;

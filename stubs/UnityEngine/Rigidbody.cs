@@ -89,7 +89,10 @@ namespace UnityEngine
 			AddForce(away.normalized * (explosionForce * falloff), mode);
 		}
 
-		/// <summary>Would the body, moved along direction up to maxDistance, meet another collider? The first met goes in hitInfo.</summary>
+		/// <summary>
+		/// Would the body, moved along direction by maxDistance, meet another collider before the end of
+		/// the move (one it would only touch there is not met)? The first met goes in hitInfo.
+		/// </summary>
 		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
 		{
 			hitInfo = new RaycastHit();
@@ -107,7 +110,7 @@ namespace UnityEngine
 					Bounds grown = c.bounds;
 					grown.extents += own.extents;
 					float distance;
-					if (!grown.IntersectRay(ray, out distance) || distance < 0f || distance > maxDistance) continue;
+					if (!grown.IntersectRay(ray, out distance) || distance < 0f || distance >= maxDistance) continue;
 					if (found && distance >= hitInfo.m_Distance) continue;
 					hitInfo = Physics.Hit(c, ray, 0f, distance, -ray.direction);
 					hitInfo.m_Point = c.bounds.ClosestPoint(ray.GetPoint(distance));
