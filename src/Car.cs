@@ -164,7 +164,8 @@ public class Car : BaseInterObj
 
 		m_DefaultSpeedValue = m_SpeedMax;
 
-		m_Arrow = m_Transform.FindChild("ui").gameObject;
+		Transform l_Arrow = m_Transform.FindChild("ui");
+		m_Arrow = l_Arrow != null ? l_Arrow.gameObject : null;
 		if (m_Arrow == null)
 		{
 			Debug.LogError("Car: gameObject for the arrow could not be found.");
@@ -191,11 +192,13 @@ public class Car : BaseInterObj
 			}
 		}
 
-		m_Shadow = m_CarAnimation.transform.FindChild( "_Shadow" ).gameObject;
-
 		if (m_CarAnimation == null)
 		{
 			Debug.LogError("Car has no animation pack.");
+		}
+		else
+		{
+			m_Shadow = m_CarAnimation.transform.FindChild( "_Shadow" ).gameObject;
 		}
 		if ( m_ImpactAnimation == null )
 		{
@@ -1153,7 +1156,7 @@ public class Car : BaseInterObj
 			else
 			{
 				// Only a real flight ends in Landed and starts braking. Touching the ground again
-				// during the grace period just drops back to OnGround in the branch below.
+				// during the grace period just counts as touching it again.
 				if (m_MovingState == CarMovingState.InAir)
 				{
 					m_ForceBrake = true;
@@ -1166,6 +1169,10 @@ public class Car : BaseInterObj
 					PlayLandingSFX();
 					PlayRollSFX();
 
+				}
+				else
+				{
+					m_TouchFloor = true;
 				}
 			}
 		}

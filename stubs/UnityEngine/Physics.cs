@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Physics, plainly: rays, sphere casts and sphere overlaps against the
 // enabled colliders of active objects on the layers of a mask (triggers included, as in Unity 4),
-// and each fixed step (EngineHost.Step) the rigidbodies moved by their velocity, then the trigger
-// and collision messages (enter, stay, exit) for colliders whose world bounds overlap. No collision
-// response: bodies pass through each other.
+// and each fixed step (EngineHost.Step) the rigidbodies moved by their velocity and held up by their
+// wheels, then the trigger and collision messages (enter, stay, exit) for colliders whose world bounds
+// overlap. No other collision response: bodies pass through each other.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,16 +115,20 @@ namespace UnityEngine
 		#endregion
 
 		#region Fixed step
-		/// <summary>One fixed step: the bodies move, then the contact messages.</summary>
+		/// <summary>One fixed step: the bodies move, their wheels hold them up, then the contact messages.</summary>
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
+			List<WheelCollider> wheels = new List<WheelCollider>();
 			foreach (GameObject go in EngineHost.LiveObjects())
 			{
 				if (!go.activeInHierarchy) continue;
 				Rigidbody body = go.GetComponent<Rigidbody>();
 				if (body != null) body.Integrate(dt);
+				WheelCollider wheel = go.GetComponent<WheelCollider>();
+				if (wheel != null && wheel.IsLive) wheels.Add(wheel);
 			}
+			foreach (WheelCollider wheel in wheels) wheel.HoldUp();
 			UpdateContacts();
 		}
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WheelCollider: a wheel (center, radius) on a suspension. As in Unity it
 // is not hit by rays and makes no contacts; it is grounded when a short ray down the suspension
-// (radius plus suspensionDistance) from its center meets a collider that is not its own body's.
+// (radius plus suspensionDistance) from its center meets a collider that is not its own body's, and
+// on the ground it holds its moving body up: the wheel never sinks deeper than its radius.
 namespace UnityEngine
 {
 	public class WheelCollider : Collider
@@ -31,11 +32,30 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!IsLive) return false;
 				RaycastHit hit;
-				Ray ray = new Ray(transform.TransformPoint(m_Center), -transform.up);
-				return Physics.Cast(ray, 0f, WorldRadius + m_SuspensionDistance, Physics.DefaultRaycastLayers, attachedRigidbody, false, out hit, null);
+				return IsLive && Ground(out hit);
 			}
+		}
+
+		bool Ground(out RaycastHit hit)
+		{
+			Ray ray = new Ray(transform.TransformPoint(m_Center), -transform.up);
+			return Physics.Cast(ray, 0f, WorldRadius + m_SuspensionDistance, Physics.DefaultRaycastLayers, attachedRigidbody, false, out hit, null);
+		}
+
+		/// <summary>
+		/// After the bodies moved (Physics.Step): a wheel sunk into the ground lifts its body (moved by
+		/// the physics) back to rest on it, and the body stops going down.
+		/// </summary>
+		internal void HoldUp()
+		{
+			Rigidbody body = attachedRigidbody;
+			RaycastHit hit;
+			if (body == null || body.isKinematic || !Ground(out hit) || hit.distance >= WorldRadius) return;
+			Vector3 up = transform.up;
+			body.position += up * (WorldRadius - hit.distance);
+			float down = Vector3.Dot(body.velocity, up);
+			if (down < 0f) body.velocity -= up * down;
 		}
 	}
 }

@@ -116,6 +116,93 @@ public static class Toys
 	}
 	#endregion
 
+	#region Car
+	/// <summary>
+	/// A rev-up car facing +z for cost helpers (towing at its back corners): four wheels, its arrow
+	/// (ui), its animation packs, its bumper and its trigger (CarCollider) with their bodies.
+	/// </summary>
+	public static Car Car(Vector3 at, int cost)
+	{
+		GameObject root = LevelScene.Box("Car", LevelScene.Wall, at, new Vector3(1.5f, 0.8f, 2.5f));
+		((BoxCollider)root.collider).center = Vector3.up * 0.55f;
+		root.AddComponent<Rigidbody>();
+		Trigger(root, 2f);
+		LevelScene.Child(root, "ui", 0);
+		GameObject anim = LevelScene.Child(root, "Anim", 0);
+		LevelScene.Clips(anim, 0.3f, "Car_GetIn", "Car_HoodOpen", "Car_HoodClose", "Car_Run", "Car_Stop", "Car_Hide", "Car_Spawn");
+		LevelScene.Child(anim, "_Shadow", 0);
+		LevelScene.Clips(LevelScene.Child(root, "FX_CarImpact", 0), 0.3f, "FX_CarImpact");
+		LevelScene.Clips(LevelScene.Child(root, "objCar", 0), 0.3f, "Impact", "Car_BurnOut", "Idle");
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject wheel = LevelScene.Child(root, "Wheel", 0);
+			wheel.transform.localPosition = new Vector3(i < 2 ? -0.6f : 0.6f, 0.15f, i % 2 == 0 ? -0.8f : 0.8f);
+			wheel.AddComponent<WheelCollider>().radius = 0.3f;
+		}
+		GameObject bumper = LevelScene.Box("Bumper", 0, at + new Vector3(0f, 0.5f, 1.4f), new Vector3(1.2f, 0.6f, 0.4f), true);
+		bumper.transform.parent = root.transform;
+		GameObject sensor = LevelScene.Box("CarCollider", 0, at + Vector3.up * 0.55f, new Vector3(1.6f, 1f, 2.6f), true);
+		sensor.transform.parent = root.transform;
+		sensor.AddComponent<Rigidbody>().isKinematic = true;
+		sensor.AddComponent<CarCollider>().mMasterObject = root;
+		Car car = root.AddComponent<Car>();
+		car.m_FishValue = cost;
+		car.m_Bumper = bumper;
+		car.m_GoalsToReach = new System.Collections.Generic.List<RevCarGoal>();
+		car.m_FishOffsets = new GameObject[cost];
+		for (int i = 0; i < cost; i++)
+		{
+			car.m_FishOffsets[i] = LevelScene.Child(root, "Tow", 0);
+			car.m_FishOffsets[i].transform.localPosition = new Vector3(i % 2 == 0 ? -1f : 1f, 0.3f, -2f);
+		}
+		return car;
+	}
+
+	/// <summary>A breakable wall across x at z: its collider, and chunks (bodies held still) in a state child.</summary>
+	public static BreakableWall BreakableWall(float z)
+	{
+		GameObject root = LevelScene.Box("BreakableWall", InputManager.s_BreakableWallLayer, new Vector3(0f, 1f, z), new Vector3(6f, 2f, 0.5f));
+		GameObject state = LevelScene.Child(root, "Intact", 0);
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject chunk = LevelScene.Box("Chunk", InputManager.s_BreakableWallLayer, new Vector3(2f * i - 2f, 1f, z), new Vector3(2f, 2f, 0.5f));
+			chunk.transform.parent = state.transform;
+			chunk.AddComponent<Rigidbody>();
+		}
+		return root.AddComponent<BreakableWall>();
+	}
+
+	/// <summary>A jump ramp whose trigger (z - 1.5 to z + 1.5) holds the wall of its far side at z + 1.</summary>
+	public static JumpRamp Ramp(float z)
+	{
+		GameObject root = LevelScene.Box("JumpRamp", HeavyObjs, new Vector3(0f, 0.5f, z), new Vector3(4f, 1f, 3f), true);
+		root.tag = "JumpRamp";
+		GameObject wall = LevelScene.Box("RampWall", LevelScene.Wall, new Vector3(0f, 0.5f, z + 1f), new Vector3(4f, 1f, 0.2f));
+		wall.transform.parent = root.transform;
+		JumpRamp ramp = root.AddComponent<JumpRamp>();
+		ramp.m_WallCollider = wall.collider;
+		return ramp;
+	}
+
+	/// <summary>A goal of the car across its way at z: reached, the car respawns at the point given and launches at that speed.</summary>
+	public static RevCarGoal Goal(float z, Vector3 respawn, float speed)
+	{
+		RevCarGoal goal = LevelScene.Box("Goal", HeavyObjs, new Vector3(0f, 0.5f, z), new Vector3(6f, 1f, 1f), true).AddComponent<RevCarGoal>();
+		goal.m_RespawnPoint = new GameObject("RespawnPoint").transform;
+		goal.m_RespawnPoint.position = respawn;
+		goal.m_Speed = speed;
+		return goal;
+	}
+
+	/// <summary>A wall across x at z, in a level group (the car only stops at walls that have a parent).</summary>
+	public static GameObject Wall(float z)
+	{
+		GameObject wall = LevelScene.Box("Wall", LevelScene.Wall, new Vector3(0f, 1f, z), new Vector3(10f, 2f, 1f));
+		wall.transform.parent = new GameObject("Walls").transform;
+		return wall;
+	}
+	#endregion
+
 	#region Toy block
 	/// <summary>A 2-unit block for cost helpers, its top a floor.</summary>
 	public static ToyBlock Block(Vector3 at, int cost)
@@ -135,6 +222,81 @@ public static class Toys
 		block.m_BlockAnimation = LevelScene.Clips(LevelScene.Child(root, "Anim", 0), 0.5f, "IN", "Loop", "OUT");
 		block.m_BlockTarget = LevelScene.Clips(new GameObject("BlockTarget"), 0.5f, "FX_ToyBlockTarget_DROP", "FX_ToyBlockTarget_RELEASE", "FX_ToyBlockTarget_OFF");
 		return block;
+	}
+	#endregion
+
+	#region Robot and monkey
+	/// <summary>A prefab the toys instantiate, kept in an inactive holder so that it does not run itself.</summary>
+	static GameObject Prefab<T>(string name) where T : Component
+	{
+		GameObject holder = new GameObject("Prefabs");
+		holder.SetActive(false);
+		GameObject prefab = LevelScene.Child(holder, name, 0);
+		prefab.AddComponent<T>();
+		return prefab;
+	}
+
+	static PathPoint[] Path(Vector3[] points)
+	{
+		PathPoint[] path = new PathPoint[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			path[i] = new GameObject("PathPoint").AddComponent<PathPoint>();
+			path[i].transform.position = points[i];
+		}
+		return path;
+	}
+
+	/// <summary>
+	/// A walking toy's body in the level's enemies group: its capsule on HeavyObjs, its kinematic
+	/// body, its detection trigger and the bumper that turns it (HeavyObjCollisionDetector).
+	/// </summary>
+	static GameObject Walker(string name, Vector3 at)
+	{
+		GameObject root = new GameObject(name);
+		root.layer = HeavyObjs;
+		root.transform.position = at;
+		root.transform.parent = new GameObject("Enemies").transform;
+		CapsuleCollider capsule = root.AddComponent<CapsuleCollider>();
+		capsule.radius = 0.5f;
+		capsule.height = 1.6f;
+		capsule.center = Vector3.up * 0.8f;
+		Rigidbody body = root.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		SphereCollider detector = LevelScene.Child(root, "Detector", 0).AddComponent<SphereCollider>();
+		detector.radius = 3f;
+		detector.isTrigger = true;
+		GameObject bumper = LevelScene.Box("Bumper", HeavyObjs, at + Vector3.up * 0.3f, new Vector3(1.2f, 0.6f, 1.2f));
+		bumper.transform.parent = root.transform;
+		bumper.AddComponent<HeavyObjCollisionDetector>();
+		return root;
+	}
+
+	/// <summary>A toy robot walking its path at 2 units a second, pausing half a second at each point.</summary>
+	public static ToyRobot Robot(Vector3 at, bool loop, params Vector3[] path)
+	{
+		GameObject root = Walker("ToyRobot", at);
+		ToyRobot robot = root.AddComponent<ToyRobot>();
+		robot.m_Speed = 2f;
+		robot.m_PauseTime = 0.5f;
+		robot.m_PathLoop = loop;
+		robot.m_PathPoints = Path(path);
+		robot.m_CollisionDetector = root.transform.FindChild("Detector").collider;
+		robot.m_AnimationBody = LevelScene.Clips(LevelScene.Child(root, "Body", 0), 1f, "Vacuum", "Idle", "Walk", "Turn", "WalkVacuumAdd", "RobotDance_WithSound");
+		robot.m_CapturedFish = LevelScene.Child(root, "Captured", 0);
+		LevelScene.Clips(LevelScene.Child(robot.m_CapturedFish, "Fish", 0), 1f, "Idle_02");
+		robot.mFishtankAnim = LevelScene.Clips(LevelScene.Child(root, "Tank", 0), 0.5f, "FX_FishCaptured_ON");
+		robot.mRefAliveRobot = LevelScene.Child(root, "Alive", 0);
+		robot.mRefDeathRobot = LevelScene.Child(root, "Dead", 0);
+		robot.mRefVFXDeath = LevelScene.Child(root, "DeathFX", 0);
+		robot.m_RefCrushedRobot = LevelScene.Child(root, "Crushed", 0);
+		robot.mRefVacuumFX = LevelScene.Clips(LevelScene.Child(root, "VacuumFX", 0), 0.5f, "FX_Vacuum_ON", "FX_Vacuum_OFF");
+		robot.mRefRedEyesFX = LevelScene.Clips(LevelScene.Child(root, "Eyes", 0), 0.5f, "FX_RobotGlow_ON", "FX_RobotGlow_OFF", "FX_RobotGlow_DANCE");
+		robot.m_VacuumArm = LevelScene.Child(root, "Arm", 0).transform;
+		robot.m_VacuumArm.localPosition = new Vector3(0f, 0.8f, 0.8f);
+		robot.m_ToyVacuum = Prefab<ToyVacuum>("ToyVacuum");
+		return robot;
 	}
 	#endregion
 }
