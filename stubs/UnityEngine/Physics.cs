@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Physics, plainly: rays, sphere casts and sphere overlaps against the
 // enabled colliders of active objects on the layers of a mask (triggers included, as in Unity 4),
-// and each fixed step (EngineHost.Step) the rigidbodies moved by their velocity, then the trigger
-// and collision messages (enter, stay, exit) for colliders whose world bounds overlap. No collision
-// response: bodies pass through each other.
+// and each fixed step (EngineHost.Step) the rigidbodies moved by their velocity and held up by their
+// wheels, then the trigger and collision messages (enter, stay, exit) for colliders whose world bounds
+// overlap. No other collision response: bodies pass through each other.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -115,16 +115,20 @@ namespace UnityEngine
 		#endregion
 
 		#region Fixed step
-		/// <summary>One fixed step: the bodies move, then the contact messages.</summary>
+		/// <summary>One fixed step: the bodies move, their wheels hold them up, then the contact messages.</summary>
 		internal static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
+			List<WheelCollider> wheels = new List<WheelCollider>();
 			foreach (GameObject go in EngineHost.LiveObjects())
 			{
 				if (!go.activeInHierarchy) continue;
 				Rigidbody body = go.GetComponent<Rigidbody>();
 				if (body != null) body.Integrate(dt);
+				WheelCollider wheel = go.GetComponent<WheelCollider>();
+				if (wheel != null && wheel.IsLive) wheels.Add(wheel);
 			}
+			foreach (WheelCollider wheel in wheels) wheel.HoldUp();
 			UpdateContacts();
 		}
 
@@ -199,7 +203,11 @@ namespace UnityEngine
 				body.gameObject.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>What self is told about other: one contact at the middle of the overlap, its normal pointing from other to self.</summary>
+		/// <summary>
+		/// What self is told about other: one contact, its normal pointing from other to self, at the
+		/// middle of the overlap and, along the normal, where self reaches deepest into other (a box
+		/// resting on the ground touches it with its bottom face).
+		/// </summary>
 		static Collision MakeCollision(Collider self, Collider other)
 		{
 			Bounds a = self.bounds, b = other.bounds;
@@ -211,6 +219,7 @@ namespace UnityEngine
 			normal[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
 			ContactPoint contact = new ContactPoint();
 			contact.m_Point = (lo + hi) * 0.5f;
+			contact.m_Point[axis] = normal[axis] > 0f ? lo[axis] : hi[axis];
 			contact.m_Normal = normal;
 			contact.m_ThisCollider = self;
 			contact.m_OtherCollider = other;
