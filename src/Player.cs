@@ -127,6 +127,9 @@ public class Player : Fish
 		
 		m_Animation = m_AnimRoot;
 
+		// The fish chosen before the level (CharacterScreenUI) is the one played.
+		m_PlayerType = ProgressionManager.Instance.m_PlayerType;
+
 		m_BubbleScale = new Vector3( 1.25f, 1.25f, 1.25f );
 
 		// If more than one child animation is tagged "FishTrailVFX", the last one found is kept.

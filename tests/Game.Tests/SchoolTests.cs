@@ -88,8 +88,8 @@ public class SchoolTests : GameTest
 	public void PlayingGilbertTwoBonusGoldfishJoinBesideThePlayerOneSecondIn()
 	{
 		Boot();
+		ProgressionManager.Instance.m_PlayerType = Player.PlayerType.Gilbert;
 		LevelScene level = new LevelScene();
-		level.With(() => level.Player.m_PlayerType = Player.PlayerType.Gilbert);
 		level.Load(seconds: 0.5f);
 		Assert.True(LevelManager.Instance.m_IsLevelStarted);
 		Assert.Equal(0, GoldfishManager.Instance.GetFollowersCount());
@@ -110,13 +110,10 @@ public class SchoolTests : GameTest
 	public void PlayingSwimmingtonAnIdleGoldfishOffScreenGetsAPerkMarkerAtTheEdge()
 	{
 		Boot();
+		ProgressionManager.Instance.m_PlayerType = Player.PlayerType.Swimmington;
 		LevelScene level = new LevelScene();
 		Follower fish = null;
-		level.With(() =>
-		{
-			level.Player.m_PlayerType = Player.PlayerType.Swimmington;
-			fish = LevelScene.AddFollower(new Vector3(0f, 0.5f, -16f));
-		});
+		level.With(() => fish = LevelScene.AddFollower(new Vector3(0f, 0.5f, -16f)));
 		level.Load();
 		PerkMarker marker = (PerkMarker)Object.FindObjectOfType(typeof(PerkMarker));
 		Assert.NotNull(marker);
