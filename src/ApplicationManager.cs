@@ -165,6 +165,8 @@ public class ApplicationManager : MonoBehaviour
 		CreateManager<OptionsManager>();
 		CreateManager<ProfileManager>();
 		CreateManager<ProgressionManager>();
+		CreateManager<LocalizationManager>();
+		CreateManager<ResourcesManager>();
 		CreateManager<UIManager>();
 		CreateManager<InputManager>();
 		CreateManager<PopupManager>();

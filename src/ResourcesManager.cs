@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// The DLC packs' content: which bundle (GameConfig's pack.m_BundleName) a store product sells,
 /// and the packs' bundles on the device.
 /// </summary>
-public class ResourcesManager
+public class ResourcesManager : BaseManager
 {
-	private static readonly ResourcesManager m_Instance = new ResourcesManager();
+	private static ResourcesManager m_Instance;
 	public static ResourcesManager Instance
 	{
 		get
@@ -16,6 +16,28 @@ public class ResourcesManager
 			return m_Instance;
 		}
 	}
+
+	#region Unity
+	protected override void Awake()
+	{
+		if (m_Instance == null)
+		{
+			m_Instance = this;
+		}
+		else if (m_Instance != this)
+		{
+			Destroy(this);
+		}
+	}
+
+	protected override void OnDestroy()
+	{
+		if (m_Instance == this)
+		{
+			m_Instance = null;
+		}
+	}
+	#endregion
 
 	/// <summary>
 	/// Marks bought, in the progress, every pack the product sells: a store product id is the name
