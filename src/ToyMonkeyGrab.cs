@@ -49,8 +49,8 @@ public class ToyMonkeyGrab : MonoBehaviour
 		} 
 		else if (mVacuumTimerDone < mVacuumTimer + mVacuumTimerBeforeMove) 
 		{
-			// m_Percent is never assigned here, so x and y stay at their starting offsets of -1.5
-			// and -1.25.
+			// How far along the arc, from 0 to 1 over mVacuumTimer.
+			m_Percent = (mVacuumTimerDone - mVacuumTimerBeforeMove) / mVacuumTimer;
 			mVacuumPos.x = -(mVacuumLenght - mVacuumLenght * m_Percent * 1.05f);
 			
 			if (m_Percent < mMaxHeightPercent) 

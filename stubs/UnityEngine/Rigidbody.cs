@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody, plainly: each fixed step (Physics.Step) a body that is not
 // kinematic nor asleep takes the forces added since the last step, gravity when it uses it and its
 // drag, and moves by its velocity and spins by its angular velocity, less the frozen axes. There is
-// no collision response; SweepTest sweeps the body's bounds against the other colliders.
+// no collision response; SweepTest sweeps the body's bounds against the other (solid) colliders.
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -91,7 +91,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Would the body, moved along direction by maxDistance, meet another collider before the end of
-		/// the move (one it would only touch there is not met)? The first met goes in hitInfo.
+		/// the move (one it would only touch there is not met; triggers stop nothing)? The first met goes
+		/// in hitInfo.
 		/// </summary>
 		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
 		{
@@ -106,7 +107,7 @@ namespace UnityEngine
 				foreach (Component comp in go.m_Components)
 				{
 					Collider c = comp as Collider;
-					if (c == null || c is WheelCollider || !c.IsLive || c.attachedRigidbody == this) continue;
+					if (c == null || c is WheelCollider || c.isTrigger || !c.IsLive || c.attachedRigidbody == this) continue;
 					Bounds grown = c.bounds;
 					grown.extents += own.extents;
 					float distance;

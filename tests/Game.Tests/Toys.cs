@@ -33,6 +33,18 @@ public static class Toys
 		go.AddComponent<PlayerCollider>().mMasterObject = player.gameObject;
 	}
 
+	/// <summary>The player as Coral: its ring's music effect, and its harmonica's reach (a trigger telling it what it reaches).</summary>
+	public static void Coral(Player player, float reach)
+	{
+		player.m_PlayerType = Player.PlayerType.Coral;
+		player.m_PlayerRing = LevelScene.Child(player.gameObject, "Ring", 0);
+		LevelScene.Clips(LevelScene.Child(player.m_PlayerRing, "FX_Music", 0), 1f, "FX_CoralMusic_On", "FX_CoralMusic_Off");
+		SphereCollider harmonica = LevelScene.Child(player.gameObject, "Harmonica", 0).AddComponent<SphereCollider>();
+		harmonica.radius = reach;
+		harmonica.isTrigger = true;
+		harmonica.gameObject.AddComponent<ColliderNotifier>().m_ObjectToNotify = player.gameObject;
+	}
+
 	/// <summary>Taps the box the interaction popup shows (Confirmed or Denied) through the HUD camera.</summary>
 	public static void TapPopup()
 	{
@@ -297,6 +309,30 @@ public static class Toys
 		robot.m_VacuumArm.localPosition = new Vector3(0f, 0.8f, 0.8f);
 		robot.m_ToyVacuum = Prefab<ToyVacuum>("ToyVacuum");
 		return robot;
+	}
+
+	/// <summary>A toy monkey walking its path at 2 units a second, pausing half a second at each point.</summary>
+	public static ToyMonkey Monkey(Vector3 at, bool loop, params Vector3[] path)
+	{
+		GameObject root = Walker("ToyMonkey", at);
+		ToyMonkey monkey = root.AddComponent<ToyMonkey>();
+		monkey.m_Speed = 2f;
+		monkey.m_PauseTime = 0.5f;
+		monkey.m_PathLoop = loop;
+		monkey.m_PathPoints = Path(path);
+		monkey.m_CollisionDetector = root.transform.FindChild("Detector").collider;
+		monkey.m_AnimationBody = LevelScene.Clips(LevelScene.Child(root, "Body", 0), 1f, "Dance", "Destoyed", "Vacuum", "Walk_Sound", "Turn");
+		monkey.m_StunAnim = LevelScene.Clips(LevelScene.Child(root, "Stun", 0), 0.5f, "IN", "Loop");
+		monkey.m_DanceAnim = LevelScene.Clips(LevelScene.Child(root, "Glow", 0), 0.5f, "FX_RobotGlow_DANCE", "FX_RobotGlow_OFF");
+		monkey.mFX_animation = LevelScene.Clips(LevelScene.Child(root, "Cymbals", 0), 0.2f, "FX_ToyMonkey_CymbalClash");
+		monkey.m_CapturedFish = LevelScene.Child(root, "Captured", 0);
+		LevelScene.Clips(LevelScene.Child(monkey.m_CapturedFish, "Fish", 0), 1f, "Idle_02");
+		monkey.m_MonkeyBag = LevelScene.Child(root, "Bag", 0).transform;
+		monkey.m_MonkeyBag.localPosition = new Vector3(0f, 1f, -0.5f);
+		monkey.m_TakePoint = LevelScene.Child(root, "TakePoint", 0).transform;
+		monkey.m_TakePoint.localPosition = new Vector3(0f, 0.8f, 1f);
+		monkey.m_ToyMonkeyGrab = Prefab<ToyMonkeyGrab>("ToyMonkeyGrab");
+		return monkey;
 	}
 	#endregion
 }
