@@ -125,8 +125,8 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				Rigidbody body = go.GetComponent<Rigidbody>();
 				if (body != null) body.Integrate(dt);
-				WheelCollider wheel = go.GetComponent<WheelCollider>();
-				if (wheel != null && wheel.IsLive) wheels.Add(wheel);
+				foreach (Component c in go.m_Components)
+					if (c is WheelCollider && ((WheelCollider)c).IsLive) wheels.Add((WheelCollider)c);
 			}
 			foreach (WheelCollider wheel in wheels) wheel.HoldUp();
 			UpdateContacts();

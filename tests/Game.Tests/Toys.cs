@@ -77,7 +77,10 @@ public static class Toys
 	}
 
 	#region Pressure plate
-	/// <summary>A plate at the point that opens a door (a wall across z at doorZ) for cost fish.</summary>
+	/// <summary>
+	/// A plate at the point that opens a door (a wall across z at doorZ) for cost fish: its trigger
+	/// first (the fish detector), its pad on HeavyObjs (what a block lands on), its parts.
+	/// </summary>
 	public static PressurePlate Plate(Vector3 at, int cost, float doorZ)
 	{
 		GameObject root = new GameObject("PressurePlate");
