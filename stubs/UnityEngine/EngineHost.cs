@@ -109,6 +109,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours(false)) Call(mb, "OnApplicationQuit", null, false);
 			foreach (GameObject go in s_Objects.ToArray())
 				if (!go.m_Destroyed && go.transform.parent == null) DestroyNow(go);
+			// What the teardown itself created (a singleton asked for in an OnDestroy) goes too.
+			foreach (GameObject go in s_Objects)
+			{
+				go.m_Destroyed = true;
+				foreach (Component c in go.m_Components) c.m_Destroyed = true;
+			}
 			s_Objects.Clear();
 			s_Coroutines.Clear();
 			s_Invokes.Clear();

@@ -33,10 +33,10 @@ public static class Toys
 		go.AddComponent<PlayerCollider>().mMasterObject = player.gameObject;
 	}
 
-	/// <summary>The player as Coral: its ring's music effect, and its harmonica's reach (a trigger telling it what it reaches).</summary>
+	/// <summary>Coral chosen, and the player's ring's music effect and its harmonica's reach (a trigger telling it what it reaches).</summary>
 	public static void Coral(Player player, float reach)
 	{
-		player.m_PlayerType = Player.PlayerType.Coral;
+		ProgressionManager.Instance.m_PlayerType = Player.PlayerType.Coral;
 		player.m_PlayerRing = LevelScene.Child(player.gameObject, "Ring", 0);
 		LevelScene.Clips(LevelScene.Child(player.m_PlayerRing, "FX_Music", 0), 1f, "FX_CoralMusic_On", "FX_CoralMusic_Off");
 		SphereCollider harmonica = LevelScene.Child(player.gameObject, "Harmonica", 0).AddComponent<SphereCollider>();
