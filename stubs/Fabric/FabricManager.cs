@@ -68,7 +68,8 @@ namespace Fabric
 
 		#region Events
 		/// <summary>
-		/// Acts on the event eventName on the object (null: the manager's own object, for 2D sounds).
+		/// Acts on the event eventName on the object (null: the manager's own object, for 2D sounds;
+		/// StopSound with no object stops the event wherever it plays).
 		/// PlaySound starts it (again, if it plays); StopSound, PauseSound and UnpauseSound act on it;
 		/// SetVolume and SetPitch take a float parameter. False when there is nothing to act on.
 		/// </summary>
@@ -76,6 +77,8 @@ namespace Fabric
 		{
 			GameObject go = parentGameObject ?? gameObject;
 			EventInstance instance = GetEventInstance(eventName, go);
+			if (action == EventAction.StopSound && parentGameObject == null)
+				return m_Playing.RemoveAll(e => e.eventName == eventName) > 0;
 			if (action == EventAction.PlaySound)
 			{
 				if (instance == null)

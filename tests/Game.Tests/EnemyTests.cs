@@ -287,6 +287,7 @@ public class EnemyTests : GameTest
 		Vector3 robotAt = robot.transform.position, monkeyAt = monkey.transform.position;
 		LevelScene.Frames(30);
 		Assert.True(robot.IsDancing && monkey.IsDancing);
+		Assert.True(Fabric.FabricManager.Instance.IsEventActive("mus_gf_harmonica", null));
 		Assert.False(robot.m_CollisionDetector.enabled || monkey.m_CollisionDetector.enabled);
 		Assert.Equal(robotAt, robot.transform.position);
 		Assert.Equal(monkeyAt, monkey.transform.position);
@@ -295,6 +296,7 @@ public class EnemyTests : GameTest
 		LevelScene.Drag(new Vector3(0f, 0f, 9f), Vector3.zero);
 		LevelScene.Frames(30);
 		Assert.False(robot.IsDancing || monkey.IsDancing);
+		Assert.False(Fabric.FabricManager.Instance.IsEventActive("mus_gf_harmonica", null));
 		Assert.True(robot.m_CollisionDetector.enabled && monkey.m_CollisionDetector.enabled);
 		Assert.True(Vector3.Distance(robotAt, robot.transform.position) > 1f && Vector3.Distance(monkeyAt, monkey.transform.position) > 1f);
 		Assert.Empty(EngineHost.Exceptions);
