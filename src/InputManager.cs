@@ -37,15 +37,15 @@ public class InputManager : MonoBehaviour
 
 	#region Layers
 	// The project's physics layers (LayerMask.NameToLayer gives the same numbers for their names).
-	public static readonly int s_FloorLayer				= 8;	// "Floor"
-	public static readonly int s_Floor2Layer			= 9;	// "Floor2"
-	public static readonly int s_Floor3Layer			= 10;	// "Floor3"
-	public static readonly int s_WallLayer				= 11;	// "Wall"
-	public static readonly int s_Wall2Layer				= 12;	// "Wall2"
-	public static readonly int s_InterObjsLayer			= 13;	// "InterObjs"
-	public static readonly int s_HeavyObjsLayer			= 14;	// "HeavyObjs"
-	public static readonly int s_BreakableWallLayer		= 15;	// "BreakableWall"
-	public static readonly int s_FollowerLayer			= 16;	// "Follower"
+	public static readonly int s_FloorLayer				= 12;	// "Floor"
+	public static readonly int s_Floor2Layer			= 13;	// "Floor2"
+	public static readonly int s_Floor3Layer			= 14;	// "Floor3"
+	public static readonly int s_WallLayer				= 15;	// "Wall"
+	public static readonly int s_Wall2Layer				= 16;	// "Wall2"
+	public static readonly int s_InterObjsLayer			= 17;	// "InterObjs"
+	public static readonly int s_HeavyObjsLayer			= 18;	// "HeavyObjs"
+	public static readonly int s_BreakableWallLayer		= 21;	// "BreakableWall"
+	public static readonly int s_FollowerLayer			= 23;	// "Follower"
 	public static readonly int s_PlayerColliderLayer	= 22;	// "Player"
 
 	public static readonly int s_CollisionFloor			= 1 << s_FloorLayer;

@@ -68,7 +68,7 @@ public class DailyBonusTests : GameTest
 		m_Catcher = Part<Catcher>(root, "Catcher", 0f, -4f);
 		m_Catcher.m_xMin = -10f;
 		m_Catcher.m_xMax = 10f;
-		m_Catcher.m_marbleLayer = 17;
+		m_Catcher.m_marbleLayer = 24;
 		m_Catcher.gameObject.AddComponent<Rigidbody>().useGravity = false;
 		BoxCollider bowl = m_Catcher.gameObject.AddComponent<BoxCollider>();
 		bowl.size = new Vector3(9f, 1f, 2f);
@@ -88,7 +88,7 @@ public class DailyBonusTests : GameTest
 
 		BoxCollider waste = Part<BoxCollider>(root, "WasteCatcher", 0f, -8f);
 		waste.size = new Vector3(80f, 1f, 4f);
-		waste.gameObject.layer = 18;
+		waste.gameObject.layer = 25;
 
 		m_Pool = Part<ObjectPooler>(root, "ObjectPooler", 30f, 0f);
 		m_Pool.m_pooledObjects = new List<PooledObjectDefinition>();
@@ -199,7 +199,7 @@ public class DailyBonusTests : GameTest
 
 		TouchAt(30f);
 		Marble wasted = null;
-		Assert.True(RunUntil(() => (wasted = System.Array.Find(MarblesInPlay(), m => m.gameObject.layer == 19)) != null, 15f));
+		Assert.True(RunUntil(() => (wasted = System.Array.Find(MarblesInPlay(), m => m.gameObject.layer == 26)) != null, 15f));
 		int count = m_Game.totalCaughtMarbles;
 		EngineHost.Run(0.3f);
 		Assert.False(wasted.gameObject.activeSelf);

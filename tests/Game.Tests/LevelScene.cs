@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A level as its scene holds it: a floor (layer 8) and a wall (layer 11), the Player, the EndPoint,
+/// A level as its scene holds it: a floor (layer 12) and a wall (layer 15), the Player, the EndPoint,
 /// RefManager, LevelManager with its HUD view, GoldfishManager, the trail object (TrackManager,
 /// SplineTrailRenderer, TrailManager) and the main camera with CameraManager. A test adds its own
 /// objects with With (they are built in the same scene, before anything wakes), then, after Boot(),
@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class LevelScene
 {
-	public const int Floor = 8, Wall = 11, Interactive = 20, PlayerLayer = 22;
+	public const int Floor = 12, Wall = 15, Interactive = 20, PlayerLayer = 22;
 
 	public Vector3 PlayerStart = new Vector3(0f, 0.5f, 0f);
 	public Vector3 EndPosition = new Vector3(0f, 0.5f, 20f);

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class Toys
 {
-	public const int HeavyObjs = 14, Collider = 20;
+	public const int HeavyObjs = 18, Collider = 20;
 
 	/// <summary>Goldfish of the FollowerFish view in a row along x from the point.</summary>
 	public static Follower[] Fish(int count, Vector3 at)
