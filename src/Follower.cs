@@ -1624,17 +1624,15 @@ public class Follower : Fish
         }
 
         // The chosen accessory (if any) is shown and the others are removed.
+        for (int l_Index = 0; l_Index < m_CustomAccessory.Length; ++l_Index)
         {
-            for (int l_Index = 0; l_Index < m_CustomAccessory.Length; ++l_Index)
+            if (l_Index == m_CustomAccessory_Selected)
             {
-                if (l_Index == m_CustomAccessory_Selected)
-                {
-                    m_CustomAccessory[l_Index].gameObject.SetActive(true);
-                }
-                else
-                {
-                    UnityEngine.Object.Destroy(m_CustomAccessory[l_Index].gameObject);
-                }
+                m_CustomAccessory[l_Index].gameObject.SetActive(true);
+            }
+            else
+            {
+                UnityEngine.Object.Destroy(m_CustomAccessory[l_Index].gameObject);
             }
         }
     }
