@@ -48,10 +48,5 @@ public abstract class AbstractGameObjectWithState : AbstractGameObject
 	{
 		m_StateMachine.SetState(i_State, i_Force);
 	}
-
-	public int GetState()
-	{
-		return m_StateMachine.GetCurrentState();
-	}
 	#endregion
 }

@@ -24,11 +24,6 @@ public class ApplicationManager : MonoBehaviour
 		private bool m_HasState = false;
 		private STATE m_State;
 
-		public STATE State
-		{
-			get { return m_State; }
-		}
-
 		public void AddStateEnter(STATE i_State, Callback i_Callback)
 		{
 			m_EnterCallbacks[i_State] = i_Callback;

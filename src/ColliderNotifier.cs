@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Sits on a trigger (as Coral's harmonica radius) and tells another object what enters, stays in
-/// and leaves it: ColliderNotification(ColliderNotifierData) is sent to m_ObjectToNotify.
+/// Sits on a trigger (as Coral's harmonica radius) and tells another object what stays in and
+/// leaves it: ColliderNotification(ColliderNotifierData) is sent to m_ObjectToNotify.
 /// </summary>
 public class ColliderNotifier : MonoBehaviour
 {
 	public enum ColliderNotifierType
 	{
-		OnTriggerEnter,
 		OnTriggerStay,
 		OnTriggerExit,
 	}
@@ -26,11 +25,6 @@ public class ColliderNotifier : MonoBehaviour
 	}
 
 	public GameObject m_ObjectToNotify;
-
-	void OnTriggerEnter(Collider i_Other)
-	{
-		Notify(i_Other, ColliderNotifierType.OnTriggerEnter);
-	}
 
 	void OnTriggerStay(Collider i_Other)
 	{

@@ -26,8 +26,6 @@ public class HUDGameScreen : UIScreen
 	private float m_LevelTime;
 	private bool m_IsClockPaused;
 	private bool m_IsVisualEnabled = true;
-	private int m_FishCountValue;
-	private int m_ExtraCountValue;
 	private int m_CollectableCountValue;
 	private bool m_WaitBeforeActivateExtraBtn;
 	private float m_ExtraButtonTimer;
@@ -121,10 +119,8 @@ public class HUDGameScreen : UIScreen
 	#region Counts
 	public int CurrentFishCount
 	{
-		get { return m_FishCountValue; }
 		set
 		{
-			m_FishCountValue = value;
 			if(m_FishCount != null)
 			{
 				m_FishCount.SetFishValue(value);
@@ -135,10 +131,8 @@ public class HUDGameScreen : UIScreen
 	/// <summary>The bonus goldfish left in the stock (shown on the extra button).</summary>
 	public int CurrentExtraCount
 	{
-		get { return m_ExtraCountValue; }
 		set
 		{
-			m_ExtraCountValue = value;
 			if(m_ExtraCount != null)
 			{
 				m_ExtraCount.SetFishValue(value);

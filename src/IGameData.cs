@@ -4,12 +4,10 @@ using XmlTool;
 
 /// <summary>
 /// A manager whose data is part of the player's profile: ProfileManager loads it when the profile
-/// loads and saves it with the profile, in the order of ExecutionOrder.
+/// loads and saves it with the profile.
 /// </summary>
 public interface IGameData
 {
-	ProfileManager.ExecutionOrder ExecutionOrder { get; }
-
 	/// <summary>
 	/// Writes the manager's part of the profile (inside its own element).
 	/// </summary>

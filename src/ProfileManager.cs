@@ -14,12 +14,11 @@ using XmlTool;
 public class ProfileManager : BaseManager
 {
 	/// <summary>
-	/// When a manager loads and saves, relative to the others (lower first).
+	/// The type of ProgressionManager's m_ExecutionOrder setting; the game names no value of it, and
+	/// the managers load and save in the order they registered.
 	/// </summary>
 	public enum ExecutionOrder
 	{
-		Normal,
-		Late
 	}
 
 	private static string s_ProfileFile = "Profile.xml";
@@ -37,17 +36,6 @@ public class ProfileManager : BaseManager
 	private List<IGameData> m_GameDataList = new List<IGameData>();
 	private XmlNode m_Profile;
 	private bool m_IsLoaded = false;
-
-	/// <summary>
-	/// True once LoadGame has run: every manager registered by then is loaded.
-	/// </summary>
-	public bool IsLoaded
-	{
-		get
-		{
-			return m_IsLoaded;
-		}
-	}
 
 	#region Unity
 	protected override void Awake()
@@ -81,14 +69,7 @@ public class ProfileManager : BaseManager
 		{
 			return;
 		}
-
-		// Kept sorted by execution order, in registration order within one order.
-		int index = m_GameDataList.Count;
-		while (index > 0 && m_GameDataList[index - 1].ExecutionOrder > i_GameData.ExecutionOrder)
-		{
-			--index;
-		}
-		m_GameDataList.Insert(index, i_GameData);
+		m_GameDataList.Add(i_GameData);
 
 		if (m_IsLoaded)
 		{

@@ -4,12 +4,11 @@ using System.Xml.Linq;
 namespace XmlTool
 {
 	/// <summary>
-	/// One element of an XML document: its name, its own text and its child elements.
+	/// One element of an XML document: its name and its child elements.
 	/// </summary>
 	public class XmlNode
 	{
 		public string m_Name;
-		public string m_Text;
 		public List<XmlNode> m_Children = new List<XmlNode>();
 
 		public XmlNode(string i_Name)
@@ -28,16 +27,9 @@ namespace XmlTool
 		private static XmlNode FromElement(XElement i_Element)
 		{
 			XmlNode node = new XmlNode(i_Element.Name.LocalName);
-			foreach (XNode child in i_Element.Nodes())
+			foreach (XElement child in i_Element.Elements())
 			{
-				if (child is XElement)
-				{
-					node.m_Children.Add(FromElement((XElement)child));
-				}
-				else if (child is XText)
-				{
-					node.m_Text += ((XText)child).Value;
-				}
+				node.m_Children.Add(FromElement(child));
 			}
 			return node;
 		}

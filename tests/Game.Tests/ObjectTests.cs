@@ -203,7 +203,7 @@ public class ObjectTests : GameTest
 		Assert.Equal("2", Popup.m_CountText.Text);
 		Assert.Equal(Color.green, Popup.m_CountText.renderer.material.color);
 
-		Assert.Equal(3, HUDGameScreen.Instance.CurrentFishCount);
+		Assert.Equal("3", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 		TapHud(Popup.m_Confirmed);
 		Assert.Equal(InteractionPopup.InteractionPopupState.Clicked, Popup.GetState());
 		Assert.False(InputManager.Instance.InputEnable);
@@ -211,7 +211,7 @@ public class ObjectTests : GameTest
 
 		Assert.Equal(1, GoldfishManager.Instance.GetFollowersCount());
 		Assert.Same(first, GoldfishManager.Instance.GetFollower(0));
-		Assert.Equal(1, HUDGameScreen.Instance.CurrentFishCount);
+		Assert.Equal("1", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 		Assert.Equal(InteractionPopup.InteractionPopupState.Inactive, Popup.GetState());
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -26,7 +26,7 @@ public class SchoolTests : GameTest
 		Assert.Equal(2, school.GetFollowersCount());
 		Assert.Same(fish[0], school.GetFollower(0));
 		Assert.Same(fish[1], school.GetFollower(1));
-		Assert.Equal(2, HUDGameScreen.Instance.CurrentFishCount);
+		Assert.Equal("2", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 		foreach (Follower f in fish)
 		{
 			Assert.Equal(TrackableObject.FishState.Move, f.GetState());
@@ -57,11 +57,11 @@ public class SchoolTests : GameTest
 		level.Load();
 		GoldfishManager school = GoldfishManager.Instance;
 		Assert.Equal(10, school.BonusGoldfishAmout);
-		Assert.Equal(10, HUDGameScreen.Instance.CurrentExtraCount);
+		Assert.Equal("10", HUDGameScreen.Instance.m_ExtraCount.m_SpriteText.Text);
 
 		// The extra button spends one from the stock and the save; the pooled fish beside the player joins.
 		Tap("Button_Extra");
-		Assert.Equal(9, HUDGameScreen.Instance.CurrentExtraCount);
+		Assert.Equal("9", HUDGameScreen.Instance.m_ExtraCount.m_SpriteText.Text);
 		Assert.Equal(14ul, ProgressionManager.Instance.SaveData.m_QtyGoldfish);
 		Assert.Equal(1, school.GetBonusGoldfishUsed());
 		Follower bonus = school.GetFollower(0);
@@ -76,11 +76,11 @@ public class SchoolTests : GameTest
 		Assert.Same(fish[2], school.GetFollower(2));
 		Assert.Same(fish[2], school.PopFollower());
 		Assert.Equal(2, school.GetFollowersCount());
-		Assert.Equal(2, HUDGameScreen.Instance.CurrentFishCount);
+		Assert.Equal("2", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 
 		for (int i = 0; i < 20; i++) school.AddBonusGoldfish();
 		Assert.Equal(GoldfishManager.s_BonusGoldfishTotal, school.BonusGoldfishAmout);
-		Assert.Equal(25, HUDGameScreen.Instance.CurrentExtraCount);
+		Assert.Equal("25", HUDGameScreen.Instance.m_ExtraCount.m_SpriteText.Text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -97,7 +97,7 @@ public class SchoolTests : GameTest
 		EngineHost.Run(0.7f);
 		GoldfishManager school = GoldfishManager.Instance;
 		Assert.Equal(2, school.GetFollowersCount());
-		Assert.Equal(2, HUDGameScreen.Instance.CurrentFishCount);
+		Assert.Equal("2", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 		Vector3 player = level.Player.transform.position;
 		Assert.True(school.GetFollower(0).IsPooledObject);
 		Assert.InRange(school.GetFollower(0).transform.position.x - player.x, 1f, 1.6f);
