@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Bounds (part of the plain stand-in of the Unity engine): an axis-aligned
-// box given by its center and extents (half its size), with containment, overlap and ray tests.
+// box given by its center and extents (half its size), with overlap, distance and ray tests.
 namespace UnityEngine
 {
 	public struct Bounds
@@ -13,11 +13,10 @@ namespace UnityEngine
 			m_Extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 center { get { return m_Center; } }
 		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
@@ -33,22 +32,6 @@ namespace UnityEngine
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		// Grows the size (not the extents) by amount on every axis.
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-
-		// Faces count as inside.
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
 		public bool Intersects(Bounds bounds)
 		{
 			Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
@@ -58,12 +41,6 @@ namespace UnityEngine
 		public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
 
 		public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
 
 		// Slab test. distance is where the ray enters the box: negative when the origin is inside.
 		public bool IntersectRay(Ray ray, out float distance)
@@ -86,7 +63,5 @@ namespace UnityEngine
 			distance = tMin;
 			return true;
 		}
-
-		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Color32 (part of the plain stand-in of the Unity engine): an RGBA colour of
-// bytes, converted implicitly to and from Color.
+// bytes.
 namespace UnityEngine
 {
 	public struct Color32
@@ -10,16 +10,5 @@ namespace UnityEngine
 		public byte a;
 
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-		// Unity 4 truncates each clamped channel times 255.
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32((byte)(Mathf.Clamp01(c.r) * 255f), (byte)(Mathf.Clamp01(c.g) * 255f),
-				(byte)(Mathf.Clamp01(c.b) * 255f), (byte)(Mathf.Clamp01(c.a) * 255f));
-		}
-
-		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Matrix4x4 (part of the plain stand-in of the Unity engine): a 4x4 matrix
-// acting on column vectors (M * v), element mRC at row R, column C; projections are OpenGL-style
-// (clip space z from -1 at near to 1 at far, camera looking down -z).
+// for column vectors (M * v), element mRC at row R, column C; TRS builds one.
 using System;
 
 namespace UnityEngine
@@ -11,12 +10,6 @@ namespace UnityEngine
 		public float m01, m11, m21, m31;
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
-
-		public float this[int row, int column]
-		{
-			get { return this[row + column * 4]; }
-			set { this[row + column * 4] = value; }
-		}
 
 		// Column-major index: row + column * 4.
 		public float this[int index]
@@ -69,128 +62,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-				return m;
-			}
-		}
-
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-
-		public void SetColumn(int i, Vector4 v)
-		{
-			this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w;
-		}
-
-		public void SetRow(int i, Vector4 v)
-		{
-			this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w;
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
-			Matrix4x4 r = new Matrix4x4();
-			for (int i = 0; i < 4; i++)
-				for (int j = 0; j < 4; j++)
-					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
-			return r;
-		}
-
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-		{
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		// Full transform with the divide by w.
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 r = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			if (w == 0f) return r;
-			return r / w;
-		}
-
-		public Vector3 MultiplyPoint3x4(Vector3 p)
-		{
-			return new Vector3(
-				m00 * p.x + m01 * p.y + m02 * p.z + m03,
-				m10 * p.x + m11 * p.y + m12 * p.z + m13,
-				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++)
-					for (int j = 0; j < 4; j++)
-						r[i, j] = this[j, i];
-				return r;
-			}
-		}
-
-		// Gauss-Jordan elimination in double; a singular matrix gives zero, as in Unity.
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				double[,] a = new double[4, 8];
-				for (int i = 0; i < 4; i++)
-				{
-					for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
-					a[i, 4 + i] = 1.0;
-				}
-				for (int c = 0; c < 4; c++)
-				{
-					int pivot = c;
-					for (int i = c + 1; i < 4; i++)
-						if (Math.Abs(a[i, c]) > Math.Abs(a[pivot, c])) pivot = i;
-					if (Math.Abs(a[pivot, c]) < 1e-12) return zero;
-					if (pivot != c)
-						for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[pivot, j]; a[pivot, j] = t; }
-					double d = a[c, c];
-					for (int j = 0; j < 8; j++) a[c, j] /= d;
-					for (int i = 0; i < 4; i++)
-					{
-						if (i == c || a[i, c] == 0.0) continue;
-						double f = a[i, c];
-						for (int j = 0; j < 8; j++) a[i, j] -= f * a[c, j];
-					}
-				}
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++)
-					for (int j = 0; j < 4; j++) r[i, j] = (float)a[i, 4 + j];
-				return r;
-			}
-		}
-
-		public static Matrix4x4 Scale(Vector3 v)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
-			return m;
-		}
-
 		// Translation * rotation * scale.
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
@@ -200,32 +71,6 @@ namespace UnityEngine
 			m.m01 = c1.x; m.m11 = c1.y; m.m21 = c1.z;
 			m.m02 = c2.x; m.m12 = c2.y; m.m22 = c2.z;
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z; m.m33 = 1f;
-			return m;
-		}
-
-		// fov is the vertical field of view in degrees.
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float cot = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			float depth = zNear - zFar;
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = cot / aspect;
-			m.m11 = cot;
-			m.m22 = (zFar + zNear) / depth;
-			m.m23 = 2f * zFar * zNear / depth;
-			m.m32 = -1f;
-			return m;
-		}
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
 			return m;
 		}
 	}

@@ -167,7 +167,7 @@ namespace UnityEngine
 			return Normalized(q);
 		}
 
-		static Quaternion Normalized(Quaternion q)
+		internal static Quaternion Normalized(Quaternion q)
 		{
 			float m = Mathf.Sqrt(Dot(q, q));
 			return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : identity;

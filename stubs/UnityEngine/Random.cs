@@ -29,18 +29,6 @@ namespace UnityEngine
 			return min;
 		}
 
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
-
 		public static Vector2 insideUnitCircle
 		{
 			get
@@ -49,19 +37,6 @@ namespace UnityEngine
 				{
 					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
 					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = insideUnitSphere;
-					float m = v.magnitude;
-					if (m > 1E-04f) return v / m;
 				}
 			}
 		}
