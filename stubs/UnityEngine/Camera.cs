@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Camera: Camera.main (the first enabled camera on an active object tagged
 // MainCamera) and a real perspective or orthographic projection from the camera's transform (it
-// looks down its forward axis) onto its viewport rect of the Screen.
+// looks down its forward axis) onto the whole Screen.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,10 +12,8 @@ namespace UnityEngine
 		float m_OrthographicSize = 5f;
 		float m_NearClipPlane = 0.3f;
 		float m_FarClipPlane = 1000f;
-		float m_Aspect = -1f;
 		float m_Depth;
 		int m_CullingMask = -1;
-		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 
 		public static Camera main
 		{
@@ -53,26 +51,17 @@ namespace UnityEngine
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 
-		/// <summary>Width over height: the pixel rect's unless set.</summary>
+		/// <summary>Width over height of the pixel rect.</summary>
 		public float aspect
 		{
 			get
 			{
-				if (m_Aspect > 0f) return m_Aspect;
 				Rect r = pixelRect;
 				return r.height > 0f ? r.width / r.height : 1f;
 			}
-			set { m_Aspect = value; }
 		}
 
-		/// <summary>The viewport on the screen, from (0,0) bottom left to (1,1) top right.</summary>
-		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
-
-		public Rect pixelRect
-		{
-			get { return new Rect(m_Rect.x * Screen.width, m_Rect.y * Screen.height, m_Rect.width * Screen.width, m_Rect.height * Screen.height); }
-			set { m_Rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
-		}
+		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
 		/// <summary>Half the view's width and height at one unit in front of the camera (perspective) or at any depth (orthographic).</summary>
 		Vector2 HalfExtents()

@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.CapsuleCollider: a capsule (center, radius, height, direction 0/1/2 for
-// the local X/Y/Z axis) in the object's local space; the height scales with its axis and the radius
-// with the largest of the two others, as in Unity.
+// Stand-in for UnityEngine.CapsuleCollider: a capsule (center, radius, height) along the local Y
+// axis (Unity's default direction) in the object's local space; the height scales with its axis and
+// the radius with the largest of the two others, as in Unity.
 namespace UnityEngine
 {
 	public class CapsuleCollider : Collider
@@ -8,21 +8,21 @@ namespace UnityEngine
 		Vector3 m_Center = Vector3.zero;
 		float m_Radius = 0.5f;
 		float m_Height = 2f;
-		int m_Direction = 1;
+		// The local axis of the capsule: Y.
+		const int Direction = 1;
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
 		/// <summary>The world segment between the centres of the two end spheres, and their radius.</summary>
 		void Segment(out Vector3 a, out Vector3 b, out float radius)
 		{
 			Transform t = transform;
 			Vector3 axis = Vector3.zero;
-			axis[m_Direction] = 1f;
-			radius = Mathf.Abs(m_Radius) * MaxScale(m_Direction);
-			float half = Mathf.Max(0f, Mathf.Abs(m_Height * t.lossyScale[m_Direction]) * 0.5f - radius);
+			axis[Direction] = 1f;
+			radius = Mathf.Abs(m_Radius) * MaxScale(Direction);
+			float half = Mathf.Max(0f, Mathf.Abs(m_Height * t.lossyScale[Direction]) * 0.5f - radius);
 			Vector3 c = t.TransformPoint(m_Center);
 			Vector3 up = (t.rotation * axis) * half;
 			a = c - up;

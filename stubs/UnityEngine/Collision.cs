@@ -5,14 +5,10 @@ namespace UnityEngine
 	public class Collision
 	{
 		internal Collider m_Collider;
-		internal Vector3 m_RelativeVelocity;
 		internal ContactPoint[] m_Contacts;
 
-		public Collider collider { get { return m_Collider; } }
 		public GameObject gameObject { get { return m_Collider.gameObject; } }
 		public Transform transform { get { return m_Collider.transform; } }
-		public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 	}
 

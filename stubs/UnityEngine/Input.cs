@@ -3,7 +3,7 @@
 // frame (EngineHost.Step) reports them as Unity does on a device: a touch is Began on its first
 // frame, then Moved when its position changed since the last frame or else Stationary, Ended on the
 // frame after the release, and gone after that; mouse button 0 and mousePosition follow the finger.
-// A pressed key is down (GetKeyDown, GetKey) during the next frame and up (GetKeyUp) on the one after.
+// A pressed key is down (GetKeyDown) during the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,7 +21,6 @@ namespace UnityEngine
 		static Touch s_Touch;
 		static Vector3 s_MousePosition;
 		static readonly List<KeyCode> s_KeysDown = new List<KeyCode>();
-		static readonly List<KeyCode> s_KeysUp = new List<KeyCode>();
 
 		#region Host API
 		/// <summary>Puts the finger down at the screen position (pixels from the bottom left), or moves it there.</summary>
@@ -40,14 +39,13 @@ namespace UnityEngine
 			s_FingerDown = false;
 		}
 
-		/// <summary>Presses and releases the key: down during the next frame, up on the one after.</summary>
+		/// <summary>Presses and releases the key: down during the next frame.</summary>
 		public static void PressKey(KeyCode key) { s_PressedKeys.Add(key); }
 
 		public static void SetAcceleration(Vector3 acceleration) { s_Acceleration = acceleration; }
 		#endregion
 
 		public static int touchCount { get { return s_HasTouch ? 1 : 0; } }
-		public static Touch[] touches { get { return s_HasTouch ? new Touch[] { s_Touch } : new Touch[0]; } }
 
 		public static Touch GetTouch(int index)
 		{
@@ -62,19 +60,12 @@ namespace UnityEngine
 			return button == 0 && s_HasTouch && s_Touch.m_Phase != TouchPhase.Ended;
 		}
 
-		public static bool GetMouseButtonDown(int button)
-		{
-			return button == 0 && s_HasTouch && s_Touch.m_Phase == TouchPhase.Began;
-		}
-
 		public static bool GetMouseButtonUp(int button)
 		{
 			return button == 0 && s_HasTouch && s_Touch.m_Phase == TouchPhase.Ended;
 		}
 
-		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
 
 		public static Vector3 acceleration { get { return s_Acceleration; } }
 
@@ -87,15 +78,10 @@ namespace UnityEngine
 				Touch t = s_Touch;
 				if (s_FingerDown)
 				{
-					t.m_DeltaPosition = s_FingerPosition - t.m_Position;
-					t.m_Phase = t.m_DeltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+					t.m_Phase = s_FingerPosition == t.m_Position ? TouchPhase.Stationary : TouchPhase.Moved;
 					t.m_Position = s_FingerPosition;
 				}
-				else
-				{
-					t.m_DeltaPosition = Vector2.zero;
-					t.m_Phase = TouchPhase.Ended;
-				}
+				else t.m_Phase = TouchPhase.Ended;
 				s_Touch = t;
 			}
 			else if (s_FingerDown || s_TapPending)
@@ -103,15 +89,12 @@ namespace UnityEngine
 				s_Touch = new Touch();
 				s_Touch.m_Position = s_FingerPosition;
 				s_Touch.m_Phase = TouchPhase.Began;
-				s_Touch.m_TapCount = 1;
 				s_HasTouch = true;
 				s_TapPending = false;
 			}
 			else s_HasTouch = false;
 			if (s_HasTouch) s_MousePosition = s_Touch.m_Position;
 
-			s_KeysUp.Clear();
-			s_KeysUp.AddRange(s_KeysDown);
 			s_KeysDown.Clear();
 			s_KeysDown.AddRange(s_PressedKeys);
 			s_PressedKeys.Clear();
@@ -126,7 +109,6 @@ namespace UnityEngine
 			s_Acceleration = Vector3.zero;
 			s_PressedKeys.Clear();
 			s_KeysDown.Clear();
-			s_KeysUp.Clear();
 		}
 	}
 }

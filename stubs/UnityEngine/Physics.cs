@@ -12,7 +12,7 @@ namespace UnityEngine
 		internal const int DefaultRaycastLayers = ~(1 << 2);
 		const int AllLayers = -1;
 
-		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
+		static readonly Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
 		static Dictionary<long, Contact> s_Contacts = new Dictionary<long, Contact>();
 
 		class Contact
@@ -21,7 +21,7 @@ namespace UnityEngine
 			public bool Trigger;
 		}
 
-		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
+		public static Vector3 gravity { get { return s_Gravity; } }
 
 		#region Queries
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
@@ -223,18 +223,15 @@ namespace UnityEngine
 			contact.m_Normal = normal;
 			contact.m_ThisCollider = self;
 			contact.m_OtherCollider = other;
-			Rigidbody selfBody = self.attachedRigidbody, otherBody = other.attachedRigidbody;
 			Collision collision = new Collision();
 			collision.m_Collider = other;
 			collision.m_Contacts = new ContactPoint[] { contact };
-			collision.m_RelativeVelocity = (otherBody != null ? otherBody.velocity : Vector3.zero) - (selfBody != null ? selfBody.velocity : Vector3.zero);
 			return collision;
 		}
 		#endregion
 
 		internal static void ResetState()
 		{
-			s_Gravity = new Vector3(0f, -9.81f, 0f);
 			s_Contacts.Clear();
 		}
 	}

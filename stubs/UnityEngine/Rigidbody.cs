@@ -1,24 +1,22 @@
 // Stand-in for UnityEngine.Rigidbody, plainly: each fixed step (Physics.Step) a body that is not
-// kinematic nor asleep takes the forces added since the last step, gravity when it uses it and its
-// drag, and moves by its velocity and spins by its angular velocity, less the frozen axes. There is
-// no collision response; SweepTest sweeps the body's bounds against the other (solid) colliders.
+// kinematic nor asleep takes the forces added since the last step (as if its mass were 1) and
+// gravity when it uses it, and moves by its velocity and spins by its angular velocity, less the
+// frozen axes. There is no collision response; SweepTest sweeps the body's bounds against the other
+// (solid) colliders.
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 	[System.Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0,
 		FreezePositionX = 2,
-		FreezePositionY = 4,
 		FreezePositionZ = 8,
 		FreezeRotationX = 16,
 		FreezeRotationY = 32,
 		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
@@ -30,23 +28,15 @@ namespace UnityEngine
 		bool m_IsKinematic;
 		bool m_UseGravity = true;
 		bool m_Sleeping;
-		float m_Mass = 1f;
-		float m_Drag;
 		RigidbodyConstraints m_Constraints;
 
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
 		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; m_Sleeping = false; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public float mass { get { return m_Mass; } set { m_Mass = Mathf.Max(1e-7f, value); } }
-		public float drag { get { return m_Drag; } set { m_Drag = value; } }
 		public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 
 		public bool IsSleeping() { return m_Sleeping; }
 		public void Sleep() { m_Sleeping = true; }
@@ -59,22 +49,10 @@ namespace UnityEngine
 			if (m_IsKinematic) return;
 			switch (mode)
 			{
-				case ForceMode.Force: m_PendingVelocity += force * (Time.fixedDeltaTime / m_Mass); break;
+				case ForceMode.Force:
 				case ForceMode.Acceleration: m_PendingVelocity += force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: m_PendingVelocity += force / m_Mass; break;
-				case ForceMode.VelocityChange: m_PendingVelocity += force; break;
+				case ForceMode.Impulse: m_PendingVelocity += force; break;
 			}
-			m_Sleeping = false;
-		}
-
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-
-		/// <summary>Turns the body as if its inertia were its mass on every axis.</summary>
-		public void AddTorque(Vector3 torque, ForceMode mode)
-		{
-			if (m_IsKinematic) return;
-			float scale = mode == ForceMode.Force ? Time.fixedDeltaTime / m_Mass : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : mode == ForceMode.Impulse ? 1f / m_Mass : 1f;
-			m_AngularVelocity += torque * scale;
 			m_Sleeping = false;
 		}
 
@@ -152,7 +130,6 @@ namespace UnityEngine
 			m_Velocity += m_PendingVelocity;
 			m_PendingVelocity = Vector3.zero;
 			if (m_UseGravity) m_Velocity += Physics.gravity * dt;
-			m_Velocity *= Mathf.Clamp01(1f - m_Drag * dt);
 			for (int i = 0; i < 3; i++)
 			{
 				if (((int)m_Constraints & (2 << i)) != 0) m_Velocity[i] = 0f;

@@ -1,13 +1,11 @@
-// Stand-in for UnityEngine.SphereCollider: a sphere (center, radius) in the object's local space;
-// the radius scales with the largest axis of the lossy scale, as in Unity.
+// Stand-in for UnityEngine.SphereCollider: a sphere (radius) centred on its object; the radius
+// scales with the largest axis of the lossy scale, as in Unity.
 namespace UnityEngine
 {
 	public class SphereCollider : Collider
 	{
-		Vector3 m_Center = Vector3.zero;
 		float m_Radius = 0.5f;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		float WorldRadius { get { return Mathf.Abs(m_Radius) * MaxScale(-1); } }
@@ -17,13 +15,13 @@ namespace UnityEngine
 			get
 			{
 				float r = WorldRadius;
-				return new Bounds(transform.TransformPoint(m_Center), new Vector3(r, r, r) * 2f);
+				return new Bounds(transform.position, new Vector3(r, r, r) * 2f);
 			}
 		}
 
 		internal override bool Cast(Ray ray, float inflate, out float distance, out Vector3 normal)
 		{
-			return CastSphere(ray, transform.TransformPoint(m_Center), WorldRadius + inflate, out distance, out normal);
+			return CastSphere(ray, transform.position, WorldRadius + inflate, out distance, out normal);
 		}
 	}
 }
