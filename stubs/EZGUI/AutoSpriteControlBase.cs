@@ -4,7 +4,7 @@
 using System;
 using UnityEngine;
 
-public class AutoSpriteControlBase : MonoBehaviour, IUIObject
+public class AutoSpriteControlBase : MonoBehaviour
 {
 	#region Variables
 	public MonoBehaviour scriptWithMethodToInvoke;
@@ -35,7 +35,6 @@ public class AutoSpriteControlBase : MonoBehaviour, IUIObject
 
 	public void AddInputDelegate(EZInputDelegate del) { m_InputDelegate += del; }
 	public void RemoveInputDelegate(EZInputDelegate del) { m_InputDelegate -= del; }
-	public void SetInputDelegate(EZInputDelegate del) { m_InputDelegate = del; }
 
 	/// <summary>
 	/// Takes one input event (a press, a release, a tap): the input delegates get it, then the

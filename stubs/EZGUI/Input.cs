@@ -1,6 +1,6 @@
 // Stand-in for the EZGUI plug-in's input types: POINTER_INFO (the input event a control receives),
-// the input delegate, the control interfaces IUIObject and IUIListObject, and the scroll list's
-// MoveEventType (a local addition to the plug-in).
+// the input delegate, the list item interface IUIListObject, and the scroll list's MoveEventType (a
+// local addition to the plug-in).
 
 /// <summary>The pointer input a control receives.</summary>
 public struct POINTER_INFO
@@ -18,18 +18,8 @@ public struct POINTER_INFO
 /// <summary>Called with each input event a control receives.</summary>
 public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 
-/// <summary>A control that takes input.</summary>
-public interface IUIObject
-{
-	bool controlIsEnabled { get; set; }
-	void OnInput(ref POINTER_INFO ptr);
-	void AddInputDelegate(EZInputDelegate del);
-	void RemoveInputDelegate(EZInputDelegate del);
-	void SetInputDelegate(EZInputDelegate del);
-}
-
 /// <summary>A control that can be an item of a UIScrollList.</summary>
-public interface IUIListObject : IUIObject
+public interface IUIListObject
 {
 	/// <summary>The item's position in its list.</summary>
 	int Index { get; set; }

@@ -1,6 +1,6 @@
 // Stand-in for the Fabric audio engine (namespace Fabric): FabricManager keeps which events play on
 // which GameObject (with their volume, pitch and pause), and named mixer components (music, sfx...)
-// with their volume and mute. No sound is made: an event plays until it is stopped or its object is
+// with their mute. No sound is made: an event plays until it is stopped or its object is
 // destroyed.
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,11 +28,10 @@ namespace Fabric
 		public bool paused;
 	}
 
-	/// <summary>A named mixer component (e.g. the music or the sound effects) with its volume and mute.</summary>
+	/// <summary>A named mixer component (e.g. the music or the sound effects) with its mute.</summary>
 	public class GroupComponent
 	{
 		public string Name;
-		public float Volume = 1f;
 		public bool Mute;
 	}
 

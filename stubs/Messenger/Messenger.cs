@@ -1,16 +1,14 @@
 // Stand-in for the Unity-wiki "Advanced C# Messenger" and its Callback delegates: listeners are
 // kept by event name in eventTable; Broadcast calls those of the event (none is fine); a listener
 // or a broadcast whose signature differs from the event's listeners is refused with an exception.
-// Cleanup removes every event not marked permanent. (The wiki's helper object that calls Cleanup
-// on each level load is not part of this stand-in.)
+// Nothing clears the table on a level load (the wiki's helper object that does is not part of this
+// stand-in), so an event marked permanent is kept as any other.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public delegate void Callback();
 public delegate void Callback<T>(T arg1);
-public delegate void Callback<T, U>(T arg1, U arg2);
-public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
 
 public class ListenerException : Exception
 {
@@ -26,28 +24,16 @@ public static class Messenger
 {
 	#region Variables
 	public static Dictionary<string, Delegate> eventTable = new Dictionary<string, Delegate>();
-	static List<string> s_PermanentMessages = new List<string>();
 	#endregion
 
 	static Messenger()
 	{
-		EngineHost.ResetAll += delegate
-		{
-			eventTable.Clear();
-			s_PermanentMessages.Clear();
-		};
+		EngineHost.ResetAll += delegate { eventTable.Clear(); };
 	}
 
 	#region Permanence
-	/// <summary>Keeps the event's listeners through Cleanup.</summary>
-	public static void MarkAsPermanent(string eventType) { s_PermanentMessages.Add(eventType); }
-
-	/// <summary>Removes every event that is not marked permanent.</summary>
-	public static void Cleanup()
-	{
-		foreach (string eventType in new List<string>(eventTable.Keys))
-			if (!s_PermanentMessages.Contains(eventType)) eventTable.Remove(eventType);
-	}
+	/// <summary>Would keep the event's listeners through a level load's cleanup, which nothing here does.</summary>
+	public static void MarkAsPermanent(string eventType) { }
 	#endregion
 
 	#region Listeners

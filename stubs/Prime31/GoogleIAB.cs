@@ -97,7 +97,7 @@ public static class GoogleIAB
 	}
 }
 
-/// <summary>The billing events, raised from a hidden object's Update on a frame after the call.</summary>
+/// <summary>The billing events, raised from its own object's Update on a frame after the call.</summary>
 public class GoogleIABManager : MonoBehaviour
 {
 	public static event Action billingSupportedEvent;
@@ -130,7 +130,6 @@ public class GoogleIABManager : MonoBehaviour
 		if (s_Instance == null)
 		{
 			GameObject go = new GameObject("GoogleIABManager");
-			go.hideFlags = HideFlags.HideInHierarchy;
 			DontDestroyOnLoad(go);
 			s_Instance = go.AddComponent<GoogleIABManager>();
 		}

@@ -1,20 +1,17 @@
-// Stand-in for UnityEngine.Animation (the legacy animation component), PlayMode and QueueMode.
+// Stand-in for UnityEngine.Animation (the legacy animation component) and PlayMode.
 // Its states are the clips the view gives ("clip", the default one, and "clips") or AddClip adds.
 // Play, CrossFade (weights fading over the fade length), queued plays (started when every other
 // state has stopped), Stop, Rewind; each frame after Update (EngineHost.Step) the playing states
-// advance by Time.deltaTime: Once and Default ones stop at their end and rewind, Loop, PingPong and
+// advance by Time.deltaTime: Once and Default ones stop at their end and rewind, Loop and
 // ClampForever ones play on. The default clip plays when the component comes alive if
 // playAutomatically. Nothing is drawn and animation events are not fired.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		// Set by the view.
 		internal AnimationClip[] clips = new AnimationClip[0];
@@ -28,7 +25,6 @@ namespace UnityEngine
 		{
 			public AnimationState State;
 			public float FadeLength;
-			public PlayMode Mode;
 		}
 
 		/// <summary>The default clip, which Play() plays.</summary>
@@ -71,8 +67,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState s = this[name];
@@ -102,9 +96,7 @@ namespace UnityEngine
 			return s != null && s.m_Enabled;
 		}
 
-		public bool Play() { return Play(PlayMode.StopSameLayer); }
-
-		public bool Play(PlayMode mode) { return m_Clip != null && Play(m_Clip.name, mode); }
+		public bool Play() { return m_Clip != null && Play(m_Clip.name, PlayMode.StopSameLayer); }
 
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
@@ -156,49 +148,34 @@ namespace UnityEngine
 			m_Queue.RemoveAll(q => mode == PlayMode.StopAll || q.State.layer == state.layer);
 		}
 
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
+		public AnimationState PlayQueued(string animation) { return Enqueue(animation, 0f); }
 
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
+		public AnimationState CrossFadeQueued(string animation) { return Enqueue(animation, 0.3f); }
 
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Enqueue(animation, 0f, queue, mode); }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Enqueue(animation, fadeLength); }
 
-		public AnimationState CrossFadeQueued(string animation) { return Enqueue(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return Enqueue(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return Enqueue(animation, fadeLength, queue, PlayMode.StopSameLayer); }
-
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Enqueue(animation, fadeLength, queue, mode); }
-
-		AnimationState Enqueue(string animation, float fadeLength, QueueMode queue, PlayMode mode)
+		/// <summary>Queues the state to start, stopping the others of its layer, once every other state has stopped.</summary>
+		AnimationState Enqueue(string animation, float fadeLength)
 		{
 			AnimationState state = Get(animation);
 			if (state == null) return null;
 			Queued q = new Queued();
 			q.State = state;
 			q.FadeLength = fadeLength;
-			q.Mode = mode;
-			if (queue == QueueMode.PlayNow) Start(q);
-			else m_Queue.Add(q);
+			m_Queue.Add(q);
 			return state;
 		}
 
 		void Start(Queued q)
 		{
 			if (!q.State.m_Enabled) q.State.m_Time = 0f;
-			PlayState(q.State, q.FadeLength, q.Mode);
+			PlayState(q.State, q.FadeLength, PlayMode.StopSameLayer);
 		}
 
 		public void Stop()
 		{
 			foreach (AnimationState s in States) s.Stop();
 			m_Queue.Clear();
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.Stop();
 		}
 
 		public void Rewind()

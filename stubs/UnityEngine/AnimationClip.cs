@@ -3,7 +3,7 @@
 // "clips": {"name": "Idle", "length": 1.5, "wrapMode": "Loop"}) or made by the scene.
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
 	public sealed class AnimationClip : Object
 	{

@@ -6,9 +6,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -20,8 +20,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static int loadedLevel { get { return s_LoadedLevel; } }
 
@@ -36,8 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
@@ -46,13 +42,10 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { EngineHost.RequestLoad(name); }
 
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-
 		internal static void SetLoadedLevel(string name)
 		{
 			s_LoadedLevelName = name;
 			s_LoadedLevel++;
-			Time.LevelLoaded();
 		}
 
 		internal static void ResetState()

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Instantiate(Object original)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
@@ -24,8 +24,8 @@ namespace UnityEngine
 				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);
 			clone.name = go.name + "(Clone)";
-			clone.transform.position = position ?? go.transform.position;
-			clone.transform.rotation = rotation ?? go.transform.rotation;
+			clone.transform.position = go.transform.position;
+			clone.transform.rotation = go.transform.rotation;
 			clone.transform.localScale = go.transform.localScale;
 			EngineHost.Attach(clone);
 			return (Object)map[original];

@@ -1,8 +1,8 @@
 // Part of the plain stand-in of the Unity engine: the host-facing frame loop. The game never
 // calls it; the host program and the tests do. Step(deltaTime) runs one frame in Unity's order
 // (input, Start, FixedUpdate and physics, Update, Invoke and coroutines, animation, LateUpdate,
-// visibility, end of frame, deferred Destroy and level load); Pause(paused) sends the application to
-// the background or back; Reset() ends everything between two runs.
+// visibility, deferred Destroy and level load); Pause(paused) sends the application to the
+// background or back; Reset() ends everything between two runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		static string s_LevelToLoad;
-		static bool s_InFixedStep;
 		static int s_DeferWake;
 
 		/// <summary>Exceptions the game threw inside a message or coroutine (Unity logs and goes on).</summary>
@@ -70,21 +69,17 @@ namespace UnityEngine
 			while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= target + 1e-6f && steps++ < 200)
 			{
 				Time.BeginFixed();
-				s_InFixedStep = true;
 				foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "FixedUpdate");
 				Physics.Step();
-				RunCoroutines(typeof(WaitForFixedUpdate));
-				s_InFixedStep = false;
 				Time.EndFixed();
 				RunStarts();
 			}
 			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "Update");
 			RunInvokes();
-			RunCoroutines(null);
+			RunCoroutines();
 			Animation.UpdateAll(Time.deltaTime);
 			foreach (MonoBehaviour mb in LiveBehaviours(true)) CallIfLive(mb, "LateUpdate");
 			Renderer.UpdateVisibility();
-			RunCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
 			if (s_LevelToLoad != null) LoadLevelNow();
 		}
@@ -106,7 +101,6 @@ namespace UnityEngine
 		/// <summary>Ends the run: every object destroyed (OnDisable, OnDestroy), time, input and the registered scenes cleared.</summary>
 		public static void Reset()
 		{
-			foreach (MonoBehaviour mb in LiveBehaviours(false)) Call(mb, "OnApplicationQuit", null, false);
 			foreach (GameObject go in s_Objects.ToArray())
 				if (!go.m_Destroyed && go.transform.parent == null) DestroyNow(go);
 			// What the teardown itself created (a singleton asked for in an OnDestroy) goes too.
@@ -520,24 +514,16 @@ namespace UnityEngine
 			s_Coroutines.Remove(co);
 		}
 
-		/// <summary>Resumes the coroutines that wait for this phase (null: the one after Update).</summary>
-		static void RunCoroutines(Type phase)
+		/// <summary>Resumes the coroutines whose wait is over (after Update): a frame, or the seconds of a WaitForSeconds.</summary>
+		static void RunCoroutines()
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 			{
 				if (co.m_Done) { s_Coroutines.Remove(co); continue; }
 				if (!co.m_Owner || !co.m_Owner.gameObject.activeInHierarchy) { Finish(co); continue; }
 				object w = co.m_Waiting;
-				if (phase != null)
-				{
-					if (w == null || w.GetType() != phase) continue;
-				}
-				else
-				{
-					if (w is WaitForFixedUpdate || w is WaitForEndOfFrame || co.m_YieldFrame == Time.frameCount) continue;
-					if (w is WaitForSeconds && Time.time + 1e-6f < co.m_ResumeTime) continue;
-					if (w is Coroutine && !((Coroutine)w).m_Done) continue;
-				}
+				if (co.m_YieldFrame == Time.frameCount) continue;
+				if (w is WaitForSeconds && Time.time + 1e-6f < co.m_ResumeTime) continue;
 				co.m_Waiting = null;
 				Advance(co);
 			}
@@ -591,7 +577,5 @@ namespace UnityEngine
 			}
 		}
 		#endregion
-
-		internal static bool InFixedStep { get { return s_InFixedStep; } }
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.LayerMask: a mask of layers (one bit a layer) and the project's layer
-// names. Unity keeps the names in the project's settings, which are not part of the scripts: the
+// Stand-in for UnityEngine.LayerMask: the project's layer names (NameToLayer). Unity keeps the
+// names in the project's settings, which are not part of the scripts: the
 // table below holds Unity's built-in layers and the game's own, at the numbers the scripts compare
 // with (20 for the interaction colliders, 22 for the player's collider), clear of the GUI's layers
 // (GUIConfig.GUI_LAYER: 8 for the HUD, 11 for the popups, 31 for no camera).
@@ -27,19 +27,6 @@ namespace UnityEngine
 			s_Names[21] = "BreakableWall";
 			s_Names[22] = "Player";
 			s_Names[23] = "Follower";
-		}
-
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask;
-			mask.m_Mask = intVal;
-			return mask;
 		}
 
 		/// <summary>The layer of that name, or -1.</summary>

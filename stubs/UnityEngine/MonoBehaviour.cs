@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MonoBehaviour: coroutines, Invoke and print. The messages (Awake,
+// Stand-in for UnityEngine.MonoBehaviour: coroutines and Invoke. The messages (Awake,
 // Start, Update...) are found by name and called by the engine loop (EngineHost).
 using System.Collections;
 
@@ -9,10 +9,6 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_Started;
 		internal bool m_OnEnableCalled;
-
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -26,8 +22,6 @@ namespace UnityEngine
 			IEnumerator routine = EngineHost.CallForRoutine(this, methodName, value);
 			return routine == null ? null : EngineHost.StartCoroutine(this, routine, methodName);
 		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName, null); }
 		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, null, routine); }
@@ -62,8 +56,4 @@ namespace UnityEngine
 		internal float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

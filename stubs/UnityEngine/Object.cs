@@ -19,8 +19,6 @@ namespace UnityEngine
 			set { if (this is Component) ((Component)this).gameObject.name = value; else m_Name = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID() { return m_InstanceId; }
 
 		internal void NewIdentity()
@@ -48,17 +46,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Instantiate(original, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, position, rotation);
+			return Cloner.Instantiate(original);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, null, null);
+			return (T)Cloner.Instantiate(original);
 		}
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -107,6 +100,4 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 	}
-
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, NotEditable = 8, HideAndDontSave = 61 }
 }

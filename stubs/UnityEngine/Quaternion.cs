@@ -95,7 +95,6 @@ namespace UnityEngine
 				double ey = Math.Atan2(m21 * sz - m20 * cz, m00 * cz - m01 * sz);
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(double radians)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer and SkinnedMeshRenderer: holders of the
-// materials, and the visibility Unity works out when it draws. The mesh is art and is not here:
+// material, and the visibility Unity works out when it draws. The mesh is art and is not here:
 // the renderer's bounds are a box in local space that the view may give ("center", "size"; a unit
 // cube at the object's position, under its scale, if not). Once a frame after LateUpdate
 // (EngineHost.Step) each renderer is visible when it is enabled on an active object and its
@@ -15,55 +15,27 @@ namespace UnityEngine
 		bool m_Enabled = true;
 		// Not copied by Instantiate: a new renderer has not been seen yet.
 		[System.NonSerialized] bool m_IsVisible;
-		Material[] m_Materials = new Material[0];
+		Material m_Material;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isVisible { get { return m_IsVisible; } }
 		public Bounds bounds { get { return transform.BoxBounds(center, size); } }
 
-		public Material sharedMaterial
-		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set
-			{
-				if (m_Materials.Length == 0) m_Materials = new Material[1];
-				m_Materials[0] = value;
-			}
-		}
-
-		/// <summary>This renderer's own copy of its first material, made on first access as Unity does (a blank one if it had none).</summary>
+		/// <summary>This renderer's own copy of its material, made on first access as Unity does (a blank one if it had none).</summary>
 		public Material material
 		{
 			get
 			{
-				if (m_Materials.Length == 0) m_Materials = new Material[] { new Material(Shader.Find("Diffuse")) };
-				return Own(0);
+				if ((object)m_Material == null) m_Material = new Material(Shader.Find("Diffuse"));
+				if (m_Material.m_Owner != this)
+				{
+					Material own = new Material(m_Material);
+					own.name = m_Material.name + " (Instance)";
+					own.m_Owner = this;
+					m_Material = own;
+				}
+				return m_Material;
 			}
-			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material[] own = new Material[m_Materials.Length];
-				for (int i = 0; i < own.Length; i++) own[i] = Own(i);
-				return own;
-			}
-			set { m_Materials = (Material[])value.Clone(); }
-		}
-
-		Material Own(int index)
-		{
-			Material m = m_Materials[index];
-			if (m != null && m.m_Owner != this)
-			{
-				m = new Material(m);
-				m.name = m_Materials[index].name + " (Instance)";
-				m.m_Owner = this;
-				m_Materials[index] = m;
-			}
-			return m;
 		}
 
 		/// <summary>Works out every renderer's visibility and tells the GameObjects whose renderer changed.</summary>

@@ -2,7 +2,7 @@
 // the orientation the game sets.
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class Screen
 	{

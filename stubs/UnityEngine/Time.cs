@@ -6,18 +6,12 @@ namespace UnityEngine
 		static float s_TimeScale = 1f;
 		static float s_Time, s_DeltaTime, s_FixedTime;
 		static float s_FixedDeltaTime = 0.02f;
-		static float s_Realtime, s_UnscaledDelta, s_LevelLoadTime;
 		static int s_FrameCount;
 		static bool s_InFixed;
 
 		public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
 		public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
-		public static float unscaledTime { get { return s_Realtime; } }
-		public static float realtimeSinceStartup { get { return s_Realtime; } }
 		public static float fixedTime { get { return s_FixedTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
@@ -36,8 +30,6 @@ namespace UnityEngine
 		internal static void Advance(float realDelta)
 		{
 			s_FrameCount++;
-			s_UnscaledDelta = realDelta;
-			s_Realtime += realDelta;
 			s_DeltaTime = Mathf.Min(realDelta, maximumDeltaTime) * s_TimeScale;
 			s_Time += s_DeltaTime;
 		}
@@ -50,12 +42,10 @@ namespace UnityEngine
 
 		internal static void EndFixed() { s_InFixed = false; }
 
-		internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
-
 		internal static void ResetState()
 		{
 			s_TimeScale = 1f;
-			s_Time = s_DeltaTime = s_FixedTime = s_Realtime = s_UnscaledDelta = s_LevelLoadTime = 0f;
+			s_Time = s_DeltaTime = s_FixedTime = 0f;
 			s_FixedDeltaTime = 0.02f;
 			s_FrameCount = 0;
 			s_InFixed = false;
