@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.LayerMask: the project's layer names (NameToLayer). Unity keeps the
-// names in the project's settings, which are not part of the scripts: the
-// table below holds Unity's built-in layers and the game's own, at the numbers the scripts compare
-// with (20 for the interaction colliders, 22 for the player's collider), clear of the GUI's layers
+// Stand-in for UnityEngine.LayerMask: the project's layer names (NameToLayer). Unity keeps the names
+// in the project's settings, which are not part of the scripts: the table below holds Unity's
+// built-in layers and the game's own, at the numbers the scripts compare with (20 for the
+// interaction colliders, 22 for the player's collider), clear of the GUI's layers
 // (GUIConfig.GUI_LAYER: 8 for the HUD, 11 for the popups, 31 for no camera).
 namespace UnityEngine
 {

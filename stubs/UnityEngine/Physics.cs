@@ -98,7 +98,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The colliders that take part: enabled, on live active objects; wheels only ground themselves.</summary>
-		static List<Collider> LiveColliders()
+		internal static List<Collider> LiveColliders()
 		{
 			List<Collider> list = new List<Collider>();
 			foreach (GameObject go in EngineHost.LiveObjects())

@@ -79,22 +79,17 @@ namespace UnityEngine
 			if (!OwnBounds(out own) || direction == Vector3.zero) return false;
 			Ray ray = new Ray(own.center, direction);
 			bool found = false;
-			foreach (GameObject go in EngineHost.LiveObjects())
+			foreach (Collider c in Physics.LiveColliders())
 			{
-				if (!go.activeInHierarchy || (Physics.DefaultRaycastLayers & (1 << go.layer)) == 0) continue;
-				foreach (Component comp in go.m_Components)
-				{
-					Collider c = comp as Collider;
-					if (c == null || c is WheelCollider || c.isTrigger || !c.IsLive || c.attachedRigidbody == this) continue;
-					Bounds grown = c.bounds;
-					grown.extents += own.extents;
-					float distance;
-					if (!grown.IntersectRay(ray, out distance) || distance < 0f || distance >= maxDistance) continue;
-					if (found && distance >= hitInfo.m_Distance) continue;
-					hitInfo = Physics.Hit(c, ray, 0f, distance, -ray.direction);
-					hitInfo.m_Point = c.bounds.ClosestPoint(ray.GetPoint(distance));
-					found = true;
-				}
+				if ((Physics.DefaultRaycastLayers & (1 << c.gameObject.layer)) == 0 || c.isTrigger || c.attachedRigidbody == this) continue;
+				Bounds grown = c.bounds;
+				grown.extents += own.extents;
+				float distance;
+				if (!grown.IntersectRay(ray, out distance) || distance < 0f || distance >= maxDistance) continue;
+				if (found && distance >= hitInfo.m_Distance) continue;
+				hitInfo = Physics.Hit(c, ray, 0f, distance, -ray.direction);
+				hitInfo.m_Point = c.bounds.ClosestPoint(ray.GetPoint(distance));
+				found = true;
 			}
 			return found;
 		}
