@@ -95,7 +95,6 @@ namespace UnityEngine
 				double ey = Math.Atan2(m21 * sz - m20 * cz, m00 * cz - m01 * sz);
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(double radians)
@@ -167,7 +166,7 @@ namespace UnityEngine
 			return Normalized(q);
 		}
 
-		static Quaternion Normalized(Quaternion q)
+		internal static Quaternion Normalized(Quaternion q)
 		{
 			float m = Mathf.Sqrt(Dot(q, q));
 			return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : identity;
