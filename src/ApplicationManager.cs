@@ -137,6 +137,12 @@ public class ApplicationManager : MonoBehaviour
 			Debug.Log("Progress loaded: " + l_Progress.m_packDataList.Count + " packs (" + l_Progress.m_packDataList.FindAll(p => p.m_Unlocked).Count + " unlocked), " + l_Progress.m_QtyGoldfish + " goldfish");
 			LoadScreen(ApplicationConfig.SCREEN.MainMenuScreen);
 		}
+
+		// From a screen whose view the game does not hold, the back key goes to the main menu.
+		if (m_ProfileLoaded && m_CurrentScreenUI == null && !m_HasPendingScreen && !IsLevelLoaded && Input.GetKeyDown(KeyCode.Escape))
+		{
+			LoadScreen(ApplicationConfig.SCREEN.MainMenuScreen);
+		}
 	}
 
 	void OnLevelWasLoaded(int i_Level)

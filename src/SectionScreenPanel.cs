@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A pack's panel in the challenge marble selection: its title, its marble counter and a padlock
-/// when it is locked. Its button is named after the pack's index so it can be told apart.
+/// A pack's panel in the section screen and the challenge marble selection, or a level's in the
+/// level screen: its title, its counter and a padlock when it is locked. Its button is named after
+/// the pack's or the level's index so it can be told apart.
 /// </summary>
 public class SectionScreenPanel : MonoBehaviour
 {
@@ -33,5 +34,11 @@ public class SectionScreenPanel : MonoBehaviour
 	{
 		m_Id = i_PackIndex.ToString();
 		m_Button.name = "Button_Section_" + i_PackIndex;
+	}
+
+	public void SetAsLevelPanel(int i_LevelIndex)
+	{
+		m_Id = i_LevelIndex.ToString();
+		m_Button.name = "Button_Level_" + i_LevelIndex;
 	}
 }

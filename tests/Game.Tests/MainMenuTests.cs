@@ -82,6 +82,18 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
+	public void TheBackKeyLeavesAScreenTheGameDoesNotHoldForTheMenu()
+	{
+		Boot();
+		Tap("Button_Help");
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.Run(0.2f);
+		Assert.Equal(ApplicationConfig.SCREEN.MainMenuScreen, ApplicationManager.Instance.CurrentScreen);
+		Assert.NotNull(Object.FindObjectOfType(typeof(MainMenuScreen)));
+		Assert.Empty(PopupManager.Instance.m_ListCameraPopup);
+	}
+
+	[Fact]
 	public void TheShopButtonIsHiddenAndItsHandlerOpensTheShop()
 	{
 		Boot();
