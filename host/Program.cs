@@ -1,6 +1,6 @@
 // The start: does the engine's part and no more. It sets the screen size, creates one GameObject
 // with the game's ApplicationManager and runs the frame loop; standard input is the touch screen
-// (`tap NAME`, `back`, `wait SECONDS`); the end of input, or the game quitting, ends it.
+// (`tap NAME`, `drag NAME DISTANCE`, `back`, `wait SECONDS`); the end of input, or the game quitting, ends it.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -24,6 +24,13 @@ static class Program
 			{
 				case "tap":
 					if (words.Length < 2 || !UIManager.Tap(words[1])) Console.WriteLine("No control to tap: " + line);
+					EngineHost.Run(0.5f, 1f / FrameTime);
+					break;
+				case "drag":
+					int space = words.Length < 2 ? -1 : words[1].LastIndexOf(' ');
+					float distance;
+					if (space < 0 || !float.TryParse(words[1].Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out distance)
+						|| !UIManager.Drag(words[1].Substring(0, space).TrimEnd(), distance)) Console.WriteLine("No list to drag: " + line);
 					EngineHost.Run(0.5f, 1f / FrameTime);
 					break;
 				case "back":

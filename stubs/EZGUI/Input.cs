@@ -28,5 +28,6 @@ public interface IUIListObject
 /// <summary>Why a scroll list started moving.</summary>
 public enum MoveEventType
 {
-	ScrollToItem
+	ScrollToItem,
+	Drag
 }

@@ -1,6 +1,6 @@
 // Stand-in for the EZGUI plug-in's UIManager: the scene's UI manager (instance, uiCameras), the
-// project's own additions to it (AddAction, CleanActions) and, for the host and the tests, Tap:
-// the touch screen's tap on a control found by name.
+// project's own additions to it (AddAction, CleanActions) and, for the host and the tests, Tap and
+// Drag: the touch screen's tap on a control, and drag across a scroll list, found by name.
 using System;
 using UnityEngine;
 
@@ -69,6 +69,23 @@ public class UIManager : MonoBehaviour
 				ptr.evt = evt;
 				control.OnInput(ref ptr);
 			}
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Drags the finger across the scroll list named listName by distance items' widths (positive:
+	/// leftward, bringing the later items to the centre) and releases it: the first enabled list on
+	/// an active GameObject of that name follows over the next frames, then snaps to the nearest
+	/// item. False when there is none.
+	/// </summary>
+	public static bool Drag(string listName, float distance)
+	{
+		foreach (UIScrollList list in FindObjectsOfType<UIScrollList>())
+		{
+			if (list.name != listName || !list.isActiveAndEnabled) continue;
+			list.Drag(distance);
 			return true;
 		}
 		return false;

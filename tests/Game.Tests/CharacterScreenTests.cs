@@ -26,10 +26,10 @@ public class CharacterScreenTests : GameTest
 		m_Screen = (CharacterScreenUI)Object.FindObjectOfType(typeof(CharacterScreenUI));
 	}
 
-	/// <summary>The player's swipe that leaves the list at rest on that fish.</summary>
+	/// <summary>The player's drag across the list, released short of that fish: the list snaps to it.</summary>
 	void SwipeTo(int fish)
 	{
-		m_Screen.m_ScrollList.ScrollToItem(fish, 0.3f);
+		Assert.True(UIManager.Drag("ScrollList", fish - m_Screen.m_ScrollList.IndexItemCenter - 0.3f));
 		EngineHost.Run(0.5f);
 	}
 
@@ -77,9 +77,10 @@ public class CharacterScreenTests : GameTest
 	public void AnUnlockedFishAtTheCentreStartsTheLevelWithIt(string control)
 	{
 		ShowWithCoralUnlocked();
+		LevelScene level = new LevelScene().Register(0);
 		SwipeTo(3);
 		Tap(control);
-		Assert.Equal(Player.PlayerType.Coral, ProgressionManager.Instance.m_PlayerType);
+		Assert.Equal(Player.PlayerType.Coral, level.Player.m_PlayerType);
 		Assert.Equal("Level_000_Tutorial_Straightforward", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -37,9 +37,16 @@ public class LevelScene
 	/// <summary>Loads the level (its pack and index in GameConfig) and runs the given seconds (the intro).</summary>
 	public void Load(ulong level = 2, int pack = 0, float seconds = 1f)
 	{
-		EngineHost.RegisterScene(GameConfig.m_PACK_LIST[pack].m_tabLevel[level].m_levelName, Build);
+		Register(level, pack);
 		ProgressionManager.Instance.Goto(level, pack);
 		EngineHost.Run(seconds);
+	}
+
+	/// <summary>Registers the scene under the level's name, for the game to load when it starts the level.</summary>
+	public LevelScene Register(ulong level = 2, int pack = 0)
+	{
+		EngineHost.RegisterScene(GameConfig.m_PACK_LIST[pack].m_tabLevel[level].m_levelName, Build);
+		return this;
 	}
 
 	void Build()
