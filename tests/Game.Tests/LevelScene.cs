@@ -42,10 +42,11 @@ public class LevelScene
 		EngineHost.Run(seconds);
 	}
 
-	/// <summary>Registers the scene under that level's name too, for the game to load it.</summary>
-	public void Register(ulong level, int pack = 0)
+	/// <summary>Registers the scene under the level's name, for the game to load when it starts the level.</summary>
+	public LevelScene Register(ulong level = 2, int pack = 0)
 	{
 		EngineHost.RegisterScene(GameConfig.m_PACK_LIST[pack].m_tabLevel[level].m_levelName, Build);
+		return this;
 	}
 
 	void Build()
