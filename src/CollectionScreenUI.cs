@@ -19,18 +19,6 @@ public class CollectionScreenUI : UIScreen {
 	
 	private List<CollectionMarbleScreenMiniPanel> m_MarbleTextureList;
 	
-	protected override void OnDestroy() {
-		m_Title = null;
-		m_StoryCounter = null;
-		m_UniqueCounter = null;
-		m_Button_Back = null;
-		m_StoryLine = null;
-		m_UniqueLine = null;
-		m_RefTexture = null;
-
-		base.OnDestroy();
-	}
-	
 	public override void ShowScreen() {
 		base.ShowScreen();
 		m_Title.Text = LocalizationManager.Instance.GetString("id_Screen_Collection_Title");

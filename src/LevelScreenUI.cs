@@ -16,15 +16,6 @@ public class LevelScreenUI : UIScreen {
 	private PackData m_PackData;
 	private List<SectionScreenPanel> m_LevelPanelList;
 	
-	protected override void OnDestroy() {
-		m_Title = null;
-		m_Button_Back = null;
-		m_ScrollList = null;
-		m_RefPanel = null;
-
-		base.OnDestroy();
-	}
-	
 	public override void ShowScreen() {
 		base.ShowScreen();
 		m_PackData = ProgressionManager.Instance.GetCurrentPack();
@@ -60,7 +51,6 @@ public class LevelScreenUI : UIScreen {
 			m_LevelPanelList.Add(curPanel);
 			m_ScrollList.AddItem(panel);
 		}
-		m_ScrollList.ScrollToItem(0, 0f);
 	}
 	
 	public void OpenPanelOnClick( string i_Id )

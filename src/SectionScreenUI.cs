@@ -15,23 +15,6 @@ public class SectionScreenUI : UIScreen {
 	private bool m_BackPressed = false;
 	private List<SectionScreenPanel> m_SectionPanelList;
 	
-	protected override void OnDestroy() {
-		m_Title = null;
-		m_Button_Back = null;
-		m_ScrollList = null;
-		m_RefPanel = null;
-
-		base.OnDestroy();
-	}
-	
-	protected override void Start() {
-		base.Start();
-		
-		// Also shown when a level is left for the menus.
-		if(!FabricManagerExt.Instance.FindIfAtPlay(FabricManagerExt.SoundEvent.mus_gf_menu))
-			FabricManagerExt.Instance.PlayMusic(FabricManagerExt.SoundEvent.mus_gf_menu, false);
-	}
-	
 	public override void ShowScreen() {
 		base.ShowScreen();
 		m_Title.Text = LocalizationManager.Instance.GetString("id_Screen_Section_Title");
@@ -74,7 +57,6 @@ public class SectionScreenUI : UIScreen {
 			m_SectionPanelList.Add(curPanel);
 			m_ScrollList.AddItem(panel);
 		}
-		m_ScrollList.ScrollToItem(ProgressionManager.Instance.CurrentPack, 0f);
 	}
 	
 	public void OpenPanelOnClick( string i_Id )
