@@ -92,6 +92,8 @@ public class InputManager : MonoBehaviour
 	private bool m_Tracking;
 	private bool m_ObjHoldsPress;
 	private BaseInterObj m_PressedObj;
+	/// <summary>The object under the touch where it began (the trigger the player stands in).</summary>
+	private BaseInterObj m_StartObj;
 	private TrackableObject m_TrackedObject;
 	private Vector3 m_FirstPos;
 	private Vector3 m_CurrentPos;
@@ -154,7 +156,7 @@ public class InputManager : MonoBehaviour
 		}
 
 		// A touch is only taken in a level, with input on, from its start.
-		if(!m_InputEnable || m_WaitRelease || RefManager.Instance == null || Camera.main == null)
+		if(!m_InputEnable || m_WaitRelease || RefManager.Instance == null || LevelManager.Instance == null || !LevelManager.Instance.m_IsLevelStarted || Camera.main == null)
 		{
 			if(m_IsPressing)
 			{
@@ -253,6 +255,7 @@ public class InputManager : MonoBehaviour
 		{
 			m_PressedObj = l_Obj;
 		}
+		m_StartObj = FindInterObj(i_ScreenPos, false);
 
 		SetTrackedObject(FindTrackedObject());
 
@@ -284,10 +287,10 @@ public class InputManager : MonoBehaviour
 		m_Mode = (m_TrackedObject is Player) ? InputMode.knPlayerMove : InputMode.knObjectMove;
 		if(m_Mode == InputMode.knPlayerMove)
 		{
-			// A path drawn into an object that starts by itself (a hamster tube) selects it: the
-			// player uses it on reaching it at the end of the path.
+			// A path drawn into an object that starts by itself (a hamster tube), not begun on it,
+			// selects it: the player uses it on reaching it at the end of the path.
 			BaseInterObj l_Over = FindInterObj(i_ScreenPos);
-			if(l_Over != null && l_Over.IsAutoActivated && !l_Over.IsSelected)
+			if(l_Over != null && l_Over != m_StartObj && l_Over.IsAutoActivated && !l_Over.IsSelected)
 			{
 				l_Over.Select(l_Over.gameObject);
 			}
@@ -363,23 +366,24 @@ public class InputManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The nearest interactive object under the touch (its body or its interaction collider); none
-	/// when the touch is on the player (its input collider) in front of it.
+	/// The nearest interactive object under the touch (its body or its interaction collider); with
+	/// i_PlayerFirst, a touch on the player (its input collider) goes to the player: only an
+	/// object's body in front of it is found (the bubble it rides), not a trigger it stands in.
 	/// </summary>
-	private BaseInterObj FindInterObj(Vector2 i_ScreenPos)
+	private BaseInterObj FindInterObj(Vector2 i_ScreenPos, bool i_PlayerFirst = true)
 	{
 		Ray l_Ray = Camera.main.ScreenPointToRay(new Vector3(i_ScreenPos.x, i_ScreenPos.y, 0f));
 		int l_Mask = s_CollisionInterObj | s_CollisionHeavyObj | (1 << (int)ObstTeamDefine.Trigger_Layers.KInteractive);
-		RaycastHit[] l_Hits = Physics.RaycastAll(l_Ray, float.PositiveInfinity, l_Mask);
-
 		BaseInterObj l_Nearest = null;
 		float l_NearestDist = float.PositiveInfinity;
 		Collider l_PlayerInput = RefManager.Instance.m_Player != null ? RefManager.Instance.m_Player.m_InputCollider : null;
 		RaycastHit l_PlayerHit;
-		if(l_PlayerInput != null && l_PlayerInput.enabled && l_PlayerInput.Raycast(l_Ray, out l_PlayerHit, float.PositiveInfinity))
+		if(i_PlayerFirst && l_PlayerInput != null && l_PlayerInput.enabled && l_PlayerInput.Raycast(l_Ray, out l_PlayerHit, float.PositiveInfinity))
 		{
 			l_NearestDist = l_PlayerHit.distance;
+			l_Mask = s_CollisionInterObj | s_CollisionHeavyObj;
 		}
+		RaycastHit[] l_Hits = Physics.RaycastAll(l_Ray, float.PositiveInfinity, l_Mask);
 		foreach(RaycastHit l_Hit in l_Hits)
 		{
 			if(l_Hit.distance >= l_NearestDist)

@@ -14,6 +14,8 @@ public class LevelTests : GameTest
 		level.Load(seconds: 0.5f);
 		Assert.False(LevelManager.Instance.m_introSequenceFinished);
 		Assert.True(level.Player.m_AnimRoot.IsPlaying("Start_01"));
+		LevelScene.Drag(Ground(level.Player.transform.position), new Vector3(0f, 0f, 5f), 5);
+		Assert.Equal(0f, TrackManager.Instance.length());
 
 		EngineHost.Run(1f);
 		Assert.True(LevelManager.Instance.m_introSequenceFinished);
@@ -22,7 +24,7 @@ public class LevelTests : GameTest
 		EngineHost.Run(1f);
 		Assert.Equal(0f, HUDGameScreen.Instance.LevelTime);
 
-		LevelScene.Drag(Ground(level.Player.transform.position), new Vector3(0f, 0f, 5f));
+		LevelScene.Drag(Ground(level.Player.transform.position), new Vector3(0f, 0f, 5f), 5);
 		EngineHost.Run(2f);
 		Assert.True(LevelManager.Instance.m_PlayerFirstMove);
 		Assert.InRange(HUDGameScreen.Instance.LevelTime, 1.5f, 3f);

@@ -76,14 +76,14 @@ public class ObjectTests : GameTest
 		return ladder;
 	}
 
-	/// <summary>A bridge over the gap between two banks of the second floor (z below 5 and above 11).</summary>
+	/// <summary>A bridge over the gap between two banks of the second floor (z below 5 and above 11), its trigger over the near bank's edge.</summary>
 	static Bridge MakeBridge(int cost)
 	{
 		LevelScene.Box("Bank", InputManager.s_Floor2Layer, new Vector3(0f, 1.5f, 0f), new Vector3(10f, 1f, 10f));
 		LevelScene.Box("FarBank", InputManager.s_Floor2Layer, new Vector3(0f, 1.5f, 16f), new Vector3(10f, 1f, 10f));
 		Vector3 at = new Vector3(0f, 1.5f, 8f);
 		GameObject go = LevelScene.Box("Bridge", 0, at, new Vector3(2f, 1f, 6f));
-		LevelScene.Box("Trigger", LevelScene.Interactive, new Vector3(0f, 1.5f, 5.5f), new Vector3(3f, 2f, 1f), true).transform.parent = go.transform;
+		LevelScene.Box("Trigger", LevelScene.Interactive, new Vector3(0f, 2f, 5f), new Vector3(3f, 3f, 2f), true).transform.parent = go.transform;
 		Bridge bridge = go.AddComponent<Bridge>();
 		bridge.m_FishValue = cost;
 		bridge.m_Floor = InputManager.Floor.knSecond;
@@ -286,6 +286,7 @@ public class ObjectTests : GameTest
 		}
 		Assert.True(bridge.collider.enabled);
 
+		// A drag begun on the player, standing in the bridge's trigger, draws its path.
 		SwimTo(level.Player, target, 2f);
 		Assert.True(Vector3.Distance(level.Player.transform.position, target + new Vector3(0f, 0.5f, 0f)) < 0.5f, "player at " + level.Player.transform.position);
 		Assert.Empty(EngineHost.Exceptions);
@@ -319,6 +320,10 @@ public class ObjectTests : GameTest
 			Vector3 fish = GoldfishManager.Instance.GetFollower(i).transform.position;
 			Assert.True(fish.y > 2f && fish.z > 12f, "follower at " + fish);
 		}
+
+		// A drag begun on the player, standing in that end's trigger, draws its path out; the tube is not ridden back.
+		SwimTo(level.Player, new Vector3(0f, 2f, 16f), 2f);
+		Assert.True(Vector3.Distance(level.Player.transform.position, new Vector3(0f, 2.5f, 16f)) < 0.5f, "player at " + level.Player.transform.position);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
