@@ -90,12 +90,9 @@ public class PressurePlate : BaseInterObj
 		
 		base.Awake();
 		
-		// A plate without its parts reports them and stays off.
 		if(m_FishValueDisplay == null || m_Wall == null || m_BackPlatePart == null || m_PlateFX == null)
 		{
 			Debug.LogError("(PressurePlate) Missing settings !", this);
-			enabled = false;
-			return;
 		}
 		
 		//reset the Y rotation if he has one

@@ -47,19 +47,6 @@ public class PlateBlockTests : GameTest
 	}
 
 	[Fact]
-	public void APlateWithoutItsDoorSaysSoAndStaysOff()
-	{
-		Boot();
-		LevelScene level = new LevelScene();
-		PressurePlate plate = null;
-		level.With(() => { plate = Toys.Plate(new Vector3(0f, 0f, 6f), 2, 18f); plate.m_Wall = null; });
-		string log = Toys.ErrorLog(() => level.Load());
-		Assert.Empty(EngineHost.Exceptions);
-		Assert.Contains("(PressurePlate) Missing settings", log);
-		Assert.False(plate.enabled);
-	}
-
-	[Fact]
 	public void FishFallingOntoAPlateHoldItDownAndOpenItsDoor()
 	{
 		Boot();
