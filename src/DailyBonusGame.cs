@@ -518,14 +518,13 @@ public class DailyBonusGame : MonoBehaviour
     void OnCountDownComplete()
     {
         m_input.enabled = true;
-        // The consecutive-play count is clamped to the table; e.g. a count of 5 with 3 entries
-        // uses m_rounds[2] = 3.
-        m_rounds = DailyBonusConfig.m_rounds[Mathf.Clamp(ProgressionManager.Instance.SaveData.GetConsecutivePlay(), 0,
-            DailyBonusConfig.m_rounds.Length - 1)];
-
         // The play is recorded when the countdown ends, before any round starts, so quitting
         // mid-game still counts as played.
         ProgressionManager.Instance.SaveData.SetMiniGamePlayed();
+        // The days played in a row, today's included, pick the entry, clamped to the table; e.g. a
+        // 5th day with 3 entries uses m_rounds[2] = 3.
+        m_rounds = DailyBonusConfig.m_rounds[Mathf.Clamp(ProgressionManager.Instance.SaveData.GetConsecutivePlay() - 1, 0,
+            DailyBonusConfig.m_rounds.Length - 1)];
         StartCoroutine(DelayGameStart());
     }
 

@@ -156,7 +156,8 @@ public class GameData
         }
         else
         {
-            m_ConsecutivePlay = 0;
+            // A break: today is the first day of a new run.
+            m_ConsecutivePlay = 1;
         }
     }
 

@@ -267,6 +267,28 @@ public class DailyBonusTests : GameTest
 	}
 
 	[Fact]
+	public void OneRoundTheFirstDayTwoTheNextDayAndOneAfterABreak()
+	{
+		StartDailyBonus();
+		// A new save's first day, then a play the day after the last one, then three days after it.
+		foreach ((int daysAgo, int shots) in new[] { (0, 10), (1, 20), (3, 10) })
+		{
+			if (daysAgo > 0)
+			{
+				ProgressionManager.Instance.SaveData.m_PachinkoPlayed = System.DateTime.Today.AddDays(-daysAgo);
+				Tap("Button_MiniGame");
+				Tap("Button_Next");
+				Tap("Button_Next");
+			}
+			Assert.True(RunUntil(() => GameObject.Find("ResultPopupPachinko") != null, 40f));
+			Assert.Equal(shots, m_Game.TotalMarblesShot);
+			Tap("Button_Next");
+			EngineHost.Run(0.5f);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void LeavingFromThePausePopupWithTheLastMarbleFallingEndsCleanly()
 	{
 		StartDailyBonus();

@@ -284,7 +284,7 @@ public class ProgressionTests : GameTest
 		Assert.Equal(1, Progress.GetConsecutivePlay());
 		Progress.m_PachinkoPlayed = DateTime.Today.AddDays(-3);
 		Progress.SetMiniGamePlayed();
-		Assert.Equal(0, Progress.GetConsecutivePlay());
+		Assert.Equal(1, Progress.GetConsecutivePlay());
 
 		Progress.UnlockFish(Player.PlayerType.Gilbert);
 		Assert.True(Progress.IsFishUnlocked(Player.PlayerType.Gilbert));
