@@ -31,7 +31,8 @@ static class Program
 					EngineHost.Run(0.5f, 1f / FrameTime);
 					break;
 				case "wait":
-					EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture), 1f / FrameTime);
+					if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) Console.WriteLine("No seconds to wait: " + line);
+					else EngineHost.Run(seconds, 1f / FrameTime);
 					break;
 				default:
 					Console.WriteLine("Unknown command: " + line);
