@@ -1,6 +1,6 @@
 // Stand-in for the EZGUI plug-in's UIManager: the scene's UI manager (instance, uiCameras), the
 // project's own additions to it (AddAction, CleanActions) and, for the host and the tests, Tap:
-// the touch screen's tap on a control found by name.
+// the touch screen's tap on a control found by name, among those a camera shows.
 using System;
 using UnityEngine;
 
@@ -56,13 +56,15 @@ public class UIManager : MonoBehaviour
 	#region Host
 	/// <summary>
 	/// Taps the control named controlName: the first enabled control on an active GameObject of that
-	/// name gets PRESS, RELEASE and TAP. False when there is none.
+	/// name, on a layer a camera shows (in its culling mask), gets PRESS, RELEASE and TAP. False when
+	/// there is none.
 	/// </summary>
 	public static bool Tap(string controlName)
 	{
 		foreach (AutoSpriteControlBase control in FindObjectsOfType<AutoSpriteControlBase>())
 		{
 			if (control.name != controlName || !control.isActiveAndEnabled || !control.controlIsEnabled) continue;
+			if (!Camera.All().Exists(c => (c.cullingMask & (1 << control.gameObject.layer)) != 0)) continue;
 			foreach (POINTER_INFO.INPUT_EVENT evt in new[] { POINTER_INFO.INPUT_EVENT.PRESS, POINTER_INFO.INPUT_EVENT.RELEASE, POINTER_INFO.INPUT_EVENT.TAP })
 			{
 				POINTER_INFO ptr = new POINTER_INFO();

@@ -76,6 +76,7 @@ public class OptionsTests : GameTest
 		OptionsPopup popup = Shown<OptionsPopup>();
 		Transform content = PausePopup.Instance.mContent;
 		Assert.Equal(31, content.FindChild("Button_Resume").gameObject.layer);
+		Assert.False(UIManager.Tap("Button_Resume"));
 		Assert.Equal(2, PopupManager.Instance.m_ListCameraPopup.Count);
 		Assert.True(popup.m_MusicRadioBtn.Value);
 
