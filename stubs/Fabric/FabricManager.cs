@@ -1,5 +1,5 @@
 // Stand-in for the Fabric audio engine (namespace Fabric): FabricManager keeps which events play on
-// which GameObject (with their volume, pitch and pause), and named mixer components (music, sfx...)
+// which GameObject (with their volume and pitch), and named mixer components (music, sfx...)
 // with their mute. No sound is made: an event plays until it is stopped or its object is
 // destroyed.
 using System.Collections.Generic;
@@ -12,8 +12,6 @@ namespace Fabric
 	{
 		PlaySound,
 		StopSound,
-		PauseSound,
-		UnpauseSound,
 		SetVolume,
 		SetPitch
 	}
@@ -25,7 +23,6 @@ namespace Fabric
 		public GameObject gameObject;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool paused;
 	}
 
 	/// <summary>A named mixer component (e.g. the music or the sound effects) with its mute.</summary>
@@ -69,7 +66,7 @@ namespace Fabric
 		/// <summary>
 		/// Acts on the event eventName on the object (null: the manager's own object, for 2D sounds;
 		/// StopSound with no object stops the event wherever it plays).
-		/// PlaySound starts it (again, if it plays); StopSound, PauseSound and UnpauseSound act on it;
+		/// PlaySound starts it (again, if it plays); StopSound stops it;
 		/// SetVolume and SetPitch take a float parameter. False when there is nothing to act on.
 		/// </summary>
 		public bool PostEvent(string eventName, EventAction action, object parameter, GameObject parentGameObject)
@@ -87,22 +84,19 @@ namespace Fabric
 					instance.gameObject = go;
 					m_Playing.Add(instance);
 				}
-				instance.paused = false;
 				return true;
 			}
 			if (instance == null) return false;
 			switch (action)
 			{
 				case EventAction.StopSound: m_Playing.Remove(instance); break;
-				case EventAction.PauseSound: instance.paused = true; break;
-				case EventAction.UnpauseSound: instance.paused = false; break;
 				case EventAction.SetVolume: instance.volume = System.Convert.ToSingle(parameter); break;
 				case EventAction.SetPitch: instance.pitch = System.Convert.ToSingle(parameter); break;
 			}
 			return true;
 		}
 
-		/// <summary>Whether the event plays (paused or not) on the object, or on any object when it is null.</summary>
+		/// <summary>Whether the event plays on the object, or on any object when it is null.</summary>
 		public bool IsEventActive(string eventName, GameObject parentGameObject)
 		{
 			if (parentGameObject != null) return GetEventInstance(eventName, parentGameObject) != null;

@@ -1,7 +1,7 @@
 // Stand-in for the Prime31 Google In-App Billing plug-in (its older, global-namespace version):
 // GoogleIAB's calls and GoogleIABManager's events. The billing service is not rebuilt: it answers
-// unpaid. init reports billing supported; queryInventory reports each asked SKU with a price and
-// no owned purchase; purchaseProduct fails. Answers come on a later frame, as the real service
+// unpaid. init reports billing supported; queryInventory reports each asked SKU and no owned
+// purchase; purchaseProduct fails. Answers come on a later frame, as the real service
 // answers asynchronously. Only a test's own call may make it answer otherwise (TestOwnedSkus,
 // TestNextPurchaseSucceeds); EngineHost.Reset clears both. It keeps the key it was started with.
 using System;
@@ -16,7 +16,6 @@ public class GooglePurchase
 public class GoogleSkuInfo
 {
 	public string productId;
-	public string price;
 }
 
 public static class GoogleIAB
@@ -68,7 +67,6 @@ public static class GoogleIAB
 		{
 			GoogleSkuInfo info = new GoogleSkuInfo();
 			info.productId = sku;
-			info.price = "$0.99";
 			infos.Add(info);
 		}
 		GoogleIABManager.Answer(delegate { GoogleIABManager.RaiseQueryInventorySucceeded(purchases, infos); });
