@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,7 +13,6 @@ public class LevelScreenUI : UIScreen {
 	
 	private bool m_BackPressed = false;
 	private PackData m_PackData;
-	private List<SectionScreenPanel> m_LevelPanelList;
 	
 	public override void ShowScreen() {
 		base.ShowScreen();
@@ -33,8 +31,6 @@ public class LevelScreenUI : UIScreen {
 	
 	private void InitList()
 	{
-		m_LevelPanelList = new List<SectionScreenPanel>();
-		
 		for(int i = 0; i < m_PackData.m_levelCount; i++)
 		{
 			LevelData level = m_PackData.m_LevelData[i];
@@ -47,8 +43,6 @@ public class LevelScreenUI : UIScreen {
 			curPanel.m_CounterText.Text = level.MarblesCount() + "/" + GUIConfig.GUI_MARBLES_CHALLENGE_ON_ID.Length;
 			
 			UIManager.AddAction<LevelScreenUI>(curPanel.m_Button, gameObject, "OpenPanelOnClick", POINTER_INFO.INPUT_EVENT.TAP, i.ToString());
-			
-			m_LevelPanelList.Add(curPanel);
 			m_ScrollList.AddItem(panel);
 		}
 	}
@@ -56,7 +50,7 @@ public class LevelScreenUI : UIScreen {
 	public void OpenPanelOnClick( string i_Id )
 	{
 		int level = int.Parse(i_Id);
-		if(!m_BackPressed && m_LevelPanelList[level].IsUnlock)
+		if(!m_BackPressed && m_PackData.m_LevelData[level].IsLevelUnlocked())
 		{
 			ProgressionManager.Instance.CurrentLevel = m_PackData.m_LevelData[level].m_LevelNumber;
 			ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.CharacterScreen);

@@ -38,7 +38,6 @@ public class SectionScreenPanel : MonoBehaviour
 
 	public void SetAsLevelPanel(int i_LevelIndex)
 	{
-		m_Id = i_LevelIndex.ToString();
 		m_Button.name = "Button_Level_" + i_LevelIndex;
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,7 +12,6 @@ public class SectionScreenUI : UIScreen {
 	public GameObject m_RefPanel;
 	
 	private bool m_BackPressed = false;
-	private List<SectionScreenPanel> m_SectionPanelList;
 	
 	public override void ShowScreen() {
 		base.ShowScreen();
@@ -31,7 +29,6 @@ public class SectionScreenUI : UIScreen {
 	
 	private void InitList()
 	{
-		m_SectionPanelList = new List<SectionScreenPanel>();
 		int length = ProgressionManager.Instance.SaveData.GetPacksCount(true);
 		
 		for(int i = 0; i < length; i++)
@@ -53,8 +50,6 @@ public class SectionScreenUI : UIScreen {
 			curPanel.m_CounterText.Text = levelsDone + "/" + pack.m_levelCount;
 			
 			UIManager.AddAction<SectionScreenUI>(curPanel.m_Button, gameObject, "OpenPanelOnClick", POINTER_INFO.INPUT_EVENT.TAP, i.ToString());
-			
-			m_SectionPanelList.Add(curPanel);
 			m_ScrollList.AddItem(panel);
 		}
 	}
@@ -62,7 +57,7 @@ public class SectionScreenUI : UIScreen {
 	public void OpenPanelOnClick( string i_Id )
 	{
 		int pack = int.Parse(i_Id);
-		if(!m_BackPressed && m_SectionPanelList[pack].IsUnlock)
+		if(!m_BackPressed && ProgressionManager.Instance.SaveData.m_packDataList[pack].IsPackUnlocked())
 		{
 			ProgressionManager.Instance.CurrentPack = pack;
 			ApplicationManager.Instance.LoadScreen(ApplicationConfig.SCREEN.LevelScreen);
