@@ -21,7 +21,9 @@ public class Animator : MonoBehaviour {
 	public void DoLinearMove(Vector3 i_dest, float i_time, Callback i_Callback){
 		if(isRunning)	{
 			// Snapping and firing the old callback first makes the new move start from the old
-			// destination.
+			// destination; cleared first, so a callback that starts another move isn't finished
+			// again.
+			isRunning = false;
 			LinearMoveComplete();
 			StopCoroutine("ExecuteUpdate");
 		}

@@ -211,14 +211,10 @@ public class Bubble : BaseInterObj
     //end
     if (Vector3.SqrMagnitude (m_EndPoint.m_Transform.position - m_Transform.position) <= travel.sqrMagnitude)
     {
-      m_StateMachine.SetState ((int)STATES.Pop);
-
-      //play fabric
-      PlayBbPopSFX ();
+      // Pop also clears a pending release, so it neither pops again below nor on the next trip.
+      Pop ();
     }
 
-    // This check still runs in the frame the bubble arrives, so the bubble can be put into Pop
-    // twice and play the pop sound twice.
     if (autoPop && IsAboveLevelFloor ()) 
     {
       Pop ();

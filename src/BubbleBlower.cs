@@ -67,8 +67,9 @@ public class BubbleBlower : BaseInterObj
     protected override void OnDestroy ()
     {
       BubbleComplete = null;
-      // Nulling the list means a Complete arriving after destruction would throw in
-      // OnBubbleComplete.
+      // The bubbles still travelling stop reporting here before the list goes.
+      foreach (Bubble bubble in m_bubbles)
+        bubble.Complete -= OnBubbleComplete;
       m_bubbles = null;
       base.OnDestroy ();
     }

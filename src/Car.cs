@@ -1173,6 +1173,9 @@ public class Car : BaseInterObj
 				else
 				{
 					m_TouchFloor = true;
+					// Back within the grace period: the roll stopped on leaving goes on.
+					if (m_MovingState == CarMovingState.OnGround)
+						PlayRollSFX();
 				}
 			}
 		}

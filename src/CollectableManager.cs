@@ -59,6 +59,7 @@ public class CollectableManager : MonoBehaviour
     public void ReInit()
     {
         m_CollectableList.Clear();
+        m_CollectableCounter.Clear();
         Init();
     }
 

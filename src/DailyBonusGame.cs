@@ -79,8 +79,6 @@ public class DailyBonusGame : MonoBehaviour
     //Called before the game object is destroyed.
     void OnDestroy()
     {
-        StopAllCoroutines();
-
         // m_input is created in Start through InitInput, so it must already exist by the time this
         // runs.
         m_input.CatcherTargetMove -= OnCatcherTargetMove;
@@ -91,6 +89,9 @@ public class DailyBonusGame : MonoBehaviour
         m_catcher.MarbleCaught -= OnMarbleCaught;
 
         RemoveAllMarbles();
+        // Stopped after the marbles: removing the last one may still start the next round or the
+        // end of the game.
+        StopAllCoroutines();
         // Cleared after the marbles: removing the last one may still end the game, which reads it.
         m_caughtMarbles = null;
         m_marbles = null;
@@ -130,11 +131,10 @@ public class DailyBonusGame : MonoBehaviour
                 MarbleRewardDistributionList r = DailyBonusConfig.m_marbleRewardDistributionLists[i];
                 for (int j = 0; j < r.m_marbleRewardDistribution.Length; j++)
                 {
-                    // d is a copy of the struct element, so setting d.m_enabled does not change
-                    // the entry stored in the array.
+                    // Set in the array itself: d is a copy of the struct element.
                     MarbleRewardDistribution d = r.m_marbleRewardDistribution[j];
                     if (d.m_rewardType == MarbleRewardType.DLC)
-                        d.m_enabled = value;
+                        r.m_marbleRewardDistribution[j].m_enabled = value;
                 }
             }
         }
@@ -268,10 +268,9 @@ public class DailyBonusGame : MonoBehaviour
         // Decremented before filling, so CheckNextRound ends the game once the round that brings
         // m_rounds to 0 has drained.
         m_rounds--;
-        FillFeederTube(DailyBonusConfig.m_marbleRewardDistributionLists);
-        // This runs after FillFeederTube, so the DLC state it sets only affects the next round's
-        // draws.
+        // Set before FillFeederTube, so an owned DLC marble is not drawn in this round.
         dlcMarblesEnabled = !ProgressionManager.Instance.SaveData.GetMarble(GUIConfig.GUI_MARBLES_ID.IndexOf(GUIConfig.PATCHINKO_EXTRA_DLC));
+        FillFeederTube(DailyBonusConfig.m_marbleRewardDistributionLists);
     }
 
     //Goes back to the main menu.
@@ -410,13 +409,6 @@ public class DailyBonusGame : MonoBehaviour
                     break; //get out of loop
                 }
             }
-            else
-            {
-                // Recurses with a fresh draw for each disabled entry it meets, but the outer loop
-                // then carries on with its original draw; this stops only when some enabled entry
-                // exists.
-                RandomizeMarble(marble, marbleRewardDistributionList);
-            }
         }
     }
 
@@ -466,9 +458,8 @@ public class DailyBonusGame : MonoBehaviour
     //Removes all marble instances, usually before game ends.
     void RemoveAllMarbles()
     {
-        // RemoveMarble shrinks m_marbles while this loop runs forward, so every other element is
-        // skipped.
-        for (int h = 0; h < m_marbles.Count; h++)
+        // Backwards, as RemoveMarble takes each one out of m_marbles.
+        for (int h = m_marbles.Count - 1; h >= 0; h--)
         {
             RemoveMarble(m_marbles[h]);
         }

@@ -221,8 +221,8 @@ public class DialogManager : MonoBehaviour
                 }
             case DialogManagerState.Active:
                 {
-                    // Nothing opens while the level is paused. The state still becomes Active, so
-                    // later StartDialog calls are refused with a warning.
+                    // Nothing opens while the level is paused. The state still becomes Active, and
+                    // LevelManager.Resume opens the dialog.
                     if (!LevelManager.Instance.IsPaused)
                     {
                         // Game time is frozen to zero before the tutorial check, so an early exit

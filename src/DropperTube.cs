@@ -125,9 +125,10 @@ public class DropperTube : MonoBehaviour
         if (!m_powered)
         {
             m_powered = true;
-            m_slowingDown = false;
             m_startTime = Time.time;
         }
+        // Powered again while slowing down, it goes on sliding.
+        m_slowingDown = false;
     }
 
     //Turns the tube off.

@@ -459,10 +459,15 @@ public class Fish : TrackableObject
                         BroadcastMoveToEnded();
                     }
                 }
-                else if (m_MoveToLookAt == Quaternion.identity || Quaternion.Angle(m_MoveToLookAt, m_Transform.rotation) < 2.5f)
+                else
                 {
-                    SetState(m_MoveToEndState, true);
-                    BroadcastMoveToEnded();
+                    // A kinematic fish turns the same way, without a velocity to clear.
+                    m_Transform.rotation = Quaternion.Lerp(m_Transform.rotation, m_MoveToLookAt, Time.deltaTime * 5.0f);
+                    if (m_MoveToLookAt == Quaternion.identity || Quaternion.Angle(m_MoveToLookAt, m_Transform.rotation) < 2.5f)
+                    {
+                        SetState(m_MoveToEndState, true);
+                        BroadcastMoveToEnded();
+                    }
                 }
             } break;
         }

@@ -993,8 +993,8 @@ public class Follower : Fish
         m_Transform.localEulerAngles = new Vector3(0, m_Transform.localEulerAngles.y, 0);
 
         Vector3 l_Pos = oPosition;
-        l_Pos.x += UnityEngine.Random.Range(-25, 25) / 10;
-        l_Pos.z += UnityEngine.Random.Range(-25, 25) / 10;
+        l_Pos.x += UnityEngine.Random.Range(-25, 25) / 10f;
+        l_Pos.z += UnityEngine.Random.Range(-25, 25) / 10f;
         l_Pos.y += 1.25f;
 
         m_Transform.position = l_Pos;
@@ -1220,7 +1220,7 @@ public class Follower : Fish
     {
         base.StopFollowingLeader();
 
-        m_IsFollowing = true;
+        m_IsFollowing = false;
         m_Leader = null;
 
         SetState(FishState.Idle, false);

@@ -144,6 +144,9 @@ public class GoldfishManager : AbstractGameObject
 		if( m_BonusGoldfishAmount + 1 <= s_BonusGoldfishTotal ){
 			m_BonusGoldfishAmount ++;
 			HUDGameScreen.Instance.CurrentExtraCount = m_BonusGoldfishAmount;
+			// The saved stock gets it too, as SpawnBonusGoldfish takes each one from it.
+			if( ProgressionManager.Instance.SaveData != null )
+				ProgressionManager.Instance.SaveData.m_QtyGoldfish ++;
 		}
 	}
 

@@ -192,6 +192,11 @@ public class LevelManager : BaseManager
 		// Input is reset before being re-enabled so touches made while paused are not replayed.
 		InputManager.Instance.ResetInput();
 		InputManager.Instance.InputEnable = m_InputWhenPaused;
+		// A dialog started during the pause was kept waiting: it opens now.
+		if (DialogManager.Instance.GetState == DialogManager.DialogManagerState.Active && !DialogManager.Instance.gameObject.activeSelf)
+		{
+			DialogManager.Instance.SetState(DialogManager.DialogManagerState.Active, true);
+		}
 	}
 
 	public void ApplyTimeScale(float i_TimeScale)

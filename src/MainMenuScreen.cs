@@ -308,7 +308,7 @@ public class MainMenuScreen : UIScreen
 
     public void Button_Credits_OnClick()
     {
-        if (m_ClickPlayButton == false)
+        if (PopupManager.Instance.m_ListCameraPopup.Count <= 0 && m_ClickPlayButton == false)
         {
             ADMSManager.TrackEvent(40, "pev1=" + ADMSManager.ms_AppName + ":home:directors");
             m_EnableBack = false;

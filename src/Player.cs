@@ -1381,7 +1381,8 @@ public class Player : Fish
 				_IO = _CurrObj.GetComponent<BaseInterObj>();
 				if( _IO == null && _CurrObj.transform.parent == null )
 					return;
-				_CurrObj = _CurrObj.transform.parent.gameObject;
+				if( _IO == null )
+					_CurrObj = _CurrObj.transform.parent.gameObject;
 			}
 
 			if ( _IO != null )
@@ -1572,7 +1573,8 @@ public class Player : Fish
 				_IO = _CurrObj.GetComponent<BaseInterObj>();
 				if( _IO == null && _CurrObj.transform.parent == null )
 					return;
-				_CurrObj = _CurrObj.transform.parent.gameObject;
+				if( _IO == null )
+					_CurrObj = _CurrObj.transform.parent.gameObject;
 			}
 
 			if ( _IO == null )
@@ -1731,6 +1733,8 @@ public class Player : Fish
 		// interaction.
 		if( bubble.rider.GetType().IsAssignableFrom(typeof(Player)) )
 		{			
+			// Added at each use of a blower, so taken off once the player's own bubble is done.
+			bubbleBlower.BubbleComplete -= OnBubbleComplete;
 			RefManager.Instance.m_Camera.GetComponent<CameraManager>().StopFollowingObj(false);
 			allowInteraction = true;
 		}

@@ -89,6 +89,8 @@ public class PlayerMarker : AbstractGameObject
 		
 		// calculate angle rotation
 		Vector3 clampedScreenPos = screenPos - markerScreenPos;
+		// On the screen's plane: the depths differ and would swamp the direction.
+		clampedScreenPos.z = 0.0f;
 		Vector3 clampedScreenPosNorm = clampedScreenPos.normalized;
 		float angle = Vector3.Angle(Vector3.right, clampedScreenPosNorm);
 		if (Vector3.Dot (Vector3.up, clampedScreenPosNorm) > 0) {

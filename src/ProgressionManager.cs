@@ -431,7 +431,7 @@ public class ProgressionManager : BaseManager, IGameData
 			byte[] fromSrc = new byte[FromBinFile.Length];
 			FromBinFile.Read(fromSrc, 0, fromSrc.Length);
 
-			FileStream ToBinFile = File.Open(i_FileTo, FileMode.OpenOrCreate);
+			FileStream ToBinFile = File.Open(i_FileTo, FileMode.Create);
 			ToBinFile.Write(fromSrc, 0, fromSrc.Length);
 
 			FromBinFile.Close();
@@ -641,8 +641,6 @@ public class LevelData
 		m_BestTime = i_TimeDone;
 
         // Level infos
-        m_BestQtyGoldFish = 0;
-        m_BestTime = 0f;
         m_BestScore = 0;
     }
 
@@ -667,7 +665,7 @@ public class LevelData
 
 	public bool FoundSunglasses(int i_Glasses)
 	{
-        int Mask = 1 << (int)(i_Glasses - 1);
+        int Mask = 1 << (int)(i_Glasses + 1);
         return ((m_Unlocked & Mask) == Mask); ;
 	}
 

@@ -51,7 +51,7 @@ public class TimeScaleManager : BaseManager
 	
 	// Update is called once per frame
 	void Update () {
-		if(m_InUse && m_StopTime > 0f && Time.time >= m_StopTime)
+		if(m_InUse && m_StopTime > 0f && Time.realtimeSinceStartup >= m_StopTime)
 		{
 			ResetTimeScale(); 
 		}
@@ -88,6 +88,7 @@ public class TimeScaleManager : BaseManager
 	{   		
 		ApplyTimeScale(i_TimeScale);
 		
-		m_StopTime = Mathf.Max(Time.time + i_Duration, m_StopTime);
+		// Real time, so a scale of zero or near it still ends when asked.
+		m_StopTime = Mathf.Max(Time.realtimeSinceStartup + i_Duration, m_StopTime);
 	}
 }

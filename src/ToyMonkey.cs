@@ -612,9 +612,10 @@ public class ToyMonkey : BaseInterObj
 		float l_RadiusSum = (l_Player.m_Rigidbody.collider as SphereCollider).radius
 							+ (m_Rigidbody.collider as CapsuleCollider).radius;
 
-		// Pushes the player back so the two colliders are 0.05 apart. Example: distance 2, radii
-		// 0.5 + 0.5, gives a push of 0.95.
-		float l_MotionNeeded = Vector3.Distance(l_PlayerPos, m_Transform.position) - l_RadiusSum - 0.05f;
+		// Pushes the player back by the gap between the colliders less 0.05, or out of an overlap
+		// to 0.05 apart. Example: distance 2, radii 0.5 + 0.5, gives a push of 0.95; distance 0.8
+		// gives 0.25.
+		float l_MotionNeeded = Mathf.Abs(Vector3.Distance(l_PlayerPos, m_Transform.position) - l_RadiusSum - 0.05f);
 
 		l_Player.BumpIntoRobot(-l_PlayerToMeVector.normalized*l_MotionNeeded);
 	}
@@ -664,6 +665,7 @@ public class ToyMonkey : BaseInterObj
 		if (m_AudioManager != null && !m_ShutUp)
 		{
 			m_AudioManager.StopSFX_3D(FabricManagerExt.SoundEvent.mk_gf_turn, m_GameObject);
+			m_AudioManager.PlaySFX_3D(FabricManagerExt.SoundEvent.mk_gf_move, m_GameObject, 0);
 		}
 	}
 	

@@ -782,9 +782,9 @@ public class ToyRobot : BaseInterObj
 
         // Get dist between the player and patrol robot
         float distBetweenPlayerPatrol = ((SphereCollider)(player.m_Rigidbody).collider).radius + ((CapsuleCollider)(m_Rigidbody).collider).radius;
-        // Gap left between the two collider edges minus a 0.05 margin; the player is pushed back
-        // along the robot-to-player line by that much.
-        float maxDist = Vector3.Distance(playerpos, m_Transform.position) - distBetweenPlayerPatrol - 0.05f; //0.05f = offset
+        // Gap left between the two collider edges minus a 0.05 margin, or their overlap plus it; the
+        // player is pushed back along the robot-to-player line by that much.
+        float maxDist = Mathf.Abs(Vector3.Distance(playerpos, m_Transform.position) - distBetweenPlayerPatrol - 0.05f); //0.05f = offset
 
         player.BumpIntoRobot(-(relativePos.normalized * maxDist));
     }
@@ -821,6 +821,8 @@ public class ToyRobot : BaseInterObj
 	IEnumerator Attack()
 	{
 		yield return new WaitForSeconds(1);
+		// A dance begun meanwhile is left to end first; it returns to the vacuum attack.
+		while (IsDancing) yield return 0;
 		SetState(STATES.Attack);
 	}
 	

@@ -80,8 +80,8 @@ namespace RenvoTec
                 mValSrzTypeExt = new IntArraySrzExtender() as ISerializationTypeExtender<TValue>;
 
             //for self supported classes (extends IDravatroSerializable)
-            else if (valSrzType is IDravatroSerializable)
-                mValSrzTypeExt = new SelfSupportedSrzExtender() as ISerializationTypeExtender<TValue>;
+            else if (typeof(IDravatroSerializable).IsAssignableFrom(valSrzType))
+                mValSrzTypeExt = new SelfSupportedSrzExtender<TValue>() as ISerializationTypeExtender<TValue>;
 
 
             else

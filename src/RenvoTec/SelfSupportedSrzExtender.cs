@@ -3,19 +3,20 @@ using System.IO;
 namespace RenvoTec
 {
     /// <summary>
-    /// Hands the stream to the object itself; reading fills the caller's object.
+    /// Hands the stream to the object itself, for any T that implements IDravatroSerializable;
+    /// reading fills the caller's object.
     /// </summary>
-    public class SelfSupportedSrzExtender : ISerializationTypeExtender<IDravatroSerializable>
+    public class SelfSupportedSrzExtender<T> : ISerializationTypeExtender<T>
     {
-        public IDravatroSerializable FromBinStream(BinaryReader aBinReader, ref IDravatroSerializable aValue)
+        public T FromBinStream(BinaryReader aBinReader, ref T aValue)
         {
-            aValue.FromBinStream(aBinReader);
+            ((IDravatroSerializable)aValue).FromBinStream(aBinReader);
             return aValue;
         }
 
-        public void ToBinStream(BinaryWriter aBinWriter, IDravatroSerializable aValue)
+        public void ToBinStream(BinaryWriter aBinWriter, T aValue)
         {
-            aValue.ToBinStream(aBinWriter);
+            ((IDravatroSerializable)aValue).ToBinStream(aBinWriter);
         }
     }
 }

@@ -55,6 +55,13 @@ public class ComponentTests : GameTest
 		Assert.InRange(animator.transform.position.y, 1.6f, 2f);
 		EngineHost.Run(1f);
 		Assert.Equal(new Vector3(4f, 4f, 0f), arrivals[1]);
+
+		// A move whose callback chains another, cut short: its callback runs once, then the new move runs.
+		animator.DoLinearMove(Vector3.zero, 1f, () => { arrivals.Add(animator.transform.position); animator.DoLinearMove(Vector3.one, 1f); });
+		animator.DoLinearMove(new Vector3(0f, 2f, 0f), 0.5f);
+		Assert.Equal(3, arrivals.Count);
+		EngineHost.Run(1f);
+		Assert.Equal(new Vector3(0f, 2f, 0f), animator.transform.position);
 	}
 
 	[Fact]

@@ -289,6 +289,32 @@ public class DailyBonusTests : GameTest
 	}
 
 	[Fact]
+	public void AnEntryTurnedOffIsNeverDrawnAndEveryMarbleGoesBackWhenTheGameGoes()
+	{
+		// The fourth list draws a 3 or a 5; with the 3 off, only the 5 (the third list gives its own 3).
+		MarbleRewardDistribution[] entries = DailyBonusConfig.m_marbleRewardDistributionLists[3].m_marbleRewardDistribution;
+		entries[0].m_enabled = false;
+		try
+		{
+			StartDailyBonus();
+			Assert.True(RunUntil(() => m_Feeder.transform.childCount == 10, 5f));
+			List<MarbleRewardType> types = new List<MarbleRewardType>();
+			foreach (Transform marble in m_Feeder.transform) types.Add(marble.GetComponent<Marble>().m_RewardType);
+			Assert.Single(types, MarbleRewardType.BonusFish3);
+			Assert.Single(types, MarbleRewardType.BonusFish5);
+		}
+		finally
+		{
+			entries[0].m_enabled = true;
+		}
+
+		Object.Destroy(m_Game);
+		EngineHost.Step(1f / 30f);
+		Assert.Empty(MarblesInPlay());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void LeavingFromThePausePopupWithTheLastMarbleFallingEndsCleanly()
 	{
 		StartDailyBonus();

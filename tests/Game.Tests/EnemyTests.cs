@@ -134,6 +134,9 @@ public class EnemyTests : GameTest
 			monkey = Toys.Monkey(new Vector3(-8f, 0f, 3f), false, new Vector3(-8f, 0f, 3f), new Vector3(8f, 0f, 3f));
 		});
 		level.Load();
+		// Walking from its first point, the monkey plays its walking loop.
+		LevelScene.Frames(15);
+		Assert.True(Fabric.FabricManager.Instance.IsEventActive("mk_gf_move", monkey.gameObject));
 		for (int i = 0; i < 120 && monkey.m_MonkeyBag.childCount == 0; i++) LevelScene.Frames(1);
 		Transform grab = monkey.m_MonkeyBag.GetChild(0);
 		Assert.Equal(TrackableObject.FishState.Captured, fish[0].GetState());
@@ -174,6 +177,48 @@ public class EnemyTests : GameTest
 		Assert.InRange(player.transform.position.z, 3.5f, 4f);
 		Assert.Equal(TrackableObject.FishState.Idle, player.GetState());
 		Assert.Empty(TrackManager.Instance.points);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ThePlayerSwimmingIntoAMonkeyIsPushedBackOutOfItsBody()
+	{
+		Boot();
+		LevelScene level = new LevelScene();
+		ToyMonkey monkey = null;
+		// A body wider than its bumper: on the bump the player overlaps it.
+		level.With(() => monkey = Toys.Monkey(new Vector3(0f, 0f, 5f), false, new Vector3(0f, 0f, 5f)));
+		level.Load();
+		((CapsuleCollider)monkey.collider).radius = 1f;
+		LevelScene.Drag(Vector3.zero, new Vector3(0f, 0f, 10f));
+		LevelScene.Frames(30);
+		Assert.InRange(level.Player.transform.position.z, 3f, 3.8f);
+		Assert.Equal(TrackableObject.FishState.Idle, level.Player.GetState());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ARobotDancingJustAfterATakeGoesBackToItOnceTheDanceEnds()
+	{
+		Boot();
+		LevelScene level = new LevelScene();
+		ToyRobot robot = null;
+		level.With(() =>
+		{
+			Toys.Fish(1, new Vector3(-0.3f, 0.5f, -0.8f));
+			robot = Toys.Robot(new Vector3(-8f, 0f, 3f), false, new Vector3(-8f, 0f, 3f), new Vector3(8f, 0f, 3f));
+		});
+		level.Load();
+		Assert.True(ObjectTests.Until(() => GoldfishManager.Instance.LostGoldfishs == 1, 3f));
+		robot.Dance(true);
+		LevelScene.Frames(45);
+		Assert.True(robot.IsDancing);
+		robot.Dance(false);
+		Assert.True(robot.m_CollisionDetector.enabled);
+		Vector3 at = robot.transform.position;
+		LevelScene.Frames(60);
+		Assert.True(robot.m_CapturedFish.activeSelf);
+		Assert.True(Vector3.Distance(at, robot.transform.position) > 1f, "robot at " + robot.transform.position);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -258,8 +303,8 @@ public class EnemyTests : GameTest
 		Assert.True(Vector3.Distance(taken.transform.position, robot.transform.position) < 3.5f, "fish at " + taken.transform.position);
 		Assert.Equal(0, GoldfishManager.Instance.LostGoldfishs);
 
-		// Five seconds of game time later (the first quarter in slow motion) it falls out of the level.
-		LevelScene.Frames(210);
+		// Five seconds of game time later (after a quarter of a second in slow motion) it falls out of the level.
+		LevelScene.Frames(140);
 		Assert.True(robot);
 		LevelScene.Frames(60);
 		Assert.False(robot);

@@ -157,13 +157,15 @@ public class LevelTests : GameTest
 	{
 		Boot();
 		LevelScene level = new LevelScene();
+		StarMarble far = null;
 		level.With(() =>
 		{
 			foreach (Vector3 at in new[] { new Vector3(0f, 0.5f, 4f), new Vector3(-6f, 0.5f, 4f) })
 			{
 				GameObject marble = LevelScene.Box("Marble", (int)ObstTeamDefine.Trigger_Layers.KItem, at, Vector3.one, true);
 				marble.tag = "Marble";
-				marble.AddComponent<StarMarble>().m_Id = at.x == 0f ? 1 : 2;
+				far = marble.AddComponent<StarMarble>();
+				far.m_Id = at.x == 0f ? 1 : 2;
 			}
 		});
 		level.Load();
@@ -176,6 +178,11 @@ public class LevelTests : GameTest
 		Assert.Equal(1, collectables.CollectablesLeft(CollectableManager.CollectableType.StarMarble));
 		Assert.True(collectables.Caught(1));
 		Assert.False(collectables.Caught(2));
+
+		// Started over, the manager counts again the marbles that register.
+		collectables.ReInit();
+		collectables.AddMe(far);
+		Assert.Equal(1, collectables.TotalCollectable(CollectableManager.CollectableType.StarMarble));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

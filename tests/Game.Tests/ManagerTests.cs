@@ -12,10 +12,11 @@ public class ManagerTests : GameTest
 		Assert.Equal(0.001f, Time.fixedDeltaTime, 5);
 		Assert.True(manager.InUse);
 
-		// The duration is game time: 0.25 s at a tenth of the speed.
-		EngineHost.Run(2f);
+		// The duration is real time, even with the game's time stopped.
+		manager.ApplyTimeScale(0f, 0.25f);
+		EngineHost.Run(0.2f);
 		Assert.True(manager.InUse);
-		EngineHost.Run(1f);
+		EngineHost.Run(0.1f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(0.01f, Time.fixedDeltaTime, 5);
 		Assert.False(manager.InUse);

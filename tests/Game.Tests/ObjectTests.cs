@@ -219,7 +219,8 @@ public class ObjectTests : GameTest
 	[Fact]
 	public void WithTooFewFishThePopupDeniesSpendsNothingAndHidesWhenThePlayerLeaves()
 	{
-		LevelScene level = Level(1, () => MakeLadder(2));
+		// The ladder's trigger sits two levels under it, in a part of its own.
+		LevelScene level = Level(1, () => MakeLadder(2).transform.FindChild("Trigger").parent = LevelScene.Child(GameObject.Find("Ladder"), "Part", 0).transform);
 
 		SwimTo(level.Player, new Vector3(0f, 0f, 5f), 0.5f);
 		Assert.Equal(InteractionPopup.InteractionPopupState.Denied, Popup.GetState());
@@ -364,6 +365,47 @@ public class ObjectTests : GameTest
 		Assert.True(rider.transform.position.y > 1.5f, "rider at " + rider.transform.position);
 		Assert.True(Until(() => completed.Count == 2 && player.IsMotionEnabled && !Popup.IsLocked, 1f));
 		Assert.Equal(new Fish[] { player, rider }, completed);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ABubbleLeftForTheFloorAtItsEndAndBlownAgainFliesItsWholeTrip()
+	{
+		BubbleBlower blower = null;
+		Level(1, () => blower = MakeBlower(1));
+		Bubble bubble = RefManager.Instance.Bubbles[0];
+		Follower rider = GoldfishManager.Instance.GetFollower(0);
+		PathPoint edge = Point(blower.gameObject, "Edge", new Vector3(0f, 2.5f, 12.5f));
+
+		// Released over the gap on a trip ending above the second floor's edge: it pops at the end.
+		bubble.gameObject.SetActive(true);
+		LevelScene.Frames(1);
+		bubble.Blow(blower.m_BeginPoint, edge);
+		bubble.BeginToMove(rider);
+		Assert.True(Until(() => bubble.transform.position.z > 11f, 2f));
+		bubble.OnRelease();
+		Assert.True(Until(() => !bubble.isActive, 1f));
+		EngineHost.Run(0.5f);
+
+		// Blown again, it is not popped at once by that release.
+		bubble.Blow(blower.m_BeginPoint, blower.m_EndPoint);
+		bubble.BeginToMove(rider);
+		LevelScene.Frames(5);
+		Assert.True(bubble.isActive);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ABlowerGoneWhileItsBubbleFliesLetsTheBubbleEnd()
+	{
+		BubbleBlower blower = null;
+		LevelScene level = Level(1, () => blower = MakeBlower(1));
+		SwimTo(level.Player, new Vector3(0f, 0f, 5f), 0.5f);
+		TapHud(Popup.m_Confirmed);
+		Assert.True(Until(() => System.Array.Exists(RefManager.Instance.Bubbles, b => b.isActive && b.rider == level.Player), 4f));
+		Object.Destroy(blower.gameObject);
+		EngineHost.Run(3f);
+		Assert.DoesNotContain(RefManager.Instance.Bubbles, b => b.isActive);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -107,9 +107,13 @@ public class ProgressionTests : GameTest
 	{
 		Boot();
 		Progress.m_QtyGoldfish = 7;
+		Progress.m_packDataList[0].m_packName = Guid.NewGuid().ToString();
 		ProfileManager.Instance.SaveGame();
 		Progress.m_QtyGoldfish = 9;
+		Progress.m_packDataList[0].m_packName = "";
 		ProfileManager.Instance.SaveGame();
+		// A shorter save than the one before replaces it whole.
+		Assert.Equal(File.ReadAllBytes(SaveFile("temp.bin")), File.ReadAllBytes(SaveFile("Level.bin")));
 
 		// Level.bin cut short: it decompresses, but its packs end half way.
 		byte[] payload = SevenZipHelper.Decompress(File.ReadAllBytes(SaveFile("Level.bin")));
@@ -325,6 +329,8 @@ public class ProgressionTests : GameTest
 
 		Assert.False(level.SetFoundSunglasses(0));
 		Assert.False(level.SetFoundSunglasses(2));
+		Assert.True(level.FoundSunglasses(0));
+		Assert.False(level.FoundSunglasses(1));
 		Assert.False(level.AchievementSunglasses());
 		Assert.True(level.SetFoundSunglasses(1));
 		Assert.False(level.SetFoundSunglasses(1));

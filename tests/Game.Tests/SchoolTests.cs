@@ -78,9 +78,11 @@ public class SchoolTests : GameTest
 		Assert.Equal(2, school.GetFollowersCount());
 		Assert.Equal("2", HUDGameScreen.Instance.m_FishCount.m_SpriteText.Text);
 
+		// Bonus fish added to the stock (up to its cap, 16 here) are added to the save too.
 		for (int i = 0; i < 20; i++) school.AddBonusGoldfish();
 		Assert.Equal(GoldfishManager.s_BonusGoldfishTotal, school.BonusGoldfishAmout);
 		Assert.Equal("25", HUDGameScreen.Instance.m_ExtraCount.m_SpriteText.Text);
+		Assert.Equal(30ul, ProgressionManager.Instance.SaveData.m_QtyGoldfish);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -47,6 +47,24 @@ public class SerializerTests
 		Assert.Equal(new[] { -1, 0, 7 }, RoundTrip(new[] { -1, 0, 7 }));
 	}
 
+	class Score : IDravatroSerializable
+	{
+		public int Points;
+		public void ToBinStream(BinaryWriter aBinWriter) { aBinWriter.Write(Points); }
+		public void FromBinStream(BinaryReader aBinReader) { Points = aBinReader.ReadInt32(); }
+	}
+
+	[Fact]
+	public void AClassThatSerializesItselfIsHandedTheStream()
+	{
+		MemoryStream stream = new MemoryStream();
+		DravatroSerializer<Score>.Write(new BinaryWriter(stream), new Score { Points = 42 });
+		stream.Position = 0;
+		Score read = new Score();
+		Assert.Same(read, DravatroSerializer<Score>.Read(new BinaryReader(stream), ref read));
+		Assert.Equal(42, read.Points);
+	}
+
 	[Fact]
 	public void AnUnsupportedTypeIsRefused()
 	{

@@ -74,6 +74,21 @@ public class WalkieTalkieTests : GameTest
 	}
 
 	[Fact]
+	public void ADialogueStartedDuringThePauseOpensOnResume()
+	{
+		ObjectTests.Level(0, () => { });
+		Tap("Button_Pause");
+		Box.StartDialog(Lines(false));
+		Assert.False(Box.gameObject.activeSelf);
+		Tap("Button_Resume");
+		Assert.True(Box.gameObject.activeSelf);
+		Assert.Equal("id_Walkie_Gilbert_0", Box.m_Text.Text);
+		for (int i = 0; i < 3; i++) Tap("DialogBubble");
+		AssertGameRuns();
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void NextShowsEachLineWithItsSpeakerAndTheLastClickClosesIt()
 	{
 		WalkieTalkie walkie = null;
