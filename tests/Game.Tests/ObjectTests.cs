@@ -220,7 +220,11 @@ public class ObjectTests : GameTest
 	public void WithTooFewFishThePopupDeniesSpendsNothingAndHidesWhenThePlayerLeaves()
 	{
 		// The ladder's trigger sits two levels under it, in a part of its own.
-		LevelScene level = Level(1, () => MakeLadder(2).transform.FindChild("Trigger").parent = LevelScene.Child(GameObject.Find("Ladder"), "Part", 0).transform);
+		LevelScene level = Level(1, () =>
+		{
+			Ladder ladder = MakeLadder(2);
+			ladder.transform.FindChild("Trigger").parent = LevelScene.Child(ladder.gameObject, "Part", 0).transform;
+		});
 
 		SwimTo(level.Player, new Vector3(0f, 0f, 5f), 0.5f);
 		Assert.Equal(InteractionPopup.InteractionPopupState.Denied, Popup.GetState());
