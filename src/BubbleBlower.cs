@@ -318,8 +318,7 @@ public class BubbleBlower : BaseInterObj
                 // queue slot.
                 for(int i=0; i<m_BubbleToInstanciate-1;++i)
                 {
-                    var fish = (Fish)GoldfishManager.Instance.PopFollower();
-                    m_Customers.Enqueue(fish);
+                    m_Customers.Enqueue(GoldfishManager.Instance.PopFollower());
                 }
 
                 m_StateMachine.SetState((int)STATES.CreateBubble);

@@ -69,20 +69,17 @@ public class ChallengeMarbleScreenUI : UIScreen {
 		// Panels are collected row by row, and CreateAsyncObject takes every 8 panels as one row.
 		foreach(Transform child in m_Line0.gameObject.transform)
 		{
-			UIButton temp = child.GetComponent<UIButton>();
-			m_PanelList.Add(temp);
+			m_PanelList.Add(child.GetComponent<UIButton>());
 		}
 		
 		foreach(Transform child in m_Line1.gameObject.transform)
 		{
-			UIButton temp = child.GetComponent<UIButton>();
-			m_PanelList.Add(temp);
+			m_PanelList.Add(child.GetComponent<UIButton>());
 		}
 		
 		foreach(Transform child in m_Line2.gameObject.transform)
 		{
-			UIButton temp = child.GetComponent<UIButton>();
-			m_PanelList.Add(temp);
+			m_PanelList.Add(child.GetComponent<UIButton>());
 		}
 
 		m_BadgeTextureList = new List<GameObject>();
@@ -117,17 +114,17 @@ public class ChallengeMarbleScreenUI : UIScreen {
 		newTexture.transform.localPosition = new Vector3(0,0.117f,-3);
 		
 		
-		int tempIndex = panelIndex;
+		int levelIndex = panelIndex;
 		// Goes to the next row every 8 panels, e.g. panel 17 is in row 2 as level 1. This needs
 		// panels to be created in order starting from 0, with m_LineIndex reset to 0 first.
-		if((tempIndex % 8 == 0) && (tempIndex != 0))
+		if((levelIndex % (int)GameConfig.m_PACK_LENGTH == 0) && (levelIndex != 0))
 		{
 			m_LineIndex ++;
 		}
 		
-		tempIndex -= m_LineIndex * 8;
+		levelIndex -= m_LineIndex * (int)GameConfig.m_PACK_LENGTH;
 		string texturePath = String.Empty;
-		bool isUnique = false;
+		bool isAchieved = false;
 		bool addNewBadge = false;
 
 		switch(m_LineIndex)
@@ -135,41 +132,41 @@ public class ChallengeMarbleScreenUI : UIScreen {
 			case 0:
 			{
 				texturePath = GUIConfig.CHALLENGE_COLLECTABLE_OFF.m_filename;
-				if(m_PackData.m_LevelData[tempIndex].AchievementSunglasses())
+				if(m_PackData.m_LevelData[levelIndex].AchievementSunglasses())
 				{
 					texturePath = GUIConfig.CHALLENGE_COLLECTABLE_ON.m_filename;
-					isUnique = true;
+					isAchieved = true;
 				}
-				addNewBadge = m_PackData.m_LevelData[tempIndex].IsCollectableNew();
+				addNewBadge = m_PackData.m_LevelData[levelIndex].IsCollectableNew();
 			}
 			break;
 			case 1:
 			{
 				texturePath = GUIConfig.CHALLENGE_FISH_OFF.m_filename;
-				if(m_PackData.m_LevelData[tempIndex].AchievementFish())
+				if(m_PackData.m_LevelData[levelIndex].AchievementFish())
 				{
 					texturePath = GUIConfig.CHALLENGE_FISH_ON.m_filename;
-					isUnique = true;
+					isAchieved = true;
 				}
-				addNewBadge = m_PackData.m_LevelData[tempIndex].IsFishNew();
+				addNewBadge = m_PackData.m_LevelData[levelIndex].IsFishNew();
 			}
 			break;
 			case 2:
 			{
 				texturePath = GUIConfig.CHALLENGE_TIME_OFF.m_filename;
-				if(m_PackData.m_LevelData[tempIndex].AchievementTimeChallenge())
+				if(m_PackData.m_LevelData[levelIndex].AchievementTimeChallenge())
 				{
 					texturePath = GUIConfig.CHALLENGE_TIME_ON.m_filename;
-					isUnique = true;
+					isAchieved = true;
 				}
-				addNewBadge = m_PackData.m_LevelData[tempIndex].IsTimeNew();
+				addNewBadge = m_PackData.m_LevelData[levelIndex].IsTimeNew();
 
 			}
 			break;
 		}
 		
 		UIButton parentPanel = m_PanelList[panelIndex];
-		if(isUnique)
+		if(isAchieved)
 		{
 			// Only marbles already won get click actions and badges, so taps on locked marbles do
 			// nothing.

@@ -59,9 +59,9 @@ public class Fish : TrackableObject
     #endregion
 
     #region Vars/RegVars
-    private Vector3 m_RegVector3_1;
-    private Vector3 m_RegVector3_2;
-    private Vector3 m_ComputedValue;
+    private Vector3 m_MyPosition;
+    private Vector3 m_OtherPosition;
+    private Vector3 m_NewPosition;
     #endregion
 
     #region Vars/MoveTo
@@ -90,27 +90,25 @@ public class Fish : TrackableObject
     {
         base.InitStateMachine();
 		
-        // The state ids 11 to 14 must match the FishState values used with SetState (JumpInBubble,
-        // RideBubble, PreFall, Fall).
-        int State = 11;
-        m_StateMachine.AddState(State);
-        m_StateMachine.AddCallback(State, StateMachine.callback_state_load, new Callback(JumpInBubble_Load));
-        m_StateMachine.AddCallback(State, StateMachine.callback_update, new Callback(JumpInBubble_Update));
+        int l_State = (int)FishState.JumpInBubble;
+        m_StateMachine.AddState(l_State);
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_state_load, new Callback(JumpInBubble_Load));
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_update, new Callback(JumpInBubble_Update));
 
-        State = 12;
-        m_StateMachine.AddState(State);
-        m_StateMachine.AddCallback(State, StateMachine.callback_state_load, new Callback(RideBubble_Load));
-        m_StateMachine.AddCallback(State, StateMachine.callback_update, new Callback(RideBubble_Update));
+        l_State = (int)FishState.RideBubble;
+        m_StateMachine.AddState(l_State);
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_state_load, new Callback(RideBubble_Load));
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_update, new Callback(RideBubble_Update));
 		
-        State = 13;
-        m_StateMachine.AddState(State);
-        m_StateMachine.AddCallback(State, StateMachine.callback_state_load, new Callback(PreFall_Load));
-        m_StateMachine.AddCallback(State, StateMachine.callback_update, new Callback(PreFall_Update));
+        l_State = (int)FishState.PreFall;
+        m_StateMachine.AddState(l_State);
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_state_load, new Callback(PreFall_Load));
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_update, new Callback(PreFall_Update));
 		
-        State = 14;
-        m_StateMachine.AddState(State);
-        m_StateMachine.AddCallback(State, StateMachine.callback_state_load, new Callback(Fall_Load));
-        m_StateMachine.AddCallback(State, StateMachine.callback_state_unload, new Callback(Fall_Unload));
+        l_State = (int)FishState.Fall;
+        m_StateMachine.AddState(l_State);
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_state_load, new Callback(Fall_Load));
+        m_StateMachine.AddCallback(l_State, StateMachine.callback_state_unload, new Callback(Fall_Unload));
     }
     #endregion // State Machine
     #region Anim
@@ -224,10 +222,10 @@ public class Fish : TrackableObject
 
     private void CollideWithFish(GameObject fish)
     {
-        var others = fish.transform;
+        var otherTransform = fish.transform;
         
-        m_RegVector3_1 = m_Transform.position;
-        m_RegVector3_2 = others.position;
+        m_MyPosition = m_Transform.position;
+        m_OtherPosition = otherTransform.position;
         
         if (GetState() == FishState.Fall && m_Animation.IsPlaying(AnimFall))
         {
@@ -235,11 +233,11 @@ public class Fish : TrackableObject
             PlayAnimQueued(AnimIdle01);
         }
         // compute vector from this fish to other
-        oTempPosition = m_RegVector3_2;
+        oTempPosition = m_OtherPosition;
         // Flatten the other fish to our height so the push stays horizontal and neither fish is
         // lifted or sunk.
-        oTempPosition.y = m_RegVector3_1.y;
-        Vector3 delta = m_RegVector3_1 - oTempPosition;
+        oTempPosition.y = m_MyPosition.y;
+        Vector3 delta = m_MyPosition - oTempPosition;
         
         // When the centres nearly coincide, their difference gives no usable direction, so a
         // random horizontal one is picked. Comparing squared lengths avoids a square root.
@@ -263,17 +261,17 @@ public class Fish : TrackableObject
         delta = delta / deltaL * Mathf.Clamp(1 - deltaL, 0, 1) * Time.deltaTime;
 
         // apply vector on both fish
-        m_ComputedValue.x = m_RegVector3_1.x + delta.x;
-        m_ComputedValue.y = m_RegVector3_1.y + delta.y;
-        m_ComputedValue.z = m_RegVector3_1.z + delta.z;
-        m_Transform.position = m_ComputedValue;
+        m_NewPosition.x = m_MyPosition.x + delta.x;
+        m_NewPosition.y = m_MyPosition.y + delta.y;
+        m_NewPosition.z = m_MyPosition.z + delta.z;
+        m_Transform.position = m_NewPosition;
         
         // The other fish gets the opposite offset, so both separate by the same amount and their
         // midpoint stays put.
-        m_ComputedValue.x = m_RegVector3_2.x - delta.x;
-        m_ComputedValue.y = m_RegVector3_2.y - delta.y;
-        m_ComputedValue.z = m_RegVector3_2.z - delta.z;
-        others.position = m_ComputedValue;
+        m_NewPosition.x = m_OtherPosition.x - delta.x;
+        m_NewPosition.y = m_OtherPosition.y - delta.y;
+        m_NewPosition.z = m_OtherPosition.z - delta.z;
+        otherTransform.position = m_NewPosition;
         
         //reset the rb velocity
         if(!m_Rigidbody.isKinematic)

@@ -1028,7 +1028,7 @@ public class Follower : Fish
                 break;
             case BaseInterObj.ObjectType.Car:
                 {
-                    PlayAnim("Idle_01", true, true, 0.2f);
+                    PlayAnim(AnimIdle01, true, true, 0.2f);
                     m_InterObjInteractWith = true;
                     m_InterObjMoveTo = false;
                     m_InterObjWait = false;
@@ -1036,7 +1036,7 @@ public class Follower : Fish
                 break;
             case BaseInterObj.ObjectType.PressureBridge:
                 {
-                    PlayAnim("Idle_01", true, true, 0.2f);
+                    PlayAnim(AnimIdle01, true, true, 0.2f);
                     m_Collider.enabled = false;
                     m_InterObjInteractWith = true;
                     m_InterObjMoveTo = false;
@@ -1421,7 +1421,7 @@ public class Follower : Fish
             (l_FishState != FishState.MoveToCar) &&
             (l_FishState != FishState.MoveTo) &&
             (l_FishState != FishState.Interacting) &&
-            (i_Object.gameObject.layer == 22) &&
+            (i_Object.gameObject.layer == InputManager.s_PlayerColliderLayer) &&
             (l_LeaderFishState != FishState.Interacting) &&
             (!bIsVacuum) 
             && (!bInBubbleTravel))
@@ -1595,12 +1595,12 @@ public class Follower : Fish
         // The radius is count / 2π, so the circle's circumference roughly equals the follower
         // count, giving about one unit of spacing per fish. For example, 4 followers gives a
         // radius of about 0.64 and 90° between slots.
-        float l_Score = (GoldfishManager.Instance.GetFollowersCount() * 1.0f) / (2.0f * Mathf.PI);
+        float l_Radius = (GoldfishManager.Instance.GetFollowersCount() * 1.0f) / (2.0f * Mathf.PI);
         float l_PointsAngle = 360.0f / GoldfishManager.Instance.GetFollowersCount();
-        l_WantedPos.x = l_Base.x + l_Score * Mathf.Cos(l_PointsAngle * i_Index * Mathf.Deg2Rad);
+        l_WantedPos.x = l_Base.x + l_Radius * Mathf.Cos(l_PointsAngle * i_Index * Mathf.Deg2Rad);
         // Slots are raised one unit above the leader.
         l_WantedPos.y = l_Base.y + 1.0f;
-        l_WantedPos.z = l_Base.z + l_Score * Mathf.Sin(l_PointsAngle * i_Index * Mathf.Deg2Rad);
+        l_WantedPos.z = l_Base.z + l_Radius * Mathf.Sin(l_PointsAngle * i_Index * Mathf.Deg2Rad);
 
         return l_WantedPos;
     }

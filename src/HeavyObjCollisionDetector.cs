@@ -34,7 +34,7 @@ public class HeavyObjCollisionDetector : MonoBehaviour
 		else
 		{
 			m_ToyType = TypeToyRobot.Robot;
-			m_MyToy = transform.parent.GetComponent<ToyRobot>() as ToyRobot;
+			m_MyToy = transform.parent.GetComponent<ToyRobot>();
 		}
 		
 		// The timer starts full so the first remembered hit is forgotten after m_ResetDelay
@@ -69,10 +69,10 @@ public class HeavyObjCollisionDetector : MonoBehaviour
 		if( layer != InputManager.s_FloorLayer && layer != InputManager.s_Floor2Layer && layer != InputManager.s_Floor3Layer &&  
 			layer != InputManager.s_WallLayer && layer != InputManager.s_Wall2Layer && layer != InputManager.s_FollowerLayer)
 		{
-			BaseInterObj obj = goOther.GetComponent<BaseInterObj>();
+			BaseInterObj otherInterObj = goOther.GetComponent<BaseInterObj>();
 			// Objects more than 1 unit above or below the toy are ignored unless they are toy
 			// blocks, so stacked objects don't turn it.
-			if (Mathf.Abs(m_MyToy.m_Transform.position.y - goOther.transform.position.y) > 1.0f && obj != null && obj.GetObjectType != BaseInterObj.ObjectType.ToyBlock)
+			if (Mathf.Abs(m_MyToy.m_Transform.position.y - goOther.transform.position.y) > 1.0f && otherInterObj != null && otherInterObj.GetObjectType != BaseInterObj.ObjectType.ToyBlock)
 			{
 				return;
 			}

@@ -337,9 +337,9 @@ public class LevelManager : BaseManager
 			// Flattens pack and level into one running index: level number plus pack times pack
 			// length, e.g. level 3 of pack 1 with a length of 10 gives 13. Only indices 0, 1, 3
 			// and 8 show a tutorial, so they all fall in the first pack.
-			int l_PackLevelStartIndex = (int)l_Data.m_LevelNumber + (ProgressionManager.Instance.CurrentPack * (int)GameConfig.m_PACK_LENGTH);
+			int l_RunningLevelIndex = (int)l_Data.m_LevelNumber + (ProgressionManager.Instance.CurrentPack * (int)GameConfig.m_PACK_LENGTH);
 			
-			switch(l_PackLevelStartIndex)
+			switch(l_RunningLevelIndex)
 			{
 			case 0:
 				if(!ProgressionManager.Instance.TestTutorialFlag(GameData.TutorialFlags.DrawAPath))

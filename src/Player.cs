@@ -44,7 +44,7 @@ public class Player : Fish
 	private Vector3 m_PointLastFrame = Vector3.zero;
 	private Ray m_Raycast;
 	private RaycastHit oHit;
-	private int mIsFishPush = 2;
+	private int mFishPushStep = 2;
 
 	//Peforms that require a certain list
 	private List<ToyRobot> m_RobotsDance;
@@ -192,7 +192,7 @@ public class Player : Fish
         SkinnedMeshRenderer _SkinnedMesh = m_GameObject.GetComponentInChildren<SkinnedMeshRenderer>();
         if ( _SkinnedMesh != null )
         {
-            VisibilityNotifier _VisibilityNotifier = _SkinnedMesh.gameObject.AddComponent<VisibilityNotifier>() as VisibilityNotifier;
+            VisibilityNotifier _VisibilityNotifier = _SkinnedMesh.gameObject.AddComponent<VisibilityNotifier>();
             _VisibilityNotifier.m_ObjectToNotify = m_GameObject;
         }
         else
@@ -271,12 +271,12 @@ public class Player : Fish
 	public InputManager.Floor GetFloor()
 	{
 		RaycastHit oFloorHit;
-		InputManager.Floor m_Floor = InputManager.Floor.knFirst;
-		if( Physics.Raycast( m_Transform.position,Vector3.down,out oFloorHit,float.PositiveInfinity,InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3 ) )
+		InputManager.Floor _Floor = InputManager.Floor.knFirst;
+		if( Physics.Raycast( m_Transform.position,Vector3.down,out oFloorHit,float.PositiveInfinity,InputManager.s_CollisionAllFloors ) )
 		{
-			m_Floor = InputManager.CastLayerToFloor(oFloorHit.collider.gameObject.layer);
+			_Floor = InputManager.CastLayerToFloor(oFloorHit.collider.gameObject.layer);
 		}
-		return m_Floor;
+		return _Floor;
 	}
 	
 	/// <summary>
@@ -532,8 +532,8 @@ public class Player : Fish
 	{
 		if ( GetState() != FishState.Interacting )
 		{
-			// While mIsFishPush is below 2, path following in UpdateMoving is skipped.
-			mIsFishPush = 0;
+			// While mFishPushStep is below 2, path following in UpdateMoving is skipped.
+			mFishPushStep = 0;
 			mVectorPush = ( oDirection / 2f );
 			mVectorPush.y = 0.0f;
 			m_Rigidbody.velocity = Vector3.zero;
@@ -699,9 +699,9 @@ public class Player : Fish
 	public Rigidbody oPlayerCollider;
 	private void EnterInteractingPressureBridge()
 	{
-		PressureBridge _OraoTemplteRope = (PressureBridge) m_MyObject;
+		PressureBridge _PressureBridge = (PressureBridge) m_MyObject;
 		m_MoveToRotation = m_Transform.rotation;
-		m_MoveToTarget = _OraoTemplteRope.m_Plate.transform.position;
+		m_MoveToTarget = _PressureBridge.m_Plate.transform.position;
 		m_IsOnPressureBridge = false;
 	}
 
@@ -719,9 +719,9 @@ public class Player : Fish
 		}
 		else
 		{
-			PressureBridge _OraoTemplteRope = (PressureBridge) m_MyObject;
+			PressureBridge _PressureBridge = (PressureBridge) m_MyObject;
 			
-			m_Transform.position = _OraoTemplteRope.m_Plate.transform.position;
+			m_Transform.position = _PressureBridge.m_Plate.transform.position;
 		}
 	}
 
@@ -1045,8 +1045,8 @@ public class Player : Fish
 			return;
 		}
 		
-		// Path following pauses until a bump push has finished (mIsFishPush reaches 2).
-		if (m_TrackManager.points.Count > 0 && mIsFishPush > 1)
+		// Path following pauses until a bump push has finished (mFishPushStep reaches 2).
+		if (m_TrackManager.points.Count > 0 && mFishPushStep > 1)
 		{
 			m_LastTrackTransform = m_TrackTransform;
 			float _Length = trail.length();
@@ -1120,8 +1120,8 @@ public class Player : Fish
 					// dynamic.
 					if ( !_Rigidbody.isKinematic )
                     {
-						Vector3 _Position = m_TrackManager.getPosition(m_TrackTransform) - transform.position;
-						_Rigidbody.velocity = _Position.normalized * m_Speed;
+						Vector3 _ToTrackPoint = m_TrackManager.getPosition(m_TrackTransform) - transform.position;
+						_Rigidbody.velocity = _ToTrackPoint.normalized * m_Speed;
 					}
 				}
 				else if ( !Input.GetMouseButton( 0 ) && GetState() != FishState.Idle  && m_MyBubble == null )
@@ -1147,11 +1147,11 @@ public class Player : Fish
 				
 				if ( Input.GetMouseButton( 0 ) && m_MyBubble == null )
 				{
-					float _DistanceFromEndOfTrack2 = _Length - m_TrackTransform.distance;
+					float _DistanceFromEndOfTrackAfterMove = _Length - m_TrackTransform.distance;
 
 					// Fast swim when at least m_DistanceToStartRunning (5 by default) of trail
 					// remains ahead, slow swim otherwise.
-					if (_DistanceFromEndOfTrack2 >= m_DistanceToStartRunning)
+					if (_DistanceFromEndOfTrackAfterMove >= m_DistanceToStartRunning)
 					{
 						SetState(FishState.MovingFast);
 					}
@@ -1163,9 +1163,9 @@ public class Player : Fish
 			}
 		}
 
-		if (mIsFishPush < 2)
+		if (mFishPushStep < 2)
 		{
-			if (mIsFishPush == 0)
+			if (mFishPushStep == 0)
 			{
 				m_Transform.position += mVectorPush;
 			}
@@ -1173,7 +1173,7 @@ public class Player : Fish
 			{
 				m_Transform.position += mVectorPush / 2;
 			}
-			mIsFishPush++;
+			mFishPushStep++;
 		}
 	}
 	
@@ -1212,7 +1212,7 @@ public class Player : Fish
 	/// </summary>
 	private bool IsInterObjCloseEnought( BaseInterObj i_Object )
 	{
-		float _Sum = 0f;
+		float _SqrDist = 0f;
 
 		if( i_Object.GetObjectType == BaseInterObj.ObjectType.Car ||
 			i_Object.GetObjectType == BaseInterObj.ObjectType.PressureBridge )
@@ -1230,8 +1230,8 @@ public class Player : Fish
 		}
 		else
 		{
-			_Sum = (m_TrackManager.GetControlPointPos( m_TrackManager.points.Count - 1 ) - i_Object.m_Transform.position).sqrMagnitude;
-			return _Sum <= 12f;
+			_SqrDist = (m_TrackManager.GetControlPointPos( m_TrackManager.points.Count - 1 ) - i_Object.m_Transform.position).sqrMagnitude;
+			return _SqrDist <= 12f;
 		}
 	}
 
@@ -1504,8 +1504,8 @@ public class Player : Fish
 				if ( !HUDGameScreen.Instance.m_InteractivePopup.m_GameObject.activeSelf )
 				{
 					// Player can interact with this object
-					bool _CanIputPop = i_Object.ShowRequiredFishs();
-					if ( _CanIputPop )
+					bool _IsPopupShown = i_Object.ShowRequiredFishs();
+					if ( _IsPopupShown )
 						m_MyObject = i_Object;
 				}
 				else
@@ -1921,7 +1921,7 @@ public class Player : Fish
 		{
 			for ( int i=0 ; i < m_RobotsDance.Count ; ++i )
 			{
-				ToyRobot _ToyRobot = ((ToyRobot) m_RobotsDance[i].gameObject.GetComponent<ToyRobot>());
+				ToyRobot _ToyRobot = m_RobotsDance[i].gameObject.GetComponent<ToyRobot>();
 
 				if( _ToyRobot != null )
 				{
@@ -1936,7 +1936,7 @@ public class Player : Fish
 		{
 			for ( int i=0 ; i < m_MonkeysDance.Count ; ++i )
 			{
-				ToyMonkey _ToyMonkey = ((ToyMonkey) m_MonkeysDance[i].gameObject.GetComponent<ToyMonkey>());
+				ToyMonkey _ToyMonkey = m_MonkeysDance[i].gameObject.GetComponent<ToyMonkey>();
 			
 				if( _ToyMonkey != null )
 				{

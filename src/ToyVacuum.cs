@@ -38,9 +38,9 @@ public class ToyVacuum : MonoBehaviour {
         
         // Random.Range with ints excludes 5, so the default cases never run; both values are then
         // set to zero anyway.
-        int result = Random.Range(0, 5);
+        int widthChoice = Random.Range(0, 5);
 
-        switch (result)
+        switch (widthChoice)
         {
             case 0: mVacuumWidth = mVacuumLenght; break;
             case 1: mVacuumWidth = mVacuumLenght * -1; break;
@@ -50,9 +50,9 @@ public class ToyVacuum : MonoBehaviour {
             default: mVacuumWidth = mVacuumLenght * (-3.0f / 4f); break;
 
         }
-        int result2 = Random.Range(0, 5);
+        int heightChoice = Random.Range(0, 5);
 
-        switch (result2)
+        switch (heightChoice)
         {
             case 0: mVacuumHeight = mVacuumLenght; break;
             case 1: mVacuumHeight = mVacuumLenght * -1; break;

@@ -76,10 +76,10 @@ public class WalkieTalkie : BaseInterObj
 			return false;
 		}
 		
-		bool i_enable = base.ShowRequiredFishs();
+		bool l_Shown = base.ShowRequiredFishs();
 		// Set only after the base call, so it holds for every other player type.
 		m_VoidClick = true;
-		return i_enable;
+		return l_Shown;
 	}
 	
 	public override void AcceptRequiredFishs()
