@@ -97,7 +97,7 @@ public class Car : BaseInterObj
 	private Vector3 m_InCarCameraOffset = new Vector3( 0, 30, 0 );
 	private float m_InitialCarHeight;
 	public float m_BrakeForce = 10f;
-	private float m_MaxSpeed = 1600f;
+	private float m_MaxSqrSpeed = 1600f;
 
 	Transform m_RespawPoint;
 	protected Follower[] m_FollowersInsideCar;
@@ -119,9 +119,9 @@ public class Car : BaseInterObj
 
 	Vector3 m_BoxColliderSizeSelect;
 	Vector3 m_BoxColliderSize;
-	public void DisableCarInteraction( bool i_Enable )
+	public void DisableCarInteraction( bool i_Disable )
 	{
-		m_UseOneTime = m_HasBeenUsed = i_Enable;
+		m_UseOneTime = m_HasBeenUsed = i_Disable;
 	}
 
 	public Vector3 GetInCarCameraOffset()
@@ -244,7 +244,7 @@ public class Car : BaseInterObj
 		m_SqrMagnitude = m_Rigidbody.velocity.sqrMagnitude;
 		// The roll pitch follows squared speed: a sqrMagnitude of 1200 against the 1600 divisor
 		// gives 1.5. The result is clamped to the range 1 to 2.
-		m_RollSfxPitch = 2 * m_SqrMagnitude / m_MaxSpeed;
+		m_RollSfxPitch = 2 * m_SqrMagnitude / m_MaxSqrSpeed;
 		if ( m_RollSfxPitch <= 1f ) m_RollSfxPitch = 1f;
 		if ( m_RollSfxPitch >= 2f ) m_RollSfxPitch = 2f;
 
@@ -658,14 +658,12 @@ public class Car : BaseInterObj
 		PlayReleaseSFX();
 		PlayRollSFX();
 
-		float force = m_SpeedMax;
-		
 		// The impulse points from the released car back to the lock point. Its strength is always
 		// m_SpeedMax, whatever the pull length, because Launch only lets full pulls through.
 		Vector3 fullForce = m_LaunchLockedPos - m_Transform.position;
 		fullForce.y = 0;
 		
-		m_Rigidbody.AddForce( fullForce.normalized * force, ForceMode.Impulse);
+		m_Rigidbody.AddForce( fullForce.normalized * m_SpeedMax, ForceMode.Impulse);
 
 		PlayAnim( m_CarAnimation, "Car_Run" );
 
@@ -850,7 +848,7 @@ public class Car : BaseInterObj
 
 	void SetLandedFloor()
 	{
-		int floorLayerMask = InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3;
+		int floorLayerMask = InputManager.s_CollisionAllFloors;
 		Vector3 RayStart = m_Transform.position + Vector3.up * 0.5f;
 		RaycastHit hit;
 
@@ -1067,8 +1065,8 @@ public class Car : BaseInterObj
 			CameraManager.Instance.StopFollowingObj( true );
 			// The camera zoom is pushed out by the height the car climbed since boarding, so the
 			// view stays framed the same after a drop or a climb.
-			float NewZoom = m_Transform.position.y - m_InitialCarHeight;
-			CameraManager.Instance.ZoomTo( m_InitialZoom + NewZoom );
+			float heightGain = m_Transform.position.y - m_InitialCarHeight;
+			CameraManager.Instance.ZoomTo( m_InitialZoom + heightGain );
 			CloseHood();
 			break;
 		case CarState.ReadyToLaunch:

@@ -111,9 +111,8 @@ public class Catcher : MonoBehaviour
 		m_fishRotationTweenHash.Add("easetype", iTween.EaseType.easeInOutCubic);
 		for (int i = 0; i < m_fish.Length; i++)
 		{
-			Animation animation = m_fish[i].m_animation;
 			// Starts each fish's idle at a random time so the fish don't animate in lockstep.
-			OffsetAnimation(animation["Idle_01"]);
+			OffsetAnimation(m_fish[i].m_animation["Idle_01"]);
 		}
 	}
 
@@ -138,17 +137,16 @@ public class Catcher : MonoBehaviour
 
 	private void AccelerateTowardsTarget()
 	{
-		Vector3 vector = new Vector3(m_target, base.transform.position.y, base.transform.position.z);
-		Vector3 vector2 = vector - base.transform.position;
+		Vector3 targetPos = new Vector3(m_target, base.transform.position.y, base.transform.position.z);
+		Vector3 toTarget = targetPos - base.transform.position;
 		// Spring force proportional to distance. Example: 2 units away with force 6 gives 12, and
 		// ApplyFriction damps it so the bowl settles instead of oscillating.
-		Vector3 force = vector2 * m_followForce;
-		base.rigidbody.AddForce(force);
+		base.rigidbody.AddForce(toTarget * m_followForce);
 	}
 
 	private void ApplyFriction()
 	{
-		base.rigidbody.AddForce(base.rigidbody.velocity * (0f - m_friction));
+		base.rigidbody.AddForce(base.rigidbody.velocity * (-m_friction));
 	}
 
 	private void AlignFish()
@@ -156,17 +154,17 @@ public class Catcher : MonoBehaviour
 		m_alignVector = new Vector3(m_target, base.transform.position.y, base.transform.position.z) - base.transform.position;
 		for (int i = 0; i < m_fish.Length; i++)
 		{
-			GameObject gameObject = m_fish[i].m_gameObject;
+			GameObject fish = m_fish[i].m_gameObject;
 			// A fish flips only when no tween runs on it and it faces away from the target by more
 			// than the threshold. The dot product grows with distance, so small moves never flip
 			// it.
-			if (iTween.Count(gameObject) == 0 && Vector3.Dot(gameObject.transform.right, m_alignVector) < 0f - m_fishFlipThreshold)
+			if (iTween.Count(fish) == 0 && Vector3.Dot(fish.transform.right, m_alignVector) < -m_fishFlipThreshold)
 			{
 				// Faces the fish toward the target: 0 when the target is to the right, 180
 				// otherwise.
-				m_fishRotationTweenHash["y"] = ((!(Vector3.Dot(m_alignVector, Vector3.right) > 0f)) ? 180f : 0f);
-				iTween.Stop(gameObject);
-				iTween.RotateTo(gameObject, m_fishRotationTweenHash);
+				m_fishRotationTweenHash["y"] = ((!(Vector3.Dot(m_alignVector, Vector3.right) > 0f)) ? m_fishYRotationLeft : m_fishYRotationRight);
+				iTween.Stop(fish);
+				iTween.RotateTo(fish, m_fishRotationTweenHash);
 			}
 		}
 	}
@@ -175,34 +173,34 @@ public class Catcher : MonoBehaviour
 	{
 		for (int i = 0; i < m_fish.Length; i++)
 		{
-			Animation animation = m_fish[i].m_animation;
+			Animation fishAnimation = m_fish[i].m_animation;
 			// Leaves a fish alone while its catch reaction plays, so swim/idle don't cut it off.
-			if (animation["Happy_02"].enabled)
+			if (fishAnimation["Happy_02"].enabled)
 			{
 				continue;
 			}
 			if (m_alignVector.magnitude > m_fishSwimAnimThreshold)
 			{
-				AnimationState animationState = animation["Swim_01"];
-				if (!animationState.enabled)
+				AnimationState swimState = fishAnimation["Swim_01"];
+				if (!swimState.enabled)
 				{
-					animation.CrossFade("Swim_01");
-					OffsetAnimation(animationState);
+					fishAnimation.CrossFade("Swim_01");
+					OffsetAnimation(swimState);
 				}
 				continue;
 			}
-			AnimationState animationState2 = animation["Idle_01"];
-			if (!animationState2.enabled)
+			AnimationState idleState = fishAnimation["Idle_01"];
+			if (!idleState.enabled)
 			{
-				animation.CrossFade("Idle_01");
-				OffsetAnimation(animationState2);
+				fishAnimation.CrossFade("Idle_01");
+				OffsetAnimation(idleState);
 			}
 		}
 	}
 
-	private void OffsetAnimation(AnimationState animation)
+	private void OffsetAnimation(AnimationState state)
 	{
-		animation.time = Random.Range(0f, animation.length);
+		state.time = Random.Range(0f, state.length);
 	}
 
 	private void CatchMarble(Marble marble)
@@ -212,8 +210,7 @@ public class Catcher : MonoBehaviour
 			this.MarbleCaught(marble);
 		}
 		// One random fish reacts to each catch.
-		Animation animation = m_fish[Random.Range(0, m_fish.Length)].m_animation;
-		animation.CrossFade("Happy_02");
+		m_fish[Random.Range(0, m_fish.Length)].m_animation.CrossFade("Happy_02");
 		// Stays empty for BonusFish0 and any type not listed, so PlayBowlFX spawns nothing; only
 		// BonusFish0 plays the "Bad" bowl clip.
 		string bowlFXName = string.Empty;
@@ -258,14 +255,14 @@ public class Catcher : MonoBehaviour
 		{
 			// The pooled object is returned after its clip length; the bowl's own m_bowlFX plays
 			// the same clip alongside it.
-			GameObject gameObject = ObjectPooler.instance.acquireByName(m_bowlFXPrefabName);
-			gameObject.transform.parent = base.transform.parent;
-			gameObject.transform.position = base.transform.position;
-			gameObject.animation.Rewind();
-			gameObject.animation.Play(bowlFXName);
+			GameObject pooledFX = ObjectPooler.instance.acquireByName(m_bowlFXPrefabName);
+			pooledFX.transform.parent = base.transform.parent;
+			pooledFX.transform.position = base.transform.position;
+			pooledFX.animation.Rewind();
+			pooledFX.animation.Play(bowlFXName);
 			m_bowlFX.Rewind();
 			m_bowlFX.Play(bowlFXName);
-			StartCoroutine(DelayClearBowlFX(gameObject, gameObject.animation[bowlFXName].length));
+			StartCoroutine(DelayClearBowlFX(pooledFX, pooledFX.animation[bowlFXName].length));
 		}
 	}
 
@@ -282,15 +279,15 @@ public class Catcher : MonoBehaviour
 
 	private void OnTriggerEnter(Collider otherCollider)
 	{
-		GameObject gameObject = otherCollider.gameObject;
+		GameObject other = otherCollider.gameObject;
 		// The layer check comes before GetComponent, and any object without a Marble component is
 		// ignored.
-		if (gameObject.layer == m_marbleLayer)
+		if (other.layer == m_marbleLayer)
 		{
-			Marble component = gameObject.GetComponent<Marble>();
-			if (component != null)
+			Marble marble = other.GetComponent<Marble>();
+			if (marble != null)
 			{
-				CatchMarble(component);
+				CatchMarble(marble);
 			}
 		}
 	}

@@ -46,7 +46,7 @@ public class DailyBonusGame : MonoBehaviour
         m_instance = this;
 
         //This sets all the children to be in the correct layer, no matter how many children they have.
-        HUDPachinko.Instance.mContent.gameObject.SetLayerRecursively(31);
+        HUDPachinko.Instance.mContent.gameObject.SetLayerRecursively((int)GUIConfig.GUI_LAYER.NOCAMERA);
         //Resets the volume.
         OptionsManager.Instance.ResetVolume();
 
@@ -501,7 +501,7 @@ public class DailyBonusGame : MonoBehaviour
     //Shows the countdown and after the game is started.
     void OnDailyAwardPopupComplete()
     {
-        HUDPachinko.Instance.mContent.gameObject.SetLayerRecursively(8);
+        HUDPachinko.Instance.mContent.gameObject.SetLayerRecursively((int)GUIConfig.GUI_LAYER.HUD);
         HUDPachinko.Instance.StartCountdown();
         HUDPachinko.Instance.m_CountdownCallback = OnCountDownComplete;
     }

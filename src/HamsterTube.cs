@@ -142,12 +142,12 @@ public class HamsterTube : BaseInterObj
         RaycastHit lHit;
         if (m_Reverse)
         {
-            if (Physics.Raycast(m_Beginning.m_Transform.position, Vector3.down, out lHit, float.PositiveInfinity, InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3))
+            if (Physics.Raycast(m_Beginning.m_Transform.position, Vector3.down, out lHit, float.PositiveInfinity, InputManager.s_CollisionAllFloors))
             {
                 m_OutputFloor = InputManager.CastLayerToFloor(lHit.collider.gameObject.layer);
             }
         }
-        else if (Physics.Raycast(m_End.m_Transform.position, Vector3.down, out lHit, float.PositiveInfinity, InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3))
+        else if (Physics.Raycast(m_End.m_Transform.position, Vector3.down, out lHit, float.PositiveInfinity, InputManager.s_CollisionAllFloors))
         {
             m_OutputFloor = InputManager.CastLayerToFloor(lHit.collider.gameObject.layer);
         }

@@ -45,7 +45,7 @@ public class OptionsPopup : AbstractPopup
     void IntegrationStateIntroEnter()
     {
         if (PausePopup.Instance != null)
-            PausePopup.Instance.mContent.gameObject.SetLayerRecursively(31);
+            PausePopup.Instance.mContent.gameObject.SetLayerRecursively((int)GUIConfig.GUI_LAYER.NOCAMERA);
     }
 
     void IntegrationStateOutEnter()
@@ -122,7 +122,7 @@ public class OptionsPopup : AbstractPopup
     bool IntegrationBack_OnClick()
     {
         if (PausePopup.Instance != null)
-            PausePopup.Instance.mContent.gameObject.SetLayerRecursively(11);
+            PausePopup.Instance.mContent.gameObject.SetLayerRecursively((int)GUIConfig.GUI_LAYER.POPUP);
 
         // Leaving through the Out state ends in StateOutEnter, which destroys this popup.
         m_ScreenStateMachine.SetState(ApplicationManager.ScreenStateMachine.STATE.Out, false);

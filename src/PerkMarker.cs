@@ -157,22 +157,22 @@ public class PerkMarker : AbstractGameObjectWithState
 				
 		// clamp target position
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(targetPos);
-		float clapmedPositionX = Mathf.Clamp(screenPos.x, m_WidthtOffset, Screen.width - m_WidthtOffset);
-		float clapmedPositionY = Mathf.Clamp(screenPos.y, m_HeightOffset, Screen.height - m_HeightOffset);
+		float clampedPositionX = Mathf.Clamp(screenPos.x, m_WidthtOffset, Screen.width - m_WidthtOffset);
+		float clampedPositionY = Mathf.Clamp(screenPos.y, m_HeightOffset, Screen.height - m_HeightOffset);
 		
 		//current marker position
-		m_MarkerScreenPos.x = clapmedPositionX;
-		m_MarkerScreenPos.y = clapmedPositionY;
+		m_MarkerScreenPos.x = clampedPositionX;
+		m_MarkerScreenPos.y = clampedPositionY;
 		m_MarkerScreenPos.z = m_MarkerScreenZ;
 		m_Transform.position = HUDGameScreen.Instance.mCamera.ScreenToWorldPoint(m_MarkerScreenPos);
 		
 		// calculate angle rotation
-		Vector3 clampedScreenPos = screenPos - m_MarkerScreenPos;
-		Vector3 clampedScreenPosNorm = clampedScreenPos.normalized;
+		Vector3 markerToTarget = screenPos - m_MarkerScreenPos;
+		Vector3 markerToTargetDir = markerToTarget.normalized;
 		// Vector3.Angle returns 0 to 180 degrees, so the sign is taken from the vertical part to
 		// get the full direction. The marker stays clamped inside the margins on screen.
-		float angle = Vector3.Angle(Vector3.right, clampedScreenPosNorm);
-		if (Vector3.Dot (Vector3.up, clampedScreenPosNorm) > 0) {
+		float angle = Vector3.Angle(Vector3.right, markerToTargetDir);
+		if (Vector3.Dot (Vector3.up, markerToTargetDir) > 0) {
 	    	angle = -angle;
 		}
 		

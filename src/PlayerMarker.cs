@@ -70,17 +70,17 @@ public class PlayerMarker : AbstractGameObject
 	#region Custom Funcs
 	private void UpdateMarkerPos()
 	{
-		Vector3 player = RefManager.Instance.m_Player.m_Transform.position;
+		Vector3 playerPos = RefManager.Instance.m_Player.m_Transform.position;
 		
-		Vector3 posInScreen = Camera.main.transform.InverseTransformPoint(player);
+		Vector3 posInScreen = Camera.main.transform.InverseTransformPoint(playerPos);
 		// Mirrors a player behind the camera to the front so the arrow points the right way.
 		if(posInScreen.z < 0)
 		{
 			posInScreen.z = -posInScreen.z;
-			player = Camera.main.transform.TransformPoint(posInScreen);
+			playerPos = Camera.main.transform.TransformPoint(posInScreen);
 		}
 		
-		Vector3 screenPos = Camera.main.WorldToScreenPoint(player);
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(playerPos);
 		float clampedPosX = Mathf.Clamp(screenPos.x, m_WidthtOffset, Screen.width - m_WidthtOffset);
 		float clampedPosY = Mathf.Clamp(screenPos.y, m_HeightOffset, Screen.height - m_HeightOffset);
 		
@@ -88,12 +88,12 @@ public class PlayerMarker : AbstractGameObject
 		m_Transform.position = HUDGameScreen.Instance.mCamera.ScreenToWorldPoint(markerScreenPos);
 		
 		// calculate angle rotation
-		Vector3 clampedScreenPos = screenPos - markerScreenPos;
+		Vector3 markerToPlayer = screenPos - markerScreenPos;
 		// On the screen's plane: the depths differ and would swamp the direction.
-		clampedScreenPos.z = 0.0f;
-		Vector3 clampedScreenPosNorm = clampedScreenPos.normalized;
-		float angle = Vector3.Angle(Vector3.right, clampedScreenPosNorm);
-		if (Vector3.Dot (Vector3.up, clampedScreenPosNorm) > 0) {
+		markerToPlayer.z = 0.0f;
+		Vector3 markerToPlayerDir = markerToPlayer.normalized;
+		float angle = Vector3.Angle(Vector3.right, markerToPlayerDir);
+		if (Vector3.Dot (Vector3.up, markerToPlayerDir) > 0) {
 	    	angle = -angle;
 		}
 		

@@ -133,8 +133,7 @@ public class PressurePlate : BaseInterObj
 		// the layer of the floor it sits on.
 		Vector3 start = new Vector3(m_Transform.position.x, m_Transform.position.y + 2.0f, m_Transform.position.z);
 		
-		if(Physics.Raycast(start, -Vector3.up, out hit, 16.0f, InputManager.s_CollisionFloor | 
-			InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3))
+		if(Physics.Raycast(start, -Vector3.up, out hit, 16.0f, InputManager.s_CollisionAllFloors))
 		{
 			m_MeshCollider.gameObject.layer = hit.collider.gameObject.layer;
 		}

@@ -59,7 +59,7 @@ public class ToyBlock : BaseInterObj
 	};
 	private static readonly Vector3 m_FollowerFinishOffset = Vector3.up * 0.3f;
 	
-	private static readonly int s_FloorMask = InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3;
+	private static readonly int s_FloorMask = InputManager.s_CollisionAllFloors;
 	private static readonly int s_WallMask  = InputManager.s_CollisionWall | InputManager.s_CollisionWall2 | InputManager.s_CollisionInterObj;
 	
 	public override bool isMoving { get { return m_Movable; } }

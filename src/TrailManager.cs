@@ -121,7 +121,7 @@ public class TrailManager : MonoBehaviour
 					l_WantedPos = ao_WorldPosition;
 					l_WantedPos.y += verticalOffset;
 					
-					if(InputManager.Instance.GetFloor() == 0) // levels on firstfloor
+					if(InputManager.Instance.GetFloor() == InputManager.Floor.knFirst) // levels on firstfloor
 					{
 						l_LimitPos = FindLimitOnFirstFloor(m_LastPosition, l_WantedPos);
 					} 
@@ -132,8 +132,8 @@ public class TrailManager : MonoBehaviour
 					}
 			
 					int l_Size = m_TrackManager.points.Count;
-					int m_Size = m_Trail.points.Count;					
-					if ( (l_Size > 0) && (m_Size > 0) ) 
+					int l_TrailSize = m_Trail.points.Count;					
+					if ( (l_Size > 0) && (l_TrailSize > 0) ) 
 					{
 						Vector3 l_DiffVector = l_LimitPos - m_TrackManager.points[l_Size-2];
 						
@@ -172,7 +172,7 @@ public class TrailManager : MonoBehaviour
 							m_LastPosition = l_LimitPos;
 						
 							m_TrackManager.points[l_Size-1] = m_LastPosition;
-							m_Trail.points[m_Size-1] = m_LastPosition;
+							m_Trail.points[l_TrailSize-1] = m_LastPosition;
 								
 							if(Vector3.SqrMagnitude(l_DiffVector) > s_TrailShapness)
 							{
@@ -227,12 +227,8 @@ public class TrailManager : MonoBehaviour
 		RaycastHit l_Hit;
 		
 		Vector3 l_Direction = a_Pos2 - a_Pos1;
-		Vector3 l_Origin = new Vector3();
 
 		float l_Distance = l_Direction.magnitude;
-		
-		l_Origin = a_Pos1;
-		l_Origin.y -= 1;
 		
 		m_Raycast.origin = a_Pos1;
 		m_Raycast.direction = l_Direction;
