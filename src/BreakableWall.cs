@@ -92,7 +92,7 @@ public class BreakableWall : AbstractGameObject
 		{
 			// Explosion origin sits 2 units below the pivot along the wall's up axis, pushing
 			// chunks upward and outward.
-			Vector3 l_MarkerPosition = m_Transform.position + m_Transform.up * -2.0f;
+			Vector3 l_ExplosionOrigin = m_Transform.position + m_Transform.up * -2.0f;
 			
 			PlayBwSmashSFX();
 			
@@ -107,7 +107,7 @@ public class BreakableWall : AbstractGameObject
 				child.rigidbody.isKinematic = false;
 				child.rigidbody.useGravity = true;
 				// Force 15 within radius 4 and upward modifier 1; every chunk is affected.
-				child.rigidbody.AddExplosionForce(15.0f, l_MarkerPosition, 4.0f, 1.0f);
+				child.rigidbody.AddExplosionForce(15.0f, l_ExplosionOrigin, 4.0f, 1.0f);
 			}
 		}
 	}

@@ -204,7 +204,7 @@ public class GUIConfig
     public static int GetCaughtMarblesCount(MarbleInfo[] marbleInfoArray)
     {
         int length = marbleInfoArray.Length;
-        int num = 0;
+        int caughtCount = 0;
         for (int i = 0; i < length; i++)
         {
             MarbleInfo marbleInfo = marbleInfoArray[i];
@@ -212,10 +212,10 @@ public class GUIConfig
             // new MarbleInfo objects with the same filename.
             if (ProgressionManager.Instance.SaveData.GetMarble(GUI_MARBLES_ID.IndexOf(marbleInfo)))
             {
-                num++;
+                caughtCount++;
             }
         }
-        return num;
+        return caughtCount;
     }
 }
 [System.Serializable]

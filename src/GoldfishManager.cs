@@ -230,9 +230,9 @@ public class GoldfishManager : AbstractGameObject
 		
 		if(!l_AlreadyFollower)
 		{
-			Follower temp = i_Fish.GetComponent<Follower>();
+			Follower newFollower = i_Fish.GetComponent<Follower>();
 			
-			if(temp == null)
+			if(newFollower == null)
 			{
 				Debug.LogError("Object is tagged as Follower but doesn't have a Follower script component");
 				return false;
@@ -241,13 +241,13 @@ public class GoldfishManager : AbstractGameObject
 			// Without a player the fish is not added, yet the method still returns true.
 			if(m_Player != null)
 			{
-				m_Followers.Add(temp);
+				m_Followers.Add(newFollower);
 				
 				// The new follower's index equals its position in the list.
-				temp.FollowLeader(m_Player, m_Followers.Count - 1);
+				newFollower.FollowLeader(m_Player, m_Followers.Count - 1);
 				
 				// Play goldfish SFX
-				PlayCollectSfx(temp);
+				PlayCollectSfx(newFollower);
 				UpdateScore();
 			}
 		}

@@ -204,7 +204,7 @@ public class ToyBlock : BaseInterObj
 					// unless it was disabled during the push.
 					m_Movable = m_Enabled;
 					
-					if(AreFollowersIdle())
+					if(IsAnyFollowerIdle())
 					{
 						// The push only ends once at least one follower has become idle, so the
 						// snap repeats every frame until then.
@@ -274,10 +274,9 @@ public class ToyBlock : BaseInterObj
 		}
 	}
 	
-	private bool AreFollowersIdle()
+	private bool IsAnyFollowerIdle()
 	{
 		bool ret = false;
-		// Returns true as soon as any one follower is idle, not only when all of them are.
 		for(int i = 0; i < m_Followers.Length; i++)
 		{
 			if(m_Followers[i].GetState() == FishState.Idle)
@@ -416,44 +415,44 @@ public class ToyBlock : BaseInterObj
 	private Vector3 ValidateMove(Vector3 a_Pos)
 	{
 		Vector3 curPos = m_Transform.position;
-		Vector3 desPos = a_Pos - curPos;
-		Vector3 outPos = Vector3.zero;
+		Vector3 wantedMove = a_Pos - curPos;
+		Vector3 allowedMove = Vector3.zero;
 		
-		Vector3 tempPos = desPos;
-		tempPos.z = 0;
+		Vector3 xMove = wantedMove;
+		xMove.z = 0;
 		RaycastHit tempRaycastHit;
 		// Each axis is swept on its own and halved until it is clear, so the block can still slide
 		// along a wall on the free axis; steps of 0.1 or less are treated as blocked.
-		while (rigidbody.SweepTest(tempPos, out tempRaycastHit, tempPos.magnitude) && Mathf.Abs(tempPos.x) > 0.1f)
+		while (rigidbody.SweepTest(xMove, out tempRaycastHit, xMove.magnitude) && Mathf.Abs(xMove.x) > 0.1f)
 		{
-			tempPos.x *= 0.5f;
+			xMove.x *= 0.5f;
 		}
-		if (Mathf.Abs (tempPos.x) <= 0.1f)
+		if (Mathf.Abs (xMove.x) <= 0.1f)
 		{
-			tempPos.x = 0f;
-		}
-		
-		Vector3 tempPos2 = desPos;
-		tempPos2.x = 0;
-		while (rigidbody.SweepTest(tempPos2, out tempRaycastHit, tempPos2.magnitude) && Mathf.Abs(tempPos2.z) > 0.1f)
-		{
-			tempPos2.z *= 0.5f;
-		}
-		if (Mathf.Abs (tempPos2.z) <= 0.1f)
-		{
-			tempPos2.z = 0f;
+			xMove.x = 0f;
 		}
 		
-		outPos.x = tempPos.x;
-		outPos.z = tempPos2.z;
+		Vector3 zMove = wantedMove;
+		zMove.x = 0;
+		while (rigidbody.SweepTest(zMove, out tempRaycastHit, zMove.magnitude) && Mathf.Abs(zMove.z) > 0.1f)
+		{
+			zMove.z *= 0.5f;
+		}
+		if (Mathf.Abs (zMove.z) <= 0.1f)
+		{
+			zMove.z = 0f;
+		}
+		
+		allowedMove.x = xMove.x;
+		allowedMove.z = zMove.z;
 		// The combined move is checked again, because each axis can be clear alone while the
 		// diagonal still hits a corner.
-		while (rigidbody.SweepTest(outPos, out tempRaycastHit, outPos.magnitude) && outPos.magnitude > 0.1f)
+		while (rigidbody.SweepTest(allowedMove, out tempRaycastHit, allowedMove.magnitude) && allowedMove.magnitude > 0.1f)
 		{
-			outPos *= 0.5f;
+			allowedMove *= 0.5f;
 		}
 
-		curPos += outPos;
+		curPos += allowedMove;
 		curPos = InputManager.Instance.FindLimits(m_Transform.position, curPos);
 		curPos.y = m_Transform.position.y;
 		return curPos;
@@ -542,14 +541,14 @@ public class ToyBlock : BaseInterObj
 		}
 		if(bestOffset != Vector3.zero)
 		{
-			RaycastHit hit, hit2;
-			Physics.Raycast(m_Transform.position + bestOffset, Vector3.down, out hit2, 16f, s_FloorMask);
+			RaycastHit hit, floorHit;
+			Physics.Raycast(m_Transform.position + bestOffset, Vector3.down, out floorHit, 16f, s_FloorMask);
 			Vector3 originalPos = m_Rigidbody.position;
 			// Temporarily moves the rigidbody to the candidate spot so SweepTest runs from there,
 			// then restores it; the candidate is dropped if any floor or wall lies between it and
 			// the ground below.
 			m_Rigidbody.position += bestOffset;
-			if(m_Rigidbody.SweepTest(Vector3.down,out hit, hit2.distance - m_Height/2f))
+			if(m_Rigidbody.SweepTest(Vector3.down,out hit, floorHit.distance - m_Height/2f))
 			{
 				int hitLayer = hit.collider.gameObject.layer;
 				
@@ -674,11 +673,11 @@ public class ToyBlock : BaseInterObj
 	}
 	private bool CheckIfSafeToMove(Vector3 i_Position)
 	{
-		int wallMask = InputManager.s_CollisionWall | InputManager.s_CollisionWall2 | InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3;
+		int wallAndFloorMask = InputManager.s_CollisionWall | InputManager.s_CollisionWall2 | InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3;
 		Vector3 directionToTarget = i_Position - m_Transform.position;
 		Vector3 raycastOffset = Vector3.down * (m_Height - 0.2f);
-		bool blocked = Physics.Raycast(m_Transform.position + raycastOffset, directionToTarget, directionToTarget.magnitude, wallMask);
-		bool hasGround = Physics.Raycast(i_Position + raycastOffset, Vector3.down, 2f, wallMask);
+		bool blocked = Physics.Raycast(m_Transform.position + raycastOffset, directionToTarget, directionToTarget.magnitude, wallAndFloorMask);
+		bool hasGround = Physics.Raycast(i_Position + raycastOffset, Vector3.down, 2f, wallAndFloorMask);
 		return !blocked && hasGround;
 	}
 	
@@ -712,9 +711,9 @@ public class ToyBlock : BaseInterObj
 		// The ray's return value is not checked, so a miss leaves m_RaycastHit holding its
 		// previous value.
 		Physics.Raycast(m_Transform.position + m_currentBestDropOffset, Vector3.down, out m_RaycastHit, 16f, s_FloorMask);
-		Vector3 blockRingPos = m_RaycastHit.point + Vector3.up * 0.1f;
+		Vector3 targetPos = m_RaycastHit.point + Vector3.up * 0.1f;
 		
-		m_BlockTarget.transform.position = blockRingPos;
+		m_BlockTarget.transform.position = targetPos;
 	}
 	
 	private int GetSafeSideClockwise(int i_Side)
@@ -831,18 +830,18 @@ public class ToyBlock : BaseInterObj
 		}
 	}
 	
-	void OnCollisionEnter(Collision i_Object)
+	void OnCollisionEnter(Collision i_Collision)
 	{
 		m_HitInFall = false;
 		
 		bool hasCollided = false;
-		foreach(ContactPoint contact in i_Object.contacts)
+		foreach(ContactPoint contact in i_Collision.contacts)
 		{
-			GameObject obj = contact.otherCollider.gameObject;
-			int hitLevel = obj.layer;
+			GameObject hitObj = contact.otherCollider.gameObject;
+			int hitLayer = hitObj.layer;
 			// Operator precedence groups this as (lower floor hit AND dropping from a cliff) OR
 			// (landing back on the starting floor layer while not dropping from a cliff).
-			if((hitLevel == InputManager.s_FloorLayer || hitLevel == InputManager.s_Floor2Layer) && m_DropFromCliff || (m_OriginalFloorLayer == hitLevel && !m_DropFromCliff))
+			if((hitLayer == InputManager.s_FloorLayer || hitLayer == InputManager.s_Floor2Layer) && m_DropFromCliff || (m_OriginalFloorLayer == hitLayer && !m_DropFromCliff))
 			{
 				hasCollided = true;
 								
@@ -854,7 +853,7 @@ public class ToyBlock : BaseInterObj
 				
 				if(m_DropFromCliff)
 				{
-					Vector3 direction = i_Object.contacts[0].point - m_Transform.position;
+					Vector3 direction = i_Collision.contacts[0].point - m_Transform.position;
 					float dot = Vector3.Dot(Vector3.down, direction);
 					// Dot of a unit down vector with an unnormalized direction reaches 1 only when
 					// the contact point lies at least one unit below the block centre; for
@@ -862,9 +861,9 @@ public class ToyBlock : BaseInterObj
 					if(dot >= 1f)
 					{
 						m_DropFromCliff = false;
-						if(hitLevel == InputManager.s_FloorLayer) 			{ m_CurrentFloor = InputManager.Floor.knFirst; }
-						else if(hitLevel == InputManager.s_Floor2Layer) 	{ m_CurrentFloor = InputManager.Floor.knSecond; }
-						else if(hitLevel == InputManager.s_Floor3Layer) 	{ m_CurrentFloor = InputManager.Floor.knThird; }
+						if(hitLayer == InputManager.s_FloorLayer) 			{ m_CurrentFloor = InputManager.Floor.knFirst; }
+						else if(hitLayer == InputManager.s_Floor2Layer) 	{ m_CurrentFloor = InputManager.Floor.knSecond; }
+						else if(hitLayer == InputManager.s_Floor3Layer) 	{ m_CurrentFloor = InputManager.Floor.knThird; }
 						SetFloorObjectLayer();
 					}					
 				}
@@ -878,9 +877,9 @@ public class ToyBlock : BaseInterObj
 					m_FloorCollider.enabled = true;
 				}
 			}
-			else if(hitLevel == InputManager.s_HeavyObjsLayer)
+			else if(hitLayer == InputManager.s_HeavyObjsLayer)
 			{
-				Transform parent = obj.transform.parent;
+				Transform parent = hitObj.transform.parent;
 				
 				if(parent != null)
 				{
@@ -888,9 +887,9 @@ public class ToyBlock : BaseInterObj
 					
 					if(m_DropFromCliff)
 					{
-						GameObject myObj = parent.gameObject;
-						ToyRobot robot = myObj.GetComponent<ToyRobot>();
-						ToyMonkey monkey = myObj.GetComponent<ToyMonkey>();
+						GameObject hitParentObj = parent.gameObject;
+						ToyRobot robot = hitParentObj.GetComponent<ToyRobot>();
+						ToyMonkey monkey = hitParentObj.GetComponent<ToyMonkey>();
 						if(robot != null)
 						{
 							robot.collider.enabled = false;
@@ -905,7 +904,7 @@ public class ToyBlock : BaseInterObj
 						}
 						else
 						{
-							m_MyPlate = myObj.GetComponent<PressurePlate>();
+							m_MyPlate = hitParentObj.GetComponent<PressurePlate>();
 							if(m_MyPlate != null)
 							{
 								PlateActivation();
@@ -919,7 +918,7 @@ public class ToyBlock : BaseInterObj
 					}
 					else
 					{
-						m_MyPlate = obj.transform.parent.gameObject.GetComponent<PressurePlate>();
+						m_MyPlate = hitObj.transform.parent.gameObject.GetComponent<PressurePlate>();
 						if(m_MyPlate != null)
 						{
 							PlayBlockDropSfx();
@@ -948,11 +947,10 @@ public class ToyBlock : BaseInterObj
 		
 		Vector3 lVector;
 		
-		// 0.0174532924 is degrees-to-radians, so followers sit on a circle of radius CircleRadius
-		// at steps of CircleAngleWidth degrees.
-		lVector.x = this.transform.position.x + CircleRadius * Mathf.Cos(CircleAngleWidth * i_Index * 0.0174532924f);
+		// Followers sit on a circle of radius CircleRadius at steps of CircleAngleWidth degrees.
+		lVector.x = this.transform.position.x + CircleRadius * Mathf.Cos(CircleAngleWidth * i_Index * Mathf.Deg2Rad);
 		lVector.y = m_Transform.position.y - 1f;
-		lVector.z = this.transform.position.z + CircleRadius * Mathf.Sin(CircleAngleWidth * i_Index * 0.0174532924f);
+		lVector.z = this.transform.position.z + CircleRadius * Mathf.Sin(CircleAngleWidth * i_Index * Mathf.Deg2Rad);
 		
 		return lVector;
 	}
