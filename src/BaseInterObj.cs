@@ -193,7 +193,7 @@ public class BaseInterObj : TrackableObject
 	{		
 	}
 	
-	public virtual bool UpdatePress( Vector3 m_FirstPos, Vector3 m_CurrentPos )
+	public virtual bool UpdatePress( Vector3 a_FirstPos, Vector3 a_CurrentPos )
 	{		
 		if(m_VoidClick)
 			return false;

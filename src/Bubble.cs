@@ -41,8 +41,8 @@ public class Bubble : BaseInterObj
     Color mColorShow = new Color(1f, 1f, 1f, 1);
     Color mColorHidden = new Color(1f, 1f, 1f, 0.3f);
 
-    float mStartDistance;
-    float mEndDistance;
+    float mTravelledDistance;
+    float mTripDistance;
     Fish m_Rider;
     float mPercentFly;
     bool m_Update;
@@ -203,10 +203,10 @@ public class Bubble : BaseInterObj
     Vector3 travel = movingDirection * distance;
     m_Transform.Translate (travel, Space.World);
 
-    // mStartDistance holds the distance travelled, not a position; dividing by the initial
-    // straight-line distance gives the trip fraction used for blinking.
-    mStartDistance += distance;
-    mPercentFly = mStartDistance / mEndDistance;
+    // Dividing the distance travelled by the initial straight-line distance gives the trip
+    // fraction used for blinking.
+    mTravelledDistance += distance;
+    mPercentFly = mTravelledDistance / mTripDistance;
 
     //end
     if (Vector3.SqrMagnitude (m_EndPoint.m_Transform.position - m_Transform.position) <= travel.sqrMagnitude)
@@ -359,8 +359,8 @@ public class Bubble : BaseInterObj
     isActive = true;
     m_Update = true;
 
-    mStartDistance = 0;
-    mEndDistance = Vector3.Distance (m_Transform.position, m_EndPoint.m_Transform.position);
+    mTravelledDistance = 0;
+    mTripDistance = Vector3.Distance (m_Transform.position, m_EndPoint.m_Transform.position);
 
     m_StateMachine.SetState ((int)STATES.Move);
   }

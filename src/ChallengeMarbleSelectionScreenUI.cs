@@ -71,8 +71,6 @@ public class ChallengeMarbleSelectionScreenUI : UIScreen {
 	
 	private IEnumerator InitDefaultListAsync()
 	{
-		int packCount = 0;
-		
 		// Waits for UIManager, since AddAction below depends on it.
 		while(UIManager.instance == null)
 		{

@@ -130,8 +130,8 @@ public class CharacterScreenUI : UIScreen {
 		
 		for(int i = 0; i < m_NbrOfCharacter ; i++)
 		{
-			GameObject panelLevel = Instantiate(m_RefPanel) as GameObject;
-			CharacterScreenPanel curPanel = panelLevel.GetComponent<CharacterScreenPanel>();
+			GameObject panelObject = Instantiate(m_RefPanel) as GameObject;
+			CharacterScreenPanel curPanel = panelObject.GetComponent<CharacterScreenPanel>();
 			curPanel.m_StyleSheetMaster.SetCameraRecursivly(mCamera);
 			
 			yield return 0;
@@ -139,9 +139,9 @@ public class CharacterScreenUI : UIScreen {
 			
 			UIManager.AddAction<CharacterScreenUI>(curPanel.m_Button, gameObject, "ScrollListTap", POINTER_INFO.INPUT_EVENT.TAP, i.ToString());
 			
-			m_ScrollList.AddItem(panelLevel);
+			m_ScrollList.AddItem(panelObject);
 			
-			m_PanelPosition.Add(panelLevel.transform);
+			m_PanelPosition.Add(panelObject.transform);
 			
 			if (i == 0)
 			{

@@ -14,12 +14,12 @@ public class CollectableManager : MonoBehaviour
     private Dictionary<CollectableType, List<AbstractCollectable>> m_CollectableList;
     private Dictionary<CollectableType, int> m_CollectableCounter;
 
-    private bool[] m_GlassesIndex;
+    private bool[] m_SunglassesFound;
     public bool[] SunglassesFound
     {
         get
         {
-            return m_GlassesIndex;
+            return m_SunglassesFound;
         }
     }
 
@@ -42,10 +42,10 @@ public class CollectableManager : MonoBehaviour
     {
         Init();
 
-        m_GlassesIndex = new bool[3];
-        for (int i = 0; i < m_GlassesIndex.Length; ++i)
+        m_SunglassesFound = new bool[3];
+        for (int i = 0; i < m_SunglassesFound.Length; ++i)
         {
-            m_GlassesIndex[i] = false;
+            m_SunglassesFound[i] = false;
         }
     }
 
@@ -82,7 +82,7 @@ public class CollectableManager : MonoBehaviour
         {
             m_CollectableList[aType].Remove(i_Collectable);
         }
-        m_GlassesIndex[i_Collectable.m_Id] = true;
+        m_SunglassesFound[i_Collectable.m_Id] = true;
     }
 
     public int TotalCollectableLeft()
@@ -112,9 +112,9 @@ public class CollectableManager : MonoBehaviour
 
     public bool Caught(int i_Id)
     {
-        if (i_Id < m_GlassesIndex.Length)
+        if (i_Id < m_SunglassesFound.Length)
         {
-            return m_GlassesIndex[i_Id];
+            return m_SunglassesFound[i_Id];
         }
         return false;
     }

@@ -93,21 +93,21 @@ public class GameData
 
     public void SetMarble(int i_Index)
     {
-        if ((m_StarMarble & ((ulong)1 << i_Index)) == (ulong)0)
+        if ((m_StarMarble & ((ulong)1 << i_Index)) == 0)
         {
-            m_StarMarble |= (ulong)((ulong)1 << (i_Index & 0x3F));
-            m_NewMarble |= (ulong)((ulong)1 << (i_Index & 0x3F));
+            m_StarMarble |= ((ulong)1 << i_Index);
+            m_NewMarble |= ((ulong)1 << i_Index);
         }
     }
 
     public bool GetMarble(int i_Index)
     {
-        return ((m_StarMarble & ((ulong)1 << i_Index)) != (ulong)0);
+        return ((m_StarMarble & ((ulong)1 << i_Index)) != 0);
     }
 
     public bool IsNewMarble(int i_Index)
     {
-        return ((m_NewMarble & ((ulong)1 << i_Index)) != (ulong)0);
+        return ((m_NewMarble & ((ulong)1 << i_Index)) != 0);
     }
 
     public bool IsAnyNewMarble()
@@ -117,9 +117,9 @@ public class GameData
 
     public void ClearNewMarbleAt(int i_Index)
     {
-        if ((m_NewMarble & ((ulong)1 << i_Index)) != (ulong)0)
+        if ((m_NewMarble & ((ulong)1 << i_Index)) != 0)
         {
-            m_NewMarble ^= (ulong)((ulong)1 << (i_Index & 0x3F));
+            m_NewMarble ^= ((ulong)1 << i_Index);
         }
     }
 
@@ -182,7 +182,7 @@ public class GameData
 
     public void UnlockFish(Player.PlayerType i_Fish)
     {
-        m_UnlockedFish |= (0x01) << ((int)i_Fish & 0x1F);
+        m_UnlockedFish |= 1 << (int)i_Fish;
     }
 
     #endregion

@@ -9,15 +9,15 @@ public class GroundConfig : MonoBehaviour
 {
 	private void Start()
 	{
-		Shader shader = Shader.Find("Galdavo/Texture");
-		Shader shader2 = Shader.Find("GoldFish/VertexColor/Specular");
+		Shader lowQualityShader = Shader.Find("Galdavo/Texture");
+		Shader highQualityShader = Shader.Find("GoldFish/VertexColor/Specular");
 		if (QualityManager.Instance.CurrentQuality == QualityManager.QualitySet.lowQuality)
 		{
-			renderer.material.shader = shader;
+			renderer.material.shader = lowQualityShader;
 		}
 		else if (QualityManager.Instance.CurrentQuality == QualityManager.QualitySet.highQuality)
 		{
-			renderer.material.shader = shader2;
+			renderer.material.shader = highQualityShader;
 		}
 		// Only the component is destroyed; the renderer and the shader it was given stay.
 		UnityEngine.Object.Destroy(this);

@@ -104,25 +104,25 @@ public class InteractionPopup : AbstractGameObject
 	{
 		if(m_State != InteractionPopupState.Inactive)
 		{
-			Vector3 toyPos;
+			Vector3 anchorPos;
 			
 			// Use the popup on the side of the block if it is the block and not the player.
 			if(m_InterObj != null && m_InterObj.GetObjectType == BaseInterObj.ObjectType.ToyBlock)
 			{
-				toyPos = m_InterObj.m_Transform.position;
+				anchorPos = m_InterObj.m_Transform.position;
 			}
 			else
 			{
-				toyPos = RefManager.Instance.m_Player.m_Transform.position;
+				anchorPos = RefManager.Instance.m_Player.m_Transform.position;
 			}
 			
-			Vector3 finalWorldPosition = Camera.main.WorldToScreenPoint(toyPos);
+			Vector3 anchorScreenPos = Camera.main.WorldToScreenPoint(anchorPos);
 			// Shifts the anchor left and up in screen pixels before converting into the HUD
 			// camera's world space.
-			finalWorldPosition = new Vector3(finalWorldPosition.x - m_WidthtOffset, finalWorldPosition.y + m_HeightOffset, finalWorldPosition.z);
+			anchorScreenPos = new Vector3(anchorScreenPos.x - m_WidthtOffset, anchorScreenPos.y + m_HeightOffset, anchorScreenPos.z);
 			
 			// Offsett based on different sizes of the screen
-			Vector3 finalPos = HUDGameScreen.Instance.mCamera.ScreenToWorldPoint(finalWorldPosition);
+			Vector3 finalPos = HUDGameScreen.Instance.mCamera.ScreenToWorldPoint(anchorScreenPos);
 			// Z is flattened to 0 so the popup stays on the HUD plane whatever the target's depth.
 			finalPos.z = 0.0f;
 			m_Transform.position = finalPos;

@@ -184,7 +184,7 @@ public class Marble : MonoBehaviour {
 	/// </summary>
 	private void setView(){
 		// Load the textures and set it to the marble
-		string texturePath = "GUI/Marbles_DynamicTexture/" + m_rewardId.m_filename;
+		string texturePath = GUIConfig.m_MARBLES_DYNAMIC_PATH + m_rewardId.m_filename;
 		m_MarbleRenderer.material.mainTexture = Resources.Load(texturePath) as Texture;
 
 		if(m_RewardType == MarbleRewardType.DLC || m_RewardType == MarbleRewardType.Unique){

@@ -287,7 +287,7 @@ public class PressureBridge : BaseInterObj
     /// </summary>
     private void UpdateDeactivating()
     {
-        bool lAllInRange = true;
+        bool lAllOutOfRange = true;
         for (int i = 0; i < GoldfishManager.Instance.GetFollowersCount(); ++i)
         {
             Follower lFollower = GoldfishManager.Instance.GetFollower(i);
@@ -295,7 +295,7 @@ public class PressureBridge : BaseInterObj
             // A single follower still within range holds the plate where it is.
             if (lDistSqr < 12)
             {
-                lAllInRange = false;
+                lAllOutOfRange = false;
                 break;
             }
         }
@@ -304,7 +304,7 @@ public class PressureBridge : BaseInterObj
         // With no followers, the player alone must be beyond that same range.
         if (GoldfishManager.Instance.GetFollowersCount() == 0)
         {
-            lAllInRange = lDistPlayerSqr > 12;
+            lAllOutOfRange = lDistPlayerSqr > 12;
         }
 
         if(lDistPlayerSqr > 4)
@@ -312,7 +312,7 @@ public class PressureBridge : BaseInterObj
             m_Select.SetActive(true);
         }
 
-        if (lAllInRange)
+        if (lAllOutOfRange)
         {
             PlayFXAnimation("Forklift_Activate_OFF");
 

@@ -145,11 +145,10 @@ public class ProgressionManager : BaseManager, IGameData
         ProfileManager.Instance.SaveGame();
     }
 
-    public void SaveGame(StreamWriter i_NoteUsed)
+    public void SaveGame(StreamWriter i_NotUsed)
     {
         try
         {
-            string file = Application.persistentDataPath + "/" + s_ProgressionFile;
             string tempfile = Application.persistentDataPath + "/" + s_TempFile;
 			
 			using( MemoryStream stream = new MemoryStream () )
@@ -206,7 +205,7 @@ public class ProgressionManager : BaseManager, IGameData
             Debug.LogError("ProgressionManager::SaveGame  : " + e.ToString());
         }
     }
-    public void LoadGame(XmlNode i_NoteUsed)
+    public void LoadGame(XmlNode i_NotUsed)
     {
         try
         {
@@ -660,12 +659,12 @@ public class LevelData
 	}
 	public  bool LevelDone()
 	{
-        return ((m_Unlocked & s_LevelMask) == 1);
+        return ((m_Unlocked & s_LevelMask) == s_LevelMask);
 	}
 
 	public bool FoundSunglasses(int i_Glasses)
 	{
-        int Mask = 1 << (int)(i_Glasses + 1);
+        int Mask = 1 << (i_Glasses + 1);
         return ((m_Unlocked & Mask) == Mask); ;
 	}
 
@@ -710,7 +709,7 @@ public class LevelData
 
     public bool SetFoundSunglasses(int i_Glasses)
     {
-        int Mask = 1 << (int)(i_Glasses + 1);
+        int Mask = 1 << (i_Glasses + 1);
         bool bFound = !((m_Unlocked & Mask) == 0);
 
 		if (!bFound)

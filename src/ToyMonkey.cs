@@ -72,8 +72,8 @@ public class ToyMonkey : BaseInterObj
 
 	protected FabricManagerExt m_AudioManager;
 	private float mAnimTime;
-	private float mSnapTimerTODO;
-	private float mSnapTimerDone;
+	private float mSnapPeriod;
+	private float mSnapElapsed;
 	/// <summary>
 	/// Lift above the pad height in Start, kept as a small gap between the monkey and the floor.
 	/// </summary>
@@ -322,8 +322,8 @@ public class ToyMonkey : BaseInterObj
 	{
 		// The cymbal plays twice per walk cycle. Starting the timer 0.12 s short of the half
 		// period fires the first clash 0.12 s after entering Move.
-		mSnapTimerTODO = m_AnimationBody["Walk_Sound"].length/2;
-		mSnapTimerDone = mSnapTimerTODO - 0.12f;
+		mSnapPeriod = m_AnimationBody["Walk_Sound"].length/2;
+		mSnapElapsed = mSnapPeriod - 0.12f;
 		m_AnimationBody.CrossFade("Walk_Sound", 0.5f);
 	}
 	
@@ -335,12 +335,12 @@ public class ToyMonkey : BaseInterObj
 			MoveForward();
 		}
 
-		mSnapTimerDone += Time.deltaTime;
+		mSnapElapsed += Time.deltaTime;
 
-		if (mSnapTimerDone > mSnapTimerTODO) 
+		if (mSnapElapsed > mSnapPeriod) 
 		{
 			PlayCymbalFx();
-			mSnapTimerDone = 0;
+			mSnapElapsed = 0;
 		}
 
 		// A turn blocks ForceTurn until the first Move update re-enables it, so two turns can't
@@ -495,18 +495,18 @@ public class ToyMonkey : BaseInterObj
 		Vector3 forwardMove = dir.normalized * m_Speed * Time.deltaTime;
 		
 		//apply rounding
-		float nextPosMagitude = dir.sqrMagnitude;
+		float targetDistSqr = dir.sqrMagnitude;
 		// Within about 0.22 units (squared distance 0.05) the point counts as reached, which
 		// avoids jitter around the target.
-		if(nextPosMagitude < 0.05f)
+		if(targetDistSqr < 0.05f)
 		{
-			nextPosMagitude = 0.0f;
+			targetDistSqr = 0.0f;
 		}
 		
 		
 		// Squared lengths are compared; the final step is the exact remainder, so the monkey stops
 		// exactly on the point.
-		if(nextPosMagitude > forwardMove.sqrMagnitude)
+		if(targetDistSqr > forwardMove.sqrMagnitude)
 		{
 			m_Transform.Translate(forwardMove, Space.World);
 		}
@@ -587,7 +587,7 @@ public class ToyMonkey : BaseInterObj
 	//___________________________________________________________________________
 	private Transform createVacuum(Follower l_Follower)
 	{
-		GameObject go = (GameObject)Instantiate (m_ToyMonkeyGrab) as GameObject;
+		GameObject go = Instantiate (m_ToyMonkeyGrab) as GameObject;
 		Transform trans = go.transform;
 		trans.position = m_MonkeyBag.position;
 		trans.parent = m_MonkeyBag;

@@ -546,9 +546,9 @@ public class ToyRobot : BaseInterObj
 	{
 		// The state to return to is stored only on entering the dance, so a second Dance(true)
 		// cannot overwrite it with Dance.
-		bool isExitingDance = m_CurrentState == STATES.Dance;
+		bool wasDancing = m_CurrentState == STATES.Dance;
 		
-		if ( i_Enable && !isExitingDance )
+		if ( i_Enable && !wasDancing )
 		{
 			m_ExitDanceWantedState = m_CurrentState;
             m_AudioManager.StopSFX_3D(FabricManagerExt.SoundEvent.tr_gf_move_loop, gameObject);
@@ -556,7 +556,7 @@ public class ToyRobot : BaseInterObj
             StopTrTurnSFX();
             m_CollisionDetector.enabled = false;
 		}
-		else if ( !i_Enable && isExitingDance)
+		else if ( !i_Enable && wasDancing)
 		{
             m_CollisionDetector.enabled = true;
             SetState(m_ExitDanceWantedState);
@@ -780,13 +780,12 @@ public class ToyRobot : BaseInterObj
         Vector3 playerpos = player.m_Transform.position;
         Vector3 relativePos = m_Transform.position - playerpos;
 
-        // Get dist between the player and patrol robot
-        float distBetweenPlayerPatrol = ((SphereCollider)(player.m_Rigidbody).collider).radius + ((CapsuleCollider)(m_Rigidbody).collider).radius;
+        float radiusSum = ((SphereCollider)(player.m_Rigidbody).collider).radius + ((CapsuleCollider)(m_Rigidbody).collider).radius;
         // Gap left between the two collider edges minus a 0.05 margin, or their overlap plus it; the
         // player is pushed back along the robot-to-player line by that much.
-        float maxDist = Mathf.Abs(Vector3.Distance(playerpos, m_Transform.position) - distBetweenPlayerPatrol - 0.05f); //0.05f = offset
+        float pushDistance = Mathf.Abs(Vector3.Distance(playerpos, m_Transform.position) - radiusSum - 0.05f); //0.05f = offset
 
-        player.BumpIntoRobot(-(relativePos.normalized * maxDist));
+        player.BumpIntoRobot(-(relativePos.normalized * pushDistance));
     }
 	
     #endregion
