@@ -673,7 +673,7 @@ public class ToyBlock : BaseInterObj
 	}
 	private bool CheckIfSafeToMove(Vector3 i_Position)
 	{
-		int wallAndFloorMask = InputManager.s_CollisionWall | InputManager.s_CollisionWall2 | InputManager.s_CollisionFloor | InputManager.s_CollisionFloor2 | InputManager.s_CollisionFloor3;
+		int wallAndFloorMask = InputManager.s_CollisionWall | InputManager.s_CollisionWall2 | InputManager.s_CollisionAllFloors;
 		Vector3 directionToTarget = i_Position - m_Transform.position;
 		Vector3 raycastOffset = Vector3.down * (m_Height - 0.2f);
 		bool blocked = Physics.Raycast(m_Transform.position + raycastOffset, directionToTarget, directionToTarget.magnitude, wallAndFloorMask);
